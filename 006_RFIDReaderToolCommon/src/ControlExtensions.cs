@@ -138,9 +138,9 @@ namespace RFIDReaderTool.Common
             return p;
         }
 
-        public static object GetPropertyType(this object o, string PropName)
+        public static Type GetPropertyType(this object o, string PropName)
         {
-            object p = null;
+            Type p = null;
             try
             {
                 p = o.GetType().GetProperty(PropName) == null ? null : o.GetType().GetProperty(PropName).PropertyType;

@@ -117,6 +117,7 @@ namespace RFIDReaderTool.Common
         }
 
         public static bool IsSingleRoundInventory = false;
+        public static bool isSaveRFDConfigFile = false;
 
         /// <summary>
         /// Both times start as the load time of this type, until an inventory sets them.

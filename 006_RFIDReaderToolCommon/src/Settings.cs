@@ -1,5 +1,4 @@
 using rfid.api;
-using rfid.net;
 using System;
 using System.Collections.Generic;
 using static RFIDReaderTool.Common.Model.FxReader;

@@ -145,7 +145,7 @@ namespace RFIDReaderTool.Common.Model
         /// plain list enumerator and takes no lock; only callers going through IEnumerable&lt;T&gt;
         /// get the locking enumerator.
         /// </summary>
-        public IEnumerator GetEnumerator()
+        public IEnumerator<T> GetEnumerator()
         {
             return _internalList.GetEnumerator();
         }

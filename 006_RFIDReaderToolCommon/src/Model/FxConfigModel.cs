@@ -129,6 +129,10 @@ namespace RFIDReaderTool.Common.Model
         public BATCH_MODE BatchModeConfig { get; set; }
 
         public bool ReportUniqueTags { get; set; }
+
+        public rfid.api.Antennas.AntennaRfConfig AntennaRFConfigUserProfile { get; set; }
+
+        public rfid.api.Antennas.SingulationControl SingulationControlUserProfile { get; set; }
         
         public bool GetSaveLlrpConfigStatus()
         {

@@ -3,7 +3,6 @@ namespace RFIDReaderTool.Common.Model
 
     using rfid.api;
 
-    using rfidLib.definitions;
     using RFIDReaderTool.Common.Interface;
     using System;
     using System.Collections.Generic;
@@ -1479,6 +1478,10 @@ namespace RFIDReaderTool.Common.Model
                 // The stored field is read, not SerialNumber, so an RM or RE serial number does
                 // not feed the date.
                 return GetManufacturingDate(serialNumber);
+            }
+            set
+            {
+                // The date always follows the serial number, so a set value is not kept.
             }
         }
 

@@ -1,5 +1,5 @@
 using rfid.api;
-using rfid.api.Antennas;
+using static rfid.api.Antennas;
 using System;
 using System.Collections.Generic;
 using System.Linq;

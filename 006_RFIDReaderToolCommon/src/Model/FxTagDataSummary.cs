@@ -3,9 +3,7 @@ namespace RFIDReaderTool.Common.Model
 	using System;
 	using System.Linq;
 	using System.Windows.Media;
-	using Extensions;
 	using rfid.api;
-	using RFIDReaderTool.Common.RFID;
 
 	public class FxTagDataSummary
 	{

@@ -101,5 +101,38 @@ namespace RFIDReaderTool.Common.Model
         {
             
         }
+
+        // The fixed-reader action groups and RF survey do not exist on a handheld.
+        public rfid.api.Inventory Inventory => null;
+
+        public rfid.api.RFSurvey RFSurvey => null;
+
+        public rfid.api.TagAccess TagAccess => null;
+
+        public rfid.api.PreFilters PreFilters => null;
+
+        public rfid.api.TagLocationing TagLocationing => null;
+
+        public rfid.api.BrandIDCheck BrandIdChk => null;
+
+        public rfid.api.RFSurveyData GetRFSurvey()
+        {
+            return null;
+        }
+
+        public rfid.api.RFSurveyData[] GetRFSurveyData(int dataCount)
+        {
+            return null;
+        }
+
+        public bool PurgeTags()
+        {
+            reader.Inventory.PurgeTags();
+            return true;
+        }
+
+        public void GetstationaryTags()
+        {
+        }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using RFIDReaderTool.Common.Interface;
 using Symbol.RFID.SDK.Domain.Reader;
-using rfid.api.Events;
+using static rfid.api.Events;
 
 namespace RFIDReaderTool.Common.Model
 {

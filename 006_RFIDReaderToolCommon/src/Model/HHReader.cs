@@ -1,9 +1,6 @@
-using rfid;
 using rfid.api;
-using rfid.api.Antennas;
-using rfid.api.AccessOperations;
-using rfid.api.PreFilters;
-using rfid.api.TagAccess;
+using static rfid.api.Antennas;
+using static rfid.api.TagAccess;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -17,10 +14,8 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
-using RFIDReaderTool.Common.DiscvoeryAgent;
 using RFIDReaderTool.Common.Interface;
-using rfid.api.ReaderRegion;
-using Symbol.RFID.SDK;
+using static rfid.api.ReaderRegion;
 using Symbol.RFID.SDK.Domain.Reader;
 using System.Management;
 using Microsoft.Win32;
@@ -33,7 +28,7 @@ namespace RFIDReaderTool.Common.Model
     /// READER_DISCONNECT and ANTENNA_EVENT before forwarding them.
     /// </summary>
     [Serializable]
-    public class HHReader : HHReaderEx, ISerializable, INotifyPropertyChanged, RFIDReaderTool.Common.Interface.IReader
+    public class HHReader : HHReaderEx, ISerializable, INotifyPropertyChanged, IReader
     {
         public Dictionary<string, object> ReaderSettings { get; set; }
         public int MemoryBank { get; set; }
@@ -3428,7 +3423,7 @@ namespace RFIDReaderTool.Common.Model
                 Symbol.RFID.SDK.Domain.Reader.SingulationControl maxReadSingulation = new Symbol.RFID.SDK.Domain.Reader.SingulationControl();
                 maxReadSingulation.Session = SESSION.S0;
                 maxReadSingulation.State = STATE.AB_FLIP;
-                maxReadSingulation.SLFlag = SL_FLAG.ALL;
+                maxReadSingulation.SLFlag = Symbol.RFID.SDK.Domain.Reader.SL_FLAG.ALL;
                 maxReadSingulation.TagPopulation = currentSingulation.TagPopulation;
                 rFIDLibraryUtility.SetSingulation(reader, 0, maxReadSingulation);
 

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Collections.ObjectModel;
+using TriggerInfo = rfid.api.TriggerInfo;
 
 namespace RFIDReaderTool.Common.Model
 {
@@ -16,7 +17,8 @@ namespace RFIDReaderTool.Common.Model
     {
         Disabled,
         Include,
-        Exclude
+        Exclude,
+        None = Disabled
     }
     /// <summary>
     /// NotSet is the first and default value, so a zero or unset field means no zone filter.
@@ -39,7 +41,17 @@ namespace RFIDReaderTool.Common.Model
         FX,
         MC,
         RE,
-        HHRFID
+        HHRFID,
+        R700_IOT_3,
+        RFD2X,
+        KIOSK,
+        Barcode,
+        // Other names the discovery and firmware views give the same reader kinds (new distinct values go above).
+        HH = HHRFID, HHR = HHRFID, HHReader = HHRFID, HANDHELD_READER = HHRFID, BT = HHRFID,
+        SFXREADER = HHRFID, HANDHELD = HHRFID, SLED = HHRFID, SSI_READER = HHRFID, READER_TYPE_HHC = HHRFID,
+        FXReader = FX, FIXED = FX, FIXED_READER = FX, FIXEDREADER = FX, STANDALONE_READER = FX, FXSERIES = FX,
+        READER_TYPE_FX = FX, READER_TYPE_INDY = FX, ET = FX,
+        PIXIE_COM = RE, PIXIE_READER = RE, SERIAL = RE, RFD40 = RE
     }
     public enum READER_MODEL_NAME
     {
@@ -50,7 +62,8 @@ namespace RFIDReaderTool.Common.Model
         RFD8500,
         AAR,
         RFD40,
-        OTHER_RFID_DEVICE
+        OTHER_RFID_DEVICE,
+        SW_1206
     }
     /// <summary>
     /// Temperature thresholds; the numbers are the enum values themselves and are compared by

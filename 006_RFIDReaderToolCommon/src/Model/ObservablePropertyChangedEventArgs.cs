@@ -8,6 +8,12 @@ namespace RFIDReaderTool.Common.Model
     /// </summary>
     public class ObservablePropertyChangedEventArgs : PropertyChangedEventArgs
     {
+        // Event names the readers raise through PropertyChanged.
+        public const string ANTENNA_EVENT = "ANTENNA_EVENT";
+        public const string GPO_EVENT = "GPO_EVENT";
+        public const string STATUS_NOTIFY = "STATUS_NOTIFY";
+        public const string READER_ENABLED = "READER_ENABLED";
+
         private object sender;
         private object eventArgs;
 

@@ -585,6 +585,26 @@ namespace RFIDReaderTool.Common.Model
         }
 
         /// <summary>
+        /// Receives this scanner's barcodes from ScannerDiscovery; subscribing twice has no
+        /// further effect.
+        /// </summary>
+        public void SubsCribeForEvent()
+        {
+            ScannerDiscovery.BarcodeEvent -= M_pCoreScanner_BarcodeEvent;
+            ScannerDiscovery.BarcodeEvent += M_pCoreScanner_BarcodeEvent;
+        }
+
+        /// <summary>
+        /// Stops receiving barcodes, detaches the device and raises ScannerDisconnected.
+        /// </summary>
+        public void RemoveScanner()
+        {
+            ScannerDiscovery.BarcodeEvent -= M_pCoreScanner_BarcodeEvent;
+            DisconnectScanner();
+            OnScannerDisconnected(EventArgs.Empty);
+        }
+
+        /// <summary>
         /// Sends DEVICE_DETACH and returns the device status. ScannerDisconnected is not raised
         /// here.
         /// </summary>

@@ -36,7 +36,7 @@ namespace RFIDReaderTool.Common.Model
         /// </summary>
         public static Scanner[] Scanners;
         /// <summary>
-        /// Keyed by serial number, with the port as the value. GetScanners marks a scanner as
+        /// Keyed by port, with the serial number as the value. GetScanners marks a scanner as
         /// Bluetooth only when both the serial and the port match.
         /// </summary>
         public static Dictionary<string, string> BTScannersPort = new Dictionary<string, string>();
@@ -248,6 +248,27 @@ namespace RFIDReaderTool.Common.Model
         public static event EventHandler<string> ScannerDiattachedEvent;
         public static event EventHandler<string> ScannerAttachedEvent;
         public static event EventHandler<string> StatusMessage;
+
+        /// <summary>
+        /// Creates the scanner service object, the type and scanner tables (every scanner slot
+        /// holds an empty Scanner) and attaches the service's event handlers.
+        /// </summary>
+        static ScannerDiscovery()
+        {
+            m_arScannerTypes = new short[TOTAL_SCANNER_TYPES];
+            m_arSelectedTypes = new bool[TOTAL_SCANNER_TYPES];
+            m_nArTotalScannersInType = new int[TOTAL_SCANNER_TYPES];
+            Scanners = new Scanner[MAX_NUM_DEVICES];
+            for (int i = 0; i < MAX_NUM_DEVICES; i++)
+                Scanners[i] = new Scanner();
+            m_xml = new XmlReader();
+            m_pCoreScanner = new Interop.CoreScanner.CCoreScanner();
+            m_pCoreScanner.PNPEvent += M_pCoreScanner_PNPEvent;
+            m_pCoreScanner.ScanRMDEvent += M_pCoreScanner_ScanRMDEvent;
+            m_pCoreScanner.BarcodeEvent += M_pCoreScanner_BarcodeEvent;
+            m_pCoreScanner.CommandResponseEvent += M_pCoreScanner_CommandResponseEvent;
+            m_pCoreScanner.ScannerNotificationEvent += M_pCoreScanner_ScannerNotificationEvent;
+        }
 
 
         /// <summary>
@@ -634,7 +655,7 @@ namespace RFIDReaderTool.Common.Model
                                     var scanner = (Scanner)Scanners.GetValue(i);
 
                                     // match serial num and port
-                                    if (BTScannersPort.ContainsKey(scanner.SERIALNO) && BTScannersPort[scanner.SERIALNO] == scanner.PORT)
+                                    if (BTScannersPort.ContainsKey(scanner.PORT) && BTScannersPort[scanner.PORT] == scanner.SERIALNO)
                                     {
                                         scanner.CommunicationMode = ReaderCommunicationMode.Bluetooth;
                                     }
@@ -671,7 +692,7 @@ namespace RFIDReaderTool.Common.Model
         /// outXml and status are preset, so on an exception callers see "" and STATUS_FALSE, and
         /// StatusMessage reports the failure.
         /// </summary>
-        public static void ExecCmd(int opCode, ref string inXml, out string outXml, out int status, bool isSync)
+        public static void ExecCmd(int opCode, ref string inXml, out string outXml, out int status, bool isSync = false)
         {
             outXml = "";
             status = STATUS_FALSE;

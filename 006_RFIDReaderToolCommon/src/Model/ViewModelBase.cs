@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 
 namespace RFIDReaderTool.Common.Model
@@ -64,6 +65,22 @@ namespace RFIDReaderTool.Common.Model
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Same as above, with the property named by an expression such as () => Name.
+        /// </summary>
+        protected bool SetProperty<T>(ref T field, T newValue, Expression<Func<T>> property)
+        {
+            return SetProperty(ref field, newValue, ((MemberExpression)property.Body).Member.Name);
+        }
+
+        /// <summary>
+        /// Notifies listeners that the property named by an expression such as () => Name changed.
+        /// </summary>
+        public void RaisePropertyChanged<T>(Expression<Func<T>> property)
+        {
+            RaisePropertyChanged(((MemberExpression)property.Body).Member.Name);
         }
 
         /// <summary>

@@ -1,0 +1,190 @@
+// Stand-in for the outside library Interop.CoreScanner: CCoreScanner, the scanner service's COM object.
+// The service is one per host: its attached scanners are an in-memory list, empty until a caller attaches one, and
+// its events reach every open CCoreScanner. Status codes are those the callers' status table documents.
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace Interop.CoreScanner
+{
+    public delegate void _ICoreScannerEvents_PNPEventEventHandler(short eventType, ref string ppnpData);
+    public delegate void _ICoreScannerEvents_ScanRMDEventEventHandler(short eventType, ref string prmdData);
+    public delegate void _ICoreScannerEvents_BarcodeEventEventHandler(short eventType, ref string pscanData);
+    public delegate void _ICoreScannerEvents_CommandResponseEventEventHandler(short status, ref string prspData);
+    public delegate void _ICoreScannerEvents_ScannerNotificationEventEventHandler(short notificationType, ref string pScannerData);
+
+    /// <summary>A scanner attached to the host, with the RSM attributes it holds (id to datatype and value).</summary>
+    public class AttachedScanner
+    {
+        public int ScannerID { get; set; }
+        public string Type { get; set; } = "";
+        public string ModelNumber { get; set; } = "";
+        public string SerialNumber { get; set; } = "";
+        public string GUID { get; set; } = "";
+        public string DoM { get; set; } = "";
+        public string Firmware { get; set; } = "";
+        public string Port { get; set; } = "";
+        public Dictionary<int, KeyValuePair<string, string>> Attributes { get; } = new Dictionary<int, KeyValuePair<string, string>>();
+
+        internal XElement ToXml()
+        {
+            return new XElement("scanner", new XAttribute("type", Type), new XElement("scannerID", ScannerID),
+                new XElement("serialnumber", SerialNumber), new XElement("GUID", GUID), new XElement("modelnumber", ModelNumber),
+                new XElement("DoM", DoM), new XElement("firmware", Firmware), new XElement("port", Port));
+        }
+    }
+
+    public class CCoreScanner
+    {
+        public const int STATUS_SUCCESS = 0;
+        public const int ERROR_DEVICE_UNAVAILABLE = 112;
+        public const int ERROR_ALREADY_OPENED = 200;
+        public const int ERROR_ALREADY_CLOSED = 201;
+        public const int ERROR_CLOSED = 202;
+        public const int ERROR_INVALID_INXML = 300;
+
+        private const int RSM_ATTR_GETALL = 5000;
+        private const int RSM_ATTR_GET = 5001;
+        private const int RSM_ATTR_SET = 5004;
+        private const int RSM_ATTR_STORE = 5005;
+
+        /// <summary>The scanners attached to the host.</summary>
+        public static readonly List<AttachedScanner> AttachedScanners = new List<AttachedScanner>();
+        private static readonly List<CCoreScanner> openScanners = new List<CCoreScanner>();
+
+        public event _ICoreScannerEvents_PNPEventEventHandler PNPEvent;
+        public event _ICoreScannerEvents_BarcodeEventEventHandler BarcodeEvent;
+        public event _ICoreScannerEvents_ScanRMDEventEventHandler ScanRMDEvent;
+        public event _ICoreScannerEvents_CommandResponseEventEventHandler CommandResponseEvent;
+        public event _ICoreScannerEvents_ScannerNotificationEventEventHandler ScannerNotificationEvent;
+
+        public bool IsOpen { get; private set; }
+
+        public void Open(int appHandle, short[] scannerTypes, short numberOfScannerTypes, out int status)
+        {
+            status = IsOpen ? ERROR_ALREADY_OPENED : STATUS_SUCCESS;
+            IsOpen = true;
+            lock (openScanners)
+                if (!openScanners.Contains(this))
+                    openScanners.Add(this);
+        }
+
+        public void Close(int appHandle, out int status)
+        {
+            status = IsOpen ? STATUS_SUCCESS : ERROR_ALREADY_CLOSED;
+            IsOpen = false;
+            lock (openScanners)
+                openScanners.Remove(this);
+        }
+
+        /// <summary>Lists the attached scanners as scanners/scanner elements.</summary>
+        public void GetScanners(out short numberOfScanners, int[] scannerIdList, out string outXml, out int status)
+        {
+            numberOfScanners = 0;
+            outXml = "";
+            status = ERROR_CLOSED;
+            if (!IsOpen)
+                return;
+            List<AttachedScanner> scanners;
+            lock (AttachedScanners)
+                scanners = AttachedScanners.ToList();
+            numberOfScanners = (short)scanners.Count;
+            for (int i = 0; i < scanners.Count && i < scannerIdList.Length; i++)
+                scannerIdList[i] = scanners[i].ScannerID;
+            outXml = new XElement("scanners", scanners.Select(s => s.ToXml())).ToString();
+            status = STATUS_SUCCESS;
+        }
+
+        /// <summary>
+        /// A command naming a scannerID goes to that scanner, which must be attached. The scanner keeps the RSM
+        /// attributes set or stored on it and answers GETALL and GET from them; other commands are accepted.
+        /// </summary>
+        public void ExecCommand(int opcode, ref string inXml, out string outXml, out int status)
+        {
+            outXml = "";
+            status = ERROR_CLOSED;
+            if (!IsOpen)
+                return;
+            XElement inArgs;
+            try { inArgs = XElement.Parse(inXml); }
+            catch (System.Xml.XmlException) { status = ERROR_INVALID_INXML; return; }
+            status = STATUS_SUCCESS;
+            XElement id = inArgs.Element("scannerID");
+            if (id == null)
+                return;
+            AttachedScanner scanner;
+            lock (AttachedScanners)
+                scanner = AttachedScanners.FirstOrDefault(s => s.ScannerID.ToString() == id.Value.Trim());
+            if (scanner == null)
+            {
+                status = ERROR_DEVICE_UNAVAILABLE;
+                return;
+            }
+            XElement list = inArgs.Descendants("attrib_list").FirstOrDefault() ?? new XElement("attrib_list");
+            XElement reply = new XElement("attrib_list");
+            switch (opcode)
+            {
+                case RSM_ATTR_GETALL:
+                    reply.Add(scanner.Attributes.Keys.Select(k => new XElement("attribute", k)));
+                    break;
+                case RSM_ATTR_GET:
+                    foreach (string attribute in list.Value.Split(','))
+                    {
+                        int key;
+                        if (int.TryParse(attribute.Trim(), out key) && scanner.Attributes.ContainsKey(key))
+                            reply.Add(new XElement("attribute", new XElement("id", key),
+                                new XElement("datatype", scanner.Attributes[key].Key), new XElement("value", scanner.Attributes[key].Value)));
+                    }
+                    break;
+                case RSM_ATTR_SET:
+                case RSM_ATTR_STORE:
+                    foreach (XElement attribute in list.Elements("attribute"))
+                        scanner.Attributes[int.Parse(attribute.Element("id").Value.Trim())] =
+                            new KeyValuePair<string, string>((string)attribute.Element("datatype"), (string)attribute.Element("value"));
+                    return;
+                default:
+                    return;
+            }
+            outXml = new XElement("outArgs", new XElement("scannerID", scanner.ScannerID),
+                new XElement("arg-xml", new XElement("response", new XElement("opcode", opcode), reply))).ToString();
+        }
+
+        /// <summary>Attaches a scanner to the host and reports it with a PNP event of type 0, status 1.</summary>
+        public static void Attach(AttachedScanner scanner)
+        {
+            lock (AttachedScanners)
+                AttachedScanners.Add(scanner);
+            RaisePNPEvent(0, PnpXml(scanner, "1"));
+        }
+
+        /// <summary>Detaches a scanner and reports it with a PNP event of type 1, status 0.</summary>
+        public static void Detach(AttachedScanner scanner)
+        {
+            lock (AttachedScanners)
+                AttachedScanners.Remove(scanner);
+            RaisePNPEvent(1, PnpXml(scanner, "0"));
+        }
+
+        private static string PnpXml(AttachedScanner scanner, string status)
+        {
+            return new XElement("outArgs", new XElement("arg-xml",
+                new XElement("scanners", scanner.ToXml()), new XElement("status", status))).ToString();
+        }
+
+        public static void RaisePNPEvent(short eventType, string xml) { foreach (CCoreScanner s in OpenInstances()) s.PNPEvent?.Invoke(eventType, ref xml); }
+
+        public static void RaiseBarcodeEvent(short eventType, string xml) { foreach (CCoreScanner s in OpenInstances()) s.BarcodeEvent?.Invoke(eventType, ref xml); }
+
+        public static void RaiseScanRMDEvent(short eventType, string xml) { foreach (CCoreScanner s in OpenInstances()) s.ScanRMDEvent?.Invoke(eventType, ref xml); }
+
+        public static void RaiseCommandResponseEvent(short status, string xml) { foreach (CCoreScanner s in OpenInstances()) s.CommandResponseEvent?.Invoke(status, ref xml); }
+
+        public static void RaiseScannerNotificationEvent(short type, string xml) { foreach (CCoreScanner s in OpenInstances()) s.ScannerNotificationEvent?.Invoke(type, ref xml); }
+
+        private static List<CCoreScanner> OpenInstances()
+        {
+            lock (openScanners)
+                return openScanners.ToList();
+        }
+    }
+}
