@@ -13,10 +13,10 @@ namespace RFIDReaderTool.Controls {
 
         /// <summary>
         /// Blocks until the window closes and returns the checkbox state, which is also stored in
-        /// HelpDialogResult for later reads.
+        /// HelpDialogResult for later reads. showCancel has no effect: the window has no Cancel button.
         /// </summary>
-        public static bool Show(object contents, string title = "", bool showCheckBox = false, bool showCheckBoxValue = false) {
-            var d = new HelpDialogWindow(contents, title, showCheckBox, showCheckBoxValue) {
+        public static bool Show(object contents, string title = "", bool showCheckbox = false, bool showCheckBoxValue = false, bool showCancel = false) {
+            var d = new HelpDialogWindow(contents, title, showCheckbox, showCheckBoxValue) {
                 Owner = Application.Current.MainWindow,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner
             };

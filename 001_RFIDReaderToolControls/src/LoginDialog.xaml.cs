@@ -259,10 +259,10 @@ namespace RFIDReaderTool.Controls
         /// <param name="button"></param>
         /// <param name="icon"></param>
         /// <returns></returns>
-        public static LoginDialogInfo Show(object loginDialogContents = null, string caption = "Login", string userName = "admin", bool showShareMode = false, bool showFailStatus = false)
+        public static LoginDialogInfo Show(object loginDialogContents = null, string caption = "Login", string userName = "admin", bool showShareMode = false, bool showLoginUnsuccessful = false)
         {
 
-            LoginDialog loginDialog = new LoginDialog(loginDialogContents, caption, userName, showShareMode, showFailStatus);
+            LoginDialog loginDialog = new LoginDialog(loginDialogContents, caption, userName, showShareMode, showLoginUnsuccessful);
 
             try
             {

@@ -12,6 +12,10 @@ using rfid.api;
 using Symbol.RFID.SDK.Domain.Reader;
 using DbParameter = RFIDReaderTool.ConfigSettings.Models.Parameter;
 using TriggerInfo = rfid.api.TriggerInfo;
+using START_TRIGGER_TYPE = rfid.api.START_TRIGGER_TYPE;
+using STOP_TRIGGER_TYPE = rfid.api.STOP_TRIGGER_TYPE;
+using SL_FLAG = rfid.api.SL_FLAG;
+using Scanner = RFIDReaderTool.ConfigSettings.Models.Scanner;
 
 namespace RFIDReaderTool.ConfigSettings
 {

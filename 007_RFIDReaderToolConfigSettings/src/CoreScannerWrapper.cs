@@ -276,6 +276,14 @@ namespace RFIDReaderTool.ConfigSettings
 
         #endregion Public properties
 
+        public CoreScannerWrapper()
+        {
+            firmwareUpdateInfoList = new Dictionary<int, FirmwareUpdateInfo>();
+            coreScannerObject = new Interop.CoreScanner.CCoreScanner();
+            coreScannerObject.ScanRMDEvent += new Interop.CoreScanner._ICoreScannerEvents_ScanRMDEventEventHandler(CoreScannerObject_ScanRMDEvent);
+            coreScannerObject.PNPEvent += new Interop.CoreScanner._ICoreScannerEvents_PNPEventEventHandler(CoreScannerObject_PNPEvent);
+        }
+
         public void ClearFirmwareUpdateList()
         {
             // firmwareUpdateInfoList is cleared without lockObject, while event callbacks may

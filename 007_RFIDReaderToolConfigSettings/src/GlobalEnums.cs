@@ -42,4 +42,40 @@ namespace RFIDReaderTool.ConfigSettings
         SL_FLAG_DEASSERTED = 2,
         SL_ALL = 0
     }
+
+    /// <summary>
+    /// Results of CoreScannerManager. SUCCESS and FAILURE are the driver's STATUS_SUCCESS and
+    /// STATUS_FAILED; the others are CoreScannerWrapper.FirmwareUpdateErrorCode values, so
+    /// GetStatusCodeDetails can describe them.
+    /// </summary>
+    public enum ScannerApiError
+    {
+        SUCCESS = CoreScannerWrapper.STATUS_SUCCESS,
+        FAILURE = CoreScannerWrapper.STATUS_FAILED,
+        DEVICE_NOT_FOUND = (int)CoreScannerWrapper.FirmwareUpdateErrorCode.NoConnectedScannersFound,
+        FW_SCANNER_NOT_FOUND = (int)CoreScannerWrapper.FirmwareUpdateErrorCode.NoScannerFoundWithScannerID,
+        WARN_FIRMWARE_CANCELLED = (int)CoreScannerWrapper.FirmwareUpdateErrorCode.FirmwareUpdateAborted
+    }
+
+    /// <summary>
+    /// Plug-in attribute IDs read by SynapseDataParser.
+    /// </summary>
+    public enum PIAttributeID
+    {
+        EAS_DATA = (int)ParamID.SynapseBuffer,
+        ADV_HOST_SERIAL = (int)ParamID.HostType
+    }
+}
+
+namespace RFIDReaderTool.ConfigSettings.Helpers
+{
+    /// <summary>
+    /// Result of a configuration load (DAT generation and firmware update); Success is 0 like the
+    /// scanner status codes.
+    /// </summary>
+    public enum FirmwareupdateRcode
+    {
+        Success = 0,
+        Failure = 1
+    }
 }

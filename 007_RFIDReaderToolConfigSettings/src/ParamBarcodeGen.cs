@@ -4,7 +4,7 @@ using DTMXGenerator;
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using static RFIDReaderTool.GlobalEnums;
+using static RFIDReaderTool.ConfigSettings.GlobalEnums;
 using System.Linq;
 using RFIDReaderTool.Common;
 using System.Text;

@@ -1890,7 +1890,10 @@ namespace RFIDReaderTool.ConfigSettings
             Unknown = 0,
             Standard = 1,
             Premium = 2,
-            PremiumPlus = 3
+            PremiumPlus = 3,
+            RFD40_Standard = Standard,
+            RFD40_Premium = Premium,
+            RFD40_Premium_Plus = PremiumPlus
         }
 
         /// <summary>

@@ -15,10 +15,10 @@ using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.ConfigSettings.Models;
 using RFIDReaderTool.ConfigSettings.SDFView;
 using RFIDReaderTool.ConfigSettings.ViewModels;
-using RFIDReaderTool.ConfigSettings.ViewModels.HelperClasses;
 using DataFormattingLib;
 using Window = System.Windows.Window;
 using MessageBox = RFIDReaderTool.Controls.MessageBoxDialog;
+using Scanner = RFIDReaderTool.ConfigSettings.Models.Scanner;
 
 namespace RFIDReaderTool.ConfigSettings
 {
@@ -984,9 +984,9 @@ namespace RFIDReaderTool.ConfigSettings
 		{
 			int status = 1;
 			List<int> paramIdList = objScanner.PlugIn.ParamCat.AllParams.Keys.ToList();
-			// status starts at 1 (failure) and is passed by reference so the reader call can
-			// report the result.
-			List<KeyValuePair<int, RSMAttribute>> attributeList = Globals.SelectedReader.Scanner.GetAllAttributes(paramIdList, ref status);
+			// status starts at 1 (failure) and is an out argument the reader call sets to the
+			// result.
+			List<KeyValuePair<int, RSMAttribute>> attributeList = Globals.SelectedReader.Scanner.GetAllAttributes(paramIdList, out status);
 			// Now we need to update all parameters in view
 			OnUpdateScannerSettingsGrid(attributeList, status);
 		}

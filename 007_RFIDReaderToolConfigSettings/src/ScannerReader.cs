@@ -1,7 +1,5 @@
 using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Model;
-using RFIDReaderTool.Common.Controllers;
-using RFIDReaderTool.Common.Domain;
 using RFIDReaderTool.Common.Interface;
 using rfid.api;
 using System;
@@ -12,10 +10,11 @@ using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
 using Symbol.RFID.SDK.Domain.Reader;
+using TriggerInfo = rfid.api.TriggerInfo;
 
 namespace RFIDReaderTool.ConfigSettings
 {
-    public class ScannerReader: IReader, INotifyPropertyChanged
+    public class ScannerReader: IReader, ITestReader, INotifyPropertyChanged
 
     {
         #region Properties

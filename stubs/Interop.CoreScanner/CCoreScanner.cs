@@ -7,8 +7,6 @@ using System.Xml.Linq;
 
 namespace Interop.CoreScanner
 {
-    public delegate void _ICoreScannerEvents_PNPEventEventHandler(short eventType, ref string ppnpData);
-    public delegate void _ICoreScannerEvents_ScanRMDEventEventHandler(short eventType, ref string prmdData);
     public delegate void _ICoreScannerEvents_BarcodeEventEventHandler(short eventType, ref string pscanData);
     public delegate void _ICoreScannerEvents_CommandResponseEventEventHandler(short status, ref string prspData);
     public delegate void _ICoreScannerEvents_ScannerNotificationEventEventHandler(short notificationType, ref string pScannerData);

@@ -36,6 +36,7 @@ namespace RFIDReaderTool.ReadSessions.View
         vm = this.DataContext as AccessOperationsViewModel;
         vm.SetOwner(this);
         vm.ResultStatusText = "";
+        EPCBits.SelectionChanged += (s, e) => vm.EPCSelectionChanged_Command.Execute(EPCBits);
 
         HHReader.ProximityPercentReceived += new EventHandler<ProximityPercentReceivedEventArgs>(HHReader_ProximityPercentReceived);
       }

@@ -121,7 +121,7 @@ namespace RFIDReaderTool.ReadSessions.View {
                     case "STATUS_NOTIFY":
                         // Only status events from the host of this antenna's reader count. A null
                         // antenna throws here, and the outer catch swallows it.
-                        if(observablePropertyChangedEventArgs.EventArgs!=null && (observablePropertyChangedEventArgs.Sender as rfid.Events).HostName.Equals(antennaRSSIViewModel.antenna.Reader.HostName))
+                        if(observablePropertyChangedEventArgs.EventArgs!=null && (observablePropertyChangedEventArgs.Sender as RFIDReaderTool.Common.Interface.IEvents).HostName.Equals(antennaRSSIViewModel.antenna.Reader.HostName))
                             switch ((observablePropertyChangedEventArgs.EventArgs as rfid.Events.StatusEventArgs).StatusEventData.StatusEventType)
                             {
                                 case rfid.Events.STATUS_EVENT_TYPE.INVENTORY_START_EVENT:     

@@ -25,6 +25,7 @@ namespace RFIDReaderTool.ReadSessions.View
         public AssetTagImageControl()
         {
             InitializeComponent();
+            ViewModel = this.DataContext as AssetTagImageViewModel;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)

@@ -1,9 +1,7 @@
-using rfid.api.Events;
+using static rfid.api.Events;
 using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Model;
-using RFIDReaderTool.Common.Model.Event;
 using RFIDReaderTool.Controls;
-using RFIDReaderTool.ReadSessions.Handlers.Events;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,12 +1,10 @@
 using Microsoft.Win32;
 using RFIDReaderTool.Common;
-using RFIDReaderTool.Common.Interfaces;
 using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.ReadSessions.View;
 using rfid.api;
-using rfid.api.Events;
+using static rfid.api.Events;
 using Symbol.RFID;
-using Symbol.RFID.SDK.Domain.Reader.API;
 using System;
 using System.ComponentModel;
 using System.IO.Compression;

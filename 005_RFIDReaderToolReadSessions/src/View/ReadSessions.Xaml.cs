@@ -1595,6 +1595,54 @@ namespace RFIDReaderTool.ReadSessions.View
 
         #region Observer<PropertyChangedEventArgs> Methods
 
+        public void OnNext(PropertyChangedEventArgs value)
+        {
+            ObservablePropertyChangedEventArgs args = value as ObservablePropertyChangedEventArgs;
+            if (args == null)
+            {
+                return;
+            }
+            try
+            {
+                switch (args.PropertyName)
+                {
+                    case "READER_DISCONNECT":
+                        Globals.UIDispatcher.Invoke(new Action(() => ClearTagListForDisconnectedReader(args.Sender as string)));
+                        goto case "READER_CONNECT";
+                    case "READER_CONNECT":
+                    case "READER_ENABLED":
+                        Globals.UIDispatcher.Invoke(new Action(() =>
+                        {
+                            RefreshConnectedReaderLists();
+                            RefreshReaderListView();
+                            RefreshATRReaderListView();
+                            ResetUI();
+                            if (!Globals.IsInventoryRunning)
+                                inventoryButton.IsEnabled = Globals.ConnectedReaders.Any(p => p.IsEnabled);
+                        }));
+                        break;
+                    case "STATUS_NOTIFY":
+                        // A stop trigger ended the inventory on every reader: run the on-stop GPO rule and bring the view back to START.
+                        if (((rfid.api.Events.StatusEventArgs)args.EventArgs).StatusEventData.StatusEventType == rfid.api.Events.STATUS_EVENT_TYPE.INVENTORY_STOP_EVENT
+                            && Globals.IsInventoryRunning && !triggerBasedStopInProgress && !Globals.ConnectedReaders.Any(r => r.IsInventoryRunning))
+                        {
+                            triggerBasedStopInProgress = true;
+                            Globals.UIDispatcher.Invoke(new Action(() =>
+                            {
+                                TriggerSomeFoundInATLOnStop();
+                                inventoryButton_Click(this, null);
+                            }));
+                            triggerBasedStopInProgress = false;
+                        }
+                        break;
+                }
+            }
+            catch (Exception)
+            {
+                triggerBasedStopInProgress = false;
+            }
+        }
+
         public void OnError(Exception error)
         {
         }

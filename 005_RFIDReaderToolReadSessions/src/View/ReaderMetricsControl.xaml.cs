@@ -1,6 +1,6 @@
 using rfid.api;
-using rfid.api.Events;
-using RFIDReaderTool.Common.Interfaces;
+using static rfid.api.Events;
+using RFIDReaderTool.Common.Interface;
 using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.ReadSessions.ViewModel;
 using System;
@@ -142,7 +142,7 @@ namespace RFIDReaderTool.ReadSessions.View
                     return;
                 }
 
-                var sender = eventArgs.Sender;
+                var sender = eventArgs.Sender as IEvents;
                 // Unlike the window's handler, this one runs on the calling thread without the
                 // Dispatcher, so a notification from another thread would throw here and be
                 // swallowed.

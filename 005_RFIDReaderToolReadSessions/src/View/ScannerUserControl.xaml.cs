@@ -231,6 +231,9 @@ namespace RFIDReaderTool.ReadSessions.View
 
         private void UpdateTagList()
         {
+            // The filtered grid shows the scans of the scanners ticked in the scanner filter.
+            TempBarcodeDataList.Clear();
+            TempBarcodeDataList.AddRange(Globals.BarcodeDataList.Where(b => Globals.ConnectedScanners.Any(s => s.IsDataDisplayed && s.ScannerID == b.scannerId)));
         }
 
         private void DataDisplayedCheckBox_Checked(object sender, RoutedEventArgs e)

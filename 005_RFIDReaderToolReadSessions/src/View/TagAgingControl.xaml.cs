@@ -45,8 +45,8 @@ namespace RFIDReaderTool.ReadSessions.View
                 return;
             }
 
-            // The view model is taken from the button's inherited DataContext, which this window
-            // never sets itself; if none is assigned, OK does nothing and the window stays open.
+            // The view model is taken from the button's inherited DataContext, the window's
+            // TagAgingViewModel.
             TagAgingViewModel viewModel = button.DataContext as TagAgingViewModel;
             if (viewModel == null)
             {

@@ -19,8 +19,9 @@ using RFIDReaderTool.ReadSessions.View;
 using rfid.api;
 using System.ComponentModel;
 using Symbol.RFID.SDK.Domain.Reader;
-using rfid.api.Events;
+using static rfid.api.Events;
 using TagAccess = rfid.api.TagAccess;
+using MEMORY_BANK = rfid.api.MEMORY_BANK;
 using System.Net.NetworkInformation;
 
 
@@ -1187,6 +1188,25 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
         #endregion
 
         #region Observer
+
+        public void OnNext(PropertyChangedEventArgs value)
+        {
+            ObservablePropertyChangedEventArgs args = value as ObservablePropertyChangedEventArgs;
+            if (args == null || !(args.Sender is RFIDReaderTool.Common.Interface.IEvents))
+            {
+                return;
+            }
+            string hostName = ((RFIDReaderTool.Common.Interface.IEvents)args.Sender).HostName;
+            switch (args.PropertyName)
+            {
+                case "READ_NOTIFY":
+                    myUpdateRead(hostName, (args.EventArgs as ReadEventArgs)?.ReadEventData);
+                    break;
+                case "STATUS_NOTIFY":
+                    myUpdateStatus(hostName, ((StatusEventArgs)args.EventArgs).StatusEventData);
+                    break;
+            }
+        }
 
         public void OnCompleted()
         {

@@ -69,14 +69,13 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
 
             //reader GPO auto reset
              var autoTrigger = false;
-            // GPO outputs are cleared only when about to start, and only on non-barcode readers
-            // flagged for auto reset; the cast to FxReader assumes every non-barcode reader is
-            // one.
+            // GPO outputs are cleared only when about to start, and only on non-barcode fixed
+            // readers flagged for auto reset.
             foreach (var reader in Globals.ConnectedReaders)
             {
                     if (reader.ReaderType != READERTYPE.Barcode
                     && (!Globals.IsInventoryRunning)
-                    && (((FxReader)reader).IsAutoGPOReset))
+                    && ((reader as FxReader)?.IsAutoGPOReset == true))
                     {
                         try
                         {

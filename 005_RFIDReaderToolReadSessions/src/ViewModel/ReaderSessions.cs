@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Documents;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
-using rfid.net;
 using RFIDReaderTool.Common.Model;
 using rfid.api;
 using static rfid.api.Events;
@@ -13,7 +12,6 @@ using System.Xml.XPath;
 using System.Xml.Serialization;
 using System.Data.OleDb;
 using System.Text.RegularExpressions;
-using RFIDReaderTool.Common.Commands;
 using RFIDReaderTool.Common;
 using System.Windows;
 using RFIDReaderTool.ReadSessions.ViewModel;
@@ -576,6 +574,28 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                 TagDataItems.Remove(fxTagDataSummary);
             }
             catch { }
+        }
+
+        /// <summary>
+        /// OnNext implementing IObserver: routes the readers' read and status events.
+        /// </summary>
+        public void OnNext(PropertyChangedEventArgs value)
+        {
+            ObservablePropertyChangedEventArgs args = value as ObservablePropertyChangedEventArgs;
+            if (args == null || !(args.Sender is RFIDReaderTool.Common.Interface.IEvents))
+            {
+                return;
+            }
+            string hostName = ((RFIDReaderTool.Common.Interface.IEvents)args.Sender).HostName;
+            switch (args.PropertyName)
+            {
+                case "READ_NOTIFY":
+                    myUpdateRead(hostName, (args.EventArgs as ReadEventArgs)?.ReadEventData);
+                    break;
+                case "STATUS_NOTIFY":
+                    myUpdateStatus(hostName, ((StatusEventArgs)args.EventArgs).StatusEventData);
+                    break;
+            }
         }
 
         /// <summary>

@@ -26,6 +26,11 @@ namespace RFIDReaderTool.ConfigSettings.FCDATFirmwareView
             InitializeComponent();
         }
 
+        private void AllReaderCheck_Click(object sender, RoutedEventArgs e)
+        {
+            (DataContext as RFIDReaderTool.ConfigSettings.ViewModels.FCDATFirmwareUpdateViewModel)?.SelectAllReaders();
+        }
+
         /// <summary>
         /// Sorts the list by the clicked column. Only one sort key is active, and only the active
         /// header shows an arrow.

@@ -23,6 +23,15 @@ namespace RFIDReaderTool.ConfigSettings.SDFView
         /// </summary>
         public static DataFormatting.PrefixSuffixSetting sdfLayout;
 
+        /// <summary>
+        /// Layouts the reports compare sdfLayout with; fixed length is the layout without prefix or
+        /// suffix.
+        /// </summary>
+        public static class SDFLayout
+        {
+            public const DataFormatting.PrefixSuffixSetting FixedLength = DataFormatting.PrefixSuffixSetting.NONE;
+        }
+
         private List<ADFKeyCode> prefixCodeLst = new List<ADFKeyCode>();
         private List<ADFKeyCode> suffix1CodeLst = new List<ADFKeyCode>();
         private List<ADFKeyCode> suffix2CodeLst = new List<ADFKeyCode>();

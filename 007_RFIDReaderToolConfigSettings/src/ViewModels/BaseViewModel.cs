@@ -6,9 +6,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.ComponentModel;
 using NGSynapseCodec;
-using RFIDReaderTool.ConfigSettings.Common;
 using System.Collections.Concurrent;
-using static RFIDReaderTool.ConfigSettings.RFIDReaderToolPlugInSetting;
 using System.Windows.Ink;
 using System.Windows.Media;
 using RFIDReaderTool.Common;
@@ -184,7 +182,7 @@ namespace RFIDReaderTool.ConfigSettings.ViewModels
         /// loaded. With a file name, the cached PluginFileList is used and that path is loaded. The
         /// two lists are cleared first so repeated loads do not duplicate entries.
         /// </summary>
-        public void LoadData(string plugInFileName)
+        public void LoadData(string plugInFileName = null)
         {
             LoadRFIDModes();
 

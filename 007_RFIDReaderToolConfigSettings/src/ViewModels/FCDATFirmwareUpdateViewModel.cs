@@ -9,6 +9,7 @@ using System.IO;
 using System.Threading;
 using RFIDReaderTool.ConfigSettings.Models;
 using RFIDReaderTool.ConfigSettings.Helpers;
+using Scanner = RFIDReaderTool.ConfigSettings.Models.Scanner;
 using System;
 using System.Windows.Forms;
 

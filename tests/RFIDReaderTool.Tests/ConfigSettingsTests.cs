@@ -1,0 +1,123 @@
+using System.Collections.Generic;
+using System.IO;
+using DataFormattingLib;
+using Interop.CoreScanner;
+using RFIDReaderTool.ConfigSettings;
+using RFIDReaderTool.ConfigSettings.Models;
+using RFIDReaderTool.ConfigSettings.NGValidator;
+using Xunit;
+
+namespace RFIDReaderTool.Tests
+{
+    public class ConfigSettingsTests
+    {
+        private static string TempFile(string name, string text)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "cfgtests_" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string path = Path.Combine(dir, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        // Parameter barcodes: the N6 rule a string setting is programmed with.
+        [Fact]
+        public void ParameterBarcodeRuleOfAStringSetting()
+        {
+            Assert.Equal("N6S1F30300ABC", ParamBarcodes.GenericN6Rule("1F3", "", "ABC", GlobalEnums.NGParaDataType.S, true, "", false));
+        }
+
+        // Rules after the first continue from the prefix instead of starting a new N6 record.
+        [Fact]
+        public void ParameterBarcodeRulesAfterTheFirstContinueFromThePrefix()
+        {
+            Assert.Equal("N6F0121", ParamBarcodes.GenericN6Rule("12", "1", "1", GlobalEnums.NGParaDataType.F, true, "", false));
+            Assert.Equal("D02A000003E8", ParamBarcodes.GenericN6Rule("2A", "", "1000", GlobalEnums.NGParaDataType.I, false, "", false));
+        }
+
+        // Save and load of config files: a saved file carries a self-hash that a later edit breaks.
+        [Fact]
+        public void SavedConfigFileHashCheck()
+        {
+            string file = TempFile("a.rfdcfg", "<?xml version=\"1.0\"?><scannerconfig version=\"1.0\"><metadata><models><model>RFD4031-G10B</model></models></metadata><attrib_list><attribute><id>1</id><datatype>F</datatype><value>True</value></attribute></attrib_list></scannerconfig>");
+            Assert.True(Validator.AddSelfHash(file));
+            Assert.True(Validator.CheckValidity(file));
+
+            File.WriteAllText(file, File.ReadAllText(file).Replace("True", "False"));
+            Assert.False(Validator.CheckValidity(file));
+        }
+
+        // Loading a config onto readers: the file's models must fit the reader's.
+        [Fact]
+        public void ConfigFileModelMustMatchTheReader()
+        {
+            string file = TempFile("b.rfdcfg", "<scannerconfig><metadata><models><model>RFD4031-G10B</model></models></metadata></scannerconfig>");
+            Assert.True(ScannerConfigManager.ValidateReaderConfigFileModel(file, "rfd4030-g00b"));
+            Assert.False(ScannerConfigManager.ValidateReaderConfigFileModel(file, "RFD8500"));
+        }
+
+        // Combined config DAT: its header names the model category and the region it was made for.
+        [Fact]
+        public void CombinedDatHeaderGivesModelAndRegion()
+        {
+            string file = TempFile("G1.DAT", "0305rest of the image");
+            Assert.Equal(ScannerConfigManager.RFD40Model.PremiumPlus, ScannerConfigManager.GetRFD40DATFileScannerType(file));
+            Assert.Equal("WR", ScannerConfigManager.GetRFD40DATFileSKU(file));
+        }
+
+        // Flashing: the update list comes as "file,scannerId" lines.
+        [Fact]
+        public void FirmwareUpdateListIsReadFromLines()
+        {
+            var list = new List<FirmwareParamInfo>();
+            new CoreScannerManager().LoadFirmwareUpdateList("G1.DAT,3\nG2.DAT,12", list);
+            Assert.Equal(2, list.Count);
+            Assert.Equal("G2.DAT", list[1].FirmwareFile);
+            Assert.Equal(12, list[1].ScannerId);
+        }
+
+        // Flashing: scanners attached to the host are found for the update, keyboard-only ones left out.
+        [Fact]
+        public void AttachedScannersAreDiscoveredForTheUpdate()
+        {
+            var rfd40 = new AttachedScanner { ScannerID = 7001, Type = "SNAPI", ModelNumber = "RFD4031-G10B", SerialNumber = "S7001" };
+            var keyboard = new AttachedScanner { ScannerID = 7002, Type = "USBHIDKB", ModelNumber = "DS2208" };
+            CCoreScanner.Attach(rfd40);
+            CCoreScanner.Attach(keyboard);
+            var manager = new CoreScannerManager();
+            try
+            {
+                Assert.Equal(0, manager.Init());
+                var found = new Dictionary<int, ScannerInfo>();
+                Assert.Equal(0, manager.DiscoverScanners(found));
+                Assert.Equal("RFD4031-G10B", found[7001].ModelNumber);
+                Assert.False(found.ContainsKey(7002));
+            }
+            finally
+            {
+                manager.DeInit();
+                CCoreScanner.Detach(rfd40);
+                CCoreScanner.Detach(keyboard);
+            }
+        }
+
+        // Simple data formatting: the device's 0..7 codes map to prefix/suffix layouts and back.
+        [Fact]
+        public void DataFormattingCodesMapToLayouts()
+        {
+            var sdf = new DataFormatting();
+            Assert.Equal(DataFormatting.PrefixSuffixSetting.PREFIX_SUFFIX1, sdf.GetDataFormattingValue("5"));
+            Assert.Equal("5", sdf.GetDataFormattingValueCode(DataFormatting.PrefixSuffixSetting.PREFIX_SUFFIX1));
+            Assert.Equal(DataFormatting.PrefixSuffixSetting.NONE, sdf.GetDataFormattingValue("9"));
+        }
+
+        // Importing a plug-in: the package name must end in a numeric revision.
+        [Fact]
+        public void PlugInImportRejectsANameWithoutRevision()
+        {
+            string msg;
+            Assert.False(PlugInFile.ImportPlugIn("/tmp/RFD40-PLUGIN-REVX.scnplg", out msg));
+            Assert.Equal(" Invalid revision.", msg);
+        }
+    }
+}
