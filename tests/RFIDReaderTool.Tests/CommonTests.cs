@@ -7,6 +7,9 @@ using Symbol.RFID.SDK;
 using Symbol.RFID.SDK.Domain.Reader;
 using Xunit;
 
+// The device stand-ins keep their devices in static lists, so the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RFIDReaderTool.Tests
 {
     // FxReader and HHReader need WPF at run time (Globals.Settings holds brushes), so the reader
