@@ -20,8 +20,6 @@ using Entity = System.Windows.Forms;
 using System.Configuration;
 using System.Management;
 using Microsoft.Win32;
-using ZeroConfigmDNSDiscovery;
-using RFIDReaderTool.Common.LicenseMngr;
 using RFIDLib = rfid.api;
 
 namespace RFIDReaderTool.ReaderDiscovery

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Input;
 using RFIDReaderTool.ReaderDiscovery.ViewModel;
 using RFIDReaderTool.Common.Model;
-using rfid.api.ReaderRegion;
+using static rfid.api.ReaderRegion;
 
 namespace RFIDReaderTool.ReaderDiscovery.View
 {

@@ -4,7 +4,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using RFIDReaderTool.ReaderDiscovery.ViewModel;
-using rfid.api.ReaderRegion;
+using static rfid.api.ReaderRegion;
 using System.Windows.Controls;
 using System.Windows.Media;
 

@@ -1,5 +1,3 @@
-using InTheHand.Net;
-using InTheHand.Net.Bluetooth;
 using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Interface;
 using RFIDReaderTool.Common.Model;
@@ -102,7 +100,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                         // exists.
                         if (reader2.ReaderType == READERTYPE.HHReader && reader2.Scanner != null && (reader2.modelName.IndexOf("RFD4031-G1") > -1 || reader2.modelName.IndexOf("+") > -1 || reader2.modelName.IndexOf("RFD8500") > -1 || reader2.modelName.IndexOf("RFD90") > -1))
                         {
-                            this.ScannerConnectStatus?.Invoke("Connected", null);
+                            ScannerConnectStatus?.Invoke("Connected", null);
                         }
                         ReaderModel readerModel2;
                         // Kiosk readers are added only to the view-model list, not to
@@ -179,7 +177,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                         {
                             readerModel2 = new ReaderModel(this)
                             {
-                                ReaderDiscoveryType = ((reader2.ReaderType == READERTYPE.KIOSK) ? ReaderDiscoveryType.USB : ((reader2.ReaderType == READERTYPE.HHReader) ? ((reader2.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.UCP) ? ReaderDiscoveryType.BLE : ((reader2.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.MFI) ? ReaderDiscoveryType.USB : ReaderDiscoveryType.Ethernet)) : ReaderDiscoveryType.Ethernet)),
+                                ReaderDiscoveryType = ((reader2.ReaderType == READERTYPE.KIOSK) ? ReaderDiscoveryType.USB : ((reader2.ReaderType == READERTYPE.HHReader) ? ((reader2.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.UCP) ? ReaderDiscoveryType.BLUETOOTH : ((reader2.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.MFI) ? ReaderDiscoveryType.USB : ReaderDiscoveryType.NETWORK)) : ReaderDiscoveryType.NETWORK)),
                                 FriendlyName = fxReader.FriendlyName,
                                 ReaderNetworkIPAddress = fxReader.HostName,
                                 ReaderHostName = fxReader.ReaderName,

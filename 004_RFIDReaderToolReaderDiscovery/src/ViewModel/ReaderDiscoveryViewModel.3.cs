@@ -2,10 +2,7 @@ using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Interface;
 using RFIDReaderTool.Common.Model;
 using Symbol.RFID.SDK.Domain.Reader;
-using RFIDReaderTool.ReaderDiscovery.Common;
 using RFIDReaderTool.ReaderDiscovery.Model;
-using rfid.net;
-using rfid.net.webpage;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -21,7 +18,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Threading;
 using RFIDReaderTool.ReaderDiscovery.View;
-using ZeroConfigmDNSDiscovery;
 
 namespace RFIDReaderTool.ReaderDiscovery.ViewModel
 {
@@ -555,9 +551,9 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                     // ETHERNET otherwise. All other readers map to ETHERNET.
                     r = new ReaderModel(this)
                     {
-                        ReaderDiscoveryType = rdr.ReaderType == READERTYPE.HANDHELD ? ReaderDiscoveryType.BT
-                        : (rdr.ReaderType == READERTYPE.SFXREADER ? (rdr.CommunicationMode == ReaderCommunicationMode.BT_LE ? ReaderDiscoveryType.LE
-                        : (rdr.CommunicationMode == ReaderCommunicationMode.BT_SPP ? ReaderDiscoveryType.BT : ReaderDiscoveryType.ETHERNET)) : ReaderDiscoveryType.ETHERNET),
+                        ReaderDiscoveryType = rdr.ReaderType == READERTYPE.HANDHELD ? ReaderDiscoveryType.BLUETOOTH
+                        : (rdr.ReaderType == READERTYPE.SFXREADER ? (rdr.CommunicationMode == ReaderCommunicationMode.BT_LE ? ReaderDiscoveryType.BLUETOOTH
+                        : (rdr.CommunicationMode == ReaderCommunicationMode.BT_SPP ? ReaderDiscoveryType.BLUETOOTH : ReaderDiscoveryType.NETWORK)) : ReaderDiscoveryType.NETWORK),
                         FriendlyName = rdr.FriendlyName,
                         ReaderNetworkIPAddress = rdr.HostName,
                         ReaderHostName = rdr.ReaderName,

@@ -10,22 +10,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using RFIDReaderTool.Common;
-using RFIDReaderTool.Common.Extensions;
 using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.Common.Interface;
-using RFIDReaderTool.Common.Util;
 using RFIDReaderTool.ReaderDiscovery.Model;
 using RFIDReaderTool.ReaderDiscovery.View;
-using RFIDReaderTool.Services.DataSender;
-using rfid.api;
-using rfid.net;
 using Symbol.RFID.SDK.Domain.Reader;
 using System.Text.RegularExpressions;
 using System.Windows.Automation.Peers;
-using Symbol.RFID.SDK.Domain.Data;
 using System.Net.NetworkInformation;
-using Symbol.RFID.SDK.Domain.CommunicationSession;
 using System.Net.Sockets;
+using Makaretu.Dns;
 
 namespace RFIDReaderTool.ReaderDiscovery.ViewModel
 {
@@ -41,8 +35,8 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
             Globals.Log("calling  ZeroconfResolver: " + Globals.HHReadersOverIP.Count.ToString() + " " + DateTime.Now.ToString("yyyy.MM.dd HH: mm:ss: ffff"));
             List<IReader> FoundHHOverIP = null;
             // Both globals are reset before the browse starts. The wait loop below watches
-            // isDiscoveryRunning, and the results are read back from HHReadersOverIP, which is
-            // expected to be filled by whatever handles the resolver's replies.
+            // isDiscoveryRunning, and the results are read back from HHReadersOverIP, which
+            // BrowseHHOverIP fills.
             Globals.isDiscoveryRunning = false;
             Globals.HHReadersOverIP = new List<string>();
                 // The resolve runs on a background task and is not awaited. Its exceptions are
@@ -52,9 +46,8 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 {
                     try
                     {
-                        // The arguments give a scan time of zero, 2 retries, a retry delay of 2000
-                        // ms and no cancellation.
-                        Zeroconf.ZeroconfResolver.ResolveAsync("_rfid._tcp.local.", TimeSpan.Zero, 2, 2000, null, CancellationToken.None, null);
+                        // "_rfid._tcp.local.", asked 2 times, 2000 ms apart.
+                        BrowseHHOverIP("_rfid._tcp", 2, 2000);
                     }
                     catch (Exception e)
                     {
@@ -158,6 +151,53 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
         }
 
         /// <summary>
+        /// Browses mDNS for instances of the service. Each instance whose SRV target resolves to an
+        /// IPv4 address is added to Globals.HHReadersOverIP as "instance name,ip". When the browse
+        /// is over, isDiscoveryRunning is set so that DiscoverHHOverIP stops waiting.
+        /// </summary>
+        private static void BrowseHHOverIP(string service, int retries, int retryDelayMilliseconds)
+        {
+            List<string> found = Globals.HHReadersOverIP;
+            var targets = new Dictionary<DomainName, string>();
+            try
+            {
+                using (var mdns = new MulticastService())
+                using (var sd = new ServiceDiscovery(mdns))
+                {
+                    mdns.AnswerReceived += (s, e) =>
+                    {
+                        var records = e.Message.Answers.Concat(e.Message.AdditionalRecords).ToList();
+                        lock (targets)
+                        {
+                            foreach (var srv in records.OfType<SRVRecord>().Where(r => !targets.ContainsKey(r.Target)))
+                            {
+                                targets[srv.Target] = srv.Name.Labels[0];
+                                mdns.SendQuery(srv.Target, type: DnsType.A);
+                            }
+                            foreach (var a in records.OfType<ARecord>().Where(r => targets.ContainsKey(r.Name)))
+                            {
+                                string entry = targets[a.Name] + "," + a.Address;
+                                if (!found.Contains(entry))
+                                    found.Add(entry);
+                            }
+                        }
+                    };
+                    sd.ServiceInstanceDiscovered += (s, e) => mdns.SendQuery(e.ServiceInstanceName, type: DnsType.SRV);
+                    mdns.Start();
+                    for (int i = 0; i < retries; i++)
+                    {
+                        sd.QueryServiceInstances(service);
+                        Thread.Sleep(retryDelayMilliseconds);
+                    }
+                }
+            }
+            finally
+            {
+                Globals.isDiscoveryRunning = true;
+            }
+        }
+
+        /// <summary>
         /// Gets the readers found by rfidReaderManager.DiscoverPixie and adds each one, not yet
         /// connected, to the available list. Any failure is only logged.
         /// </summary>
@@ -172,7 +212,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 {
                     ConnectedReader = new ReaderModel(this)
                     {
-                        ReaderDiscoveryType = reader.ReaderType == READERTYPE.RFD40 ? ReaderDiscoveryType.HANDHELD : reader.ReaderType == READERTYPE.HHR ? reader.CommunicationMode == ReaderCommunicationMode.USB ? ReaderDiscoveryType.USB : ReaderDiscoveryType.HANDHELD : ReaderDiscoveryType.FIXED,
+                        ReaderDiscoveryType = reader.ReaderType == READERTYPE.RFD40 ? ReaderDiscoveryType.NETWORK : reader.ReaderType == READERTYPE.HHR ? reader.CommunicationMode == ReaderCommunicationMode.USB ? ReaderDiscoveryType.USB : ReaderDiscoveryType.NETWORK : ReaderDiscoveryType.NETWORK,
                         FriendlyName = reader.FriendlyName,
                         ReaderNetworkIPAddress = reader.HostName,
                         ReaderHostName = reader.ReaderName,
@@ -595,7 +635,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                             {
                                 ConnectedReader = new ReaderModel(this)
                                 {
-                                    ReaderDiscoveryType = (FxReader.ReaderType == READERTYPE.HHR) ? (FxReader.CommunicationMode == ReaderCommunicationMode.USB) ? ReaderDiscoveryType.USB : (FxReader.CommunicationMode == ReaderCommunicationMode.WIFI) ? ReaderDiscoveryType.HANDHELD : ReaderDiscoveryType.FIXED : (FxReader.ReaderType == READERTYPE.RFD40) ? ReaderDiscoveryType.HANDHELD : ReaderDiscoveryType.FIXED,
+                                    ReaderDiscoveryType = (FxReader.ReaderType == READERTYPE.HHR) ? (FxReader.CommunicationMode == ReaderCommunicationMode.USB) ? ReaderDiscoveryType.USB : (FxReader.CommunicationMode == ReaderCommunicationMode.WIFI) ? ReaderDiscoveryType.NETWORK : ReaderDiscoveryType.NETWORK : (FxReader.ReaderType == READERTYPE.RFD40) ? ReaderDiscoveryType.NETWORK : ReaderDiscoveryType.NETWORK,
                                     FriendlyName = FxReader.FriendlyName,
                                     ReaderHostName = FxReader.ReaderName,
                                     ReaderNetworkIPAddress = FxReader.HostName,

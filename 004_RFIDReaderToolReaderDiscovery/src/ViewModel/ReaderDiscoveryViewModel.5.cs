@@ -4,7 +4,6 @@ using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.Controls;
 using RFIDReaderTool.ReaderDiscovery.Model;
 using rfid.api;
-using rfid.net;
 using Symbol.RFID.SDK.Domain.Reader;
 using System;
 using System.Collections.Generic;
@@ -176,7 +175,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                     // serial-port readers take the ReaderID as their serial.
                     reader = new ReaderModel(this)
                     {
-                        ReaderDiscoveryType = readerToBeAdded.IP.Equals(USB_FX_IP) || readerToBeAdded.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.PIXIE_COM ? ReaderDiscoveryType.FxUsb : readerToBeAdded.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.BT ? readerToBeAdded.CommunicationMode == ReaderCommunicationMode.USB ? ReaderDiscoveryType.HHUsb : readerToBeAdded.CommunicationMode == ReaderCommunicationMode.SSI ? ReaderDiscoveryType.FxUsb : ReaderDiscoveryType.NetworkFx : ReaderDiscoveryType.NetworkFx,
+                        ReaderDiscoveryType = readerToBeAdded.IP.Equals(USB_FX_IP) || readerToBeAdded.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.PIXIE_COM ? ReaderDiscoveryType.USB : readerToBeAdded.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.BT ? readerToBeAdded.CommunicationMode == ReaderCommunicationMode.USB ? ReaderDiscoveryType.USB : readerToBeAdded.CommunicationMode == ReaderCommunicationMode.SSI ? ReaderDiscoveryType.USB : ReaderDiscoveryType.NETWORK : ReaderDiscoveryType.NETWORK,
                         FriendlyName = readerToBeAdded.FriendlyName,
                         ReaderNetworkIPAddress = readerToBeAdded.discoverHostName,
                         ReaderHostName = readerToBeAdded.ReaderName,
@@ -466,7 +465,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
 				}
 				reader = new ReaderModel(this)
 				{
-					ReaderDiscoveryType = readerToBeAdded.IP.Equals(USB_FX_IP) ? ReaderDiscoveryType.FxUsb : ReaderDiscoveryType.NetworkFx,
+					ReaderDiscoveryType = readerToBeAdded.IP.Equals(USB_FX_IP) ? ReaderDiscoveryType.USB : ReaderDiscoveryType.NETWORK,
 					FriendlyName = readerToBeAdded.FriendlyName,
 					ReaderNetworkIPAddress = readerToBeAdded.discoverHostName,
 					ReaderHostName = readerToBeAdded.ReaderName,

@@ -18,9 +18,6 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
     using RFIDReaderTool.Common.Interface;
     using rfid.api;
     using System.ComponentModel;
-    using RFIDReaderTool.ReaderDiscovery.Clinic;
-    using RFIDReaderTool.ReaderDiscovery.Model;
-    using RFIDReaderTool.Common.Clinic;
 
     public partial class ReaderDiscoveryViewModel : ViewModelBase, IObserver<PropertyChangedEventArgs>
     {
@@ -69,6 +66,64 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
         }
 
         /// <summary>
+        /// Sets up the shared view model: the reader manager on the given dispatcher, the reader
+        /// lists, the commands, the saved config-name file, the manual-connection device types and
+        /// the reader and scanner event subscriptions. The constructor and ViewModelStaticWrapper
+        /// both call it; only the first call does the work.
+        /// </summary>
+        public void InitializeViewModel(Dispatcher dispatcher)
+        {
+            if (_isLoaded)
+                return;
+            _isLoaded = true;
+            this.dispatcher = dispatcher;
+            rfidReaderManager = new RFIDReaderManager(dispatcher);
+            connectedReaders = new ObservableCollection<ReaderModel>();
+            availablereaders = new ObservableCollection<ReaderModel>();
+            SelectedReadersToConnect = new ObservableCollection<IReader>();
+            ReaderConfigNameDescriptions = new List<ReaderConfigNameDescription>();
+            AvailableHHReaders = new Dictionary<string, RFIDReaderItemInfo>();
+            connectedReaders.CollectionChanged += (s, e) => RaisePropertyChanged("NoConnectedReaders");
+            availablereaders.CollectionChanged += (s, e) => RaisePropertyChanged("NoAvailableReaders");
+
+            ConnectCommand = new DelegateCommand(ConnectReaderAction);
+            ConnectSelectedReadersCommand = new DelegateCommand(ConnectSelectedReadersAction);
+            DisconnectCommand = new DelegateCommand(DisconnectReaderAction);
+            DisconnectAllConnectedReadersCommand = new DelegateCommand(DisconnectAllReaderAction);
+            OpenReaderWebPageCommand = new DelegateCommand(OpenReaderWebPageAction);
+            ConnectReaderManuallyCommand = new DelegateCommand(ConnectReaderManuallyAction);
+            ConnectReaderManuallyFromWelcomeScreenCommand = new DelegateCommand(ConnectReaderManuallyFromWelcomeScreenAction);
+            PingReaderManuallyCommand = new DelegateCommand(PingReaderManuallyAction);
+            PingSelectedReaderCommand = new DelegateCommand(PingSelectedReaderAction);
+            ReadCommand = new DelegateCommand(ReadAction);
+
+            // The same file that the configuration's name page writes.
+            directoryName = Utilities.getApplicationDataDirectory() + @"\Northwind Labs\123RFID";
+            filePath = directoryName + @"\ConfigNameDescriptions.dat";
+
+            DeviceConnectionTypeList = new List<string> { "Fixed readers(FX9600/FX7500/ATR)", "RFD40&90" };
+            ManualConnectionDeviceType = DeviceConnectionTypeList[0];
+            PingStatus = "NORMAL";
+            SelectedReaderPingStatus = "NORMAL";
+            IsFirstTimeLanuch = true;
+
+            Globals.ConnectedReaders.Subscribe(this);
+            ScannerDiscovery.ScannerAttachedEvent += ScannerDiscovery_ScannerAttachedEvent;
+            ScannerDiscovery.ScannerDiattachedEvent += ScannerDiscovery_ScannerDiattachedEvent;
+            ScannerDiscovery.ScanRMDEvent += ScannerDiscovery_ScanRMDEvent;
+            RFIDLibraryUtility.DisConnectHHReader += RFIDLibraryUtility_DisConnectHHReader;
+            RFIDLibraryUtility.ReaderAppeared += RFIDLibraryUtility_ReaderAppeared;
+        }
+
+        public void OnError(Exception error)
+        {
+        }
+
+        public void OnCompleted()
+        {
+        }
+
+        /// <summary>
         /// A detach event matches a connected reader by host name equal to the event text or IP
         /// equal to the scanner's port. Only the first match is told to disconnect. The cast
         /// assumes that match is an HHReader.
@@ -113,7 +168,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
             int pminorEvtNo = 0;
             string pcomment = string.Empty;
             string strScannerID = string.Empty;
-            XmlReader.ReadXmlString_FW(prmdData, ref pmajorEvtNo, ref pminorEvtNo, ref pcomment, ref strScannerID);
+            XmlReader.ReadXmlString_FW(prmdData, out pmajorEvtNo, out pminorEvtNo, out pcomment, out strScannerID);
             if (Globals.ConnectedReaders != null)
             {
                 var existingReader = Globals.ConnectedReaders.FirstOrDefault(e => e.Scanner != null && e.Scanner.ScannerID == strScannerID);
@@ -233,7 +288,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                             // ReaderID is used.
                             ReaderModel rdr = new ReaderModel(this)
                             {
-                                ReaderDiscoveryType = discoveredReader.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.USB ? ReaderDiscoveryType.USB : discoveredReader.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.BLUETOOTH ? ReaderDiscoveryType.BLUETOOTH : ReaderDiscoveryType.ETHERNET,
+                                ReaderDiscoveryType = discoveredReader.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.USB ? ReaderDiscoveryType.USB : discoveredReader.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.BLUETOOTH ? ReaderDiscoveryType.BLUETOOTH : ReaderDiscoveryType.NETWORK,
                                 FriendlyName = discoveredReader.FriendlyName,
                                 ReaderNetworkIPAddress = discoveredReader.HostName,
                                 ReaderHostName = discoveredReader.ReaderName,
@@ -452,6 +507,9 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 return !Globals.IsInventoryRunning;
             }
         }
+
+        public bool NoConnectedReaders => connectedReaders.Count == 0;
+        public bool NoAvailableReaders => availablereaders.Count == 0;
 
         public bool IsFirstTimeLanuch { get; set; }
 

@@ -245,6 +245,14 @@ namespace RFIDReaderTool.Firmware.View
         }
 
 
+        private void IPButton_Click(object sender, RoutedEventArgs e)
+        {
+            IReader reader = ((Button)sender).DataContext as IReader;
+            FirmwareUpdateViewModel viewModel = this.DataContext as FirmwareUpdateViewModel;
+            if (reader != null && viewModel != null)
+                viewModel.OpenReaderWebPageCommand.Execute(reader.IP);
+        }
+
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
 
