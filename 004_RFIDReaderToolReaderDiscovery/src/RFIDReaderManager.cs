@@ -996,8 +996,8 @@ namespace RFIDReaderTool.ReaderDiscovery
                 {
                     if (usbreader.LastErrorMessage == RFIDLib.RFIDResults.RFID_API_PARAM_ERROR.ToString())
                     {
-                        var vRes1 = CheckForFXReader("https://" + "169.254.10.1" + "/readerindex.html");
-                        var vRes2 = CheckForFXReader("http://" + "169.254.10.1" + "/readerindex.html");
+                        var vRes1 = CheckForFXReader("https://" + USB_FX_IP + "/readerindex.html");
+                        var vRes2 = CheckForFXReader("http://" + USB_FX_IP + "/readerindex.html");
                         if (vRes1 || vRes2)
                         {
                             FxReader usbReader = new FxReader(USB_FX_IP, USB_FX_IP);

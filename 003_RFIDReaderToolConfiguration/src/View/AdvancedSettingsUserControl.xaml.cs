@@ -104,14 +104,14 @@ namespace RFIDReaderTool.Configuration.View
                 if (Globals.SelectedReader != null)
                 {
                     // The hidden check box is ticked only for FX and HH readers.
-                    chkIsControlValidations.IsChecked = Globals.SelectedReader.ReaderType == READERTYPE.FX  || Globals.SelectedReader.ReaderType == READERTYPE.HH;
+                    chkIsControlValidations.IsChecked = Globals.SelectedReader.ReaderType == READERTYPE.FX  || Globals.SelectedReader.ReaderType == READERTYPE.HHRFID;
 
                     //to display saved value.
                     slider2.UpperValue = Globals.SelectedReader.RssiUperValue;
                     slider2.LowerValue = Globals.SelectedReader.RssiLowerValue;
                     RssiFilterPanel.IsEnabled = Globals.SelectedReader.FilterRssi;
 
-                    if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
+                    if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
                         ((HHReader)Globals.SelectedReader).ClearUnreadReaderResponses();
 
                     fxReader = Globals.SelectedReader;
@@ -159,7 +159,7 @@ namespace RFIDReaderTool.Configuration.View
                     CableCompensationChanged(fxReader);
                 }
 
-                if (fxReader != null && fxReader.ReaderType == READERTYPE.HH)
+                if (fxReader != null && fxReader.ReaderType == READERTYPE.HHRFID)
                 {
                     ((HHReader)Globals.SelectedReader).ClearUnreadReaderResponses();
                     AdvancedConfigurationPanel.IsEnabled = true;
@@ -687,7 +687,7 @@ namespace RFIDReaderTool.Configuration.View
             ObservablePropertyChangedEventArgs eventArgs = value as ObservablePropertyChangedEventArgs;
             if (eventArgs == null)
                 return;
-            IReader sender = eventArgs.Sender;
+            IReader sender = eventArgs.Sender as IReader;
             string PropertyName = eventArgs.PropertyName;
             switch (PropertyName)
             {

@@ -8,7 +8,7 @@ using System.ComponentModel;
 using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.ConfigSettings;
-using rfid.api.Events;
+using static rfid.api.Events;
 
 
 namespace RFIDReaderTool.Configuration.View

@@ -45,9 +45,8 @@ namespace RFIDReaderTool.Configuration.View
                     return;
                 }
 
-                // FX readers stop here and never get the FxReader DataContext, so the reset
-                // duration binding and the lists stay empty for them.
-                if (Globals.SelectedReader.ReaderType == READERTYPE.FX)
+                // Handheld readers have no GPO ports, so they stop here.
+                if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
                 {
                     return;
                 }

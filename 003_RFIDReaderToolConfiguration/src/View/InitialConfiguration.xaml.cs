@@ -98,6 +98,10 @@ namespace RFIDReaderTool.Configuration.View
 			vm.PopulateProfilesCombo();
 			Mouse.OverrideCursor = null;
 		}
+		private void LoadReaderProfileComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			vm?.LoadReaderProfileSelectionChanged_Command.Execute(sender);
+		}
 		private void ScannerImage_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
 		{
 		}

@@ -2,7 +2,6 @@ using RFIDReaderTool.ConfigSettings;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using RFIDReaderTool.Configuration.Model;
 using RFIDReaderTool.Configuration.ViewModel;
 
 namespace RFIDReaderTool.Configuration.View

@@ -1,5 +1,4 @@
 using RFIDReaderTool.Common;
-using RFIDReaderTool.Common.Events;
 using RFIDReaderTool.Common.Interface;
 using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.Controls;
@@ -17,7 +16,7 @@ namespace RFIDReaderTool.Configuration.View
     /// </summary>
     public partial class ReaderConfiguration : UserControl
     {
-        private RFIDReaderTool.Configuration.Configuration configurationWrapper;
+        private Configuration configurationWrapper;
 
         #region Properties
 
@@ -37,9 +36,9 @@ namespace RFIDReaderTool.Configuration.View
         {
             this.InitializeComponent();
 
-            if (parent is RFIDReaderTool.Configuration.Configuration)
+            if (parent is Configuration)
             {
-                configurationWrapper = (RFIDReaderTool.Configuration.Configuration)parent;
+                configurationWrapper = (Configuration)parent;
             }
 
             // Any failure while binding is swallowed, so the screen can show an empty list rather

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Model;
-using RFIDReaderTool.Common.Utilities;
 using RFIDReaderTool.Controls;
 using RFIDReaderTool.Configuration.ViewModel;
 
@@ -38,7 +37,7 @@ namespace RFIDReaderTool.Configuration.View
                 return;
             // MC9190 readers get antenna wording; the text is still set when no reader is
             // selected.
-            if (Globals.SelectedReader != null && Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.MC9190)
+            if (Globals.SelectedReader != null && Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.MC)
             {
                 this.Resettb.Text = "Reset antenna settings to factory defaults:";
             }
@@ -62,7 +61,7 @@ namespace RFIDReaderTool.Configuration.View
                     this.saveToLlrpPanel.Visibility = Visibility.Collapsed;
                     this.rebootBtnPanel.Visibility = Visibility.Collapsed;
                 }
-                else if (Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.HH)
+                else if (Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.HHRFID)
                 {
                     // Unread HH replies are cleared below so that later save commands do not pick
                     // up stale responses.

@@ -42,15 +42,14 @@ namespace RFIDReaderTool.Configuration.View
                     TagReportingViewModel Tgrpviewmodel = new TagReportingViewModel();
                     this.DataContext = Tgrpviewmodel;
 
-                    if (Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.HANDHELD)
+                    if (Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.HHRFID)
                     {
                         // A handheld reader without a scanner is forced to resident-only batch
-                        // mode. Index 1 is expected to be that entry in the combo box, which is
-                        // then locked.
+                        // mode. The combo box shows that entry and is then locked.
                         if (Globals.SelectedReader.Scanner == null)
                         {
                             Globals.SelectedReader.Config.BatchModeConfig = Symbol.RFID.SDK.Domain.Reader.BATCH_MODE.RESIDENT_ONLY;
-                            combBatchMode.SelectedIndex = 1;
+                            combBatchMode.SelectedIndex = (int)Symbol.RFID.SDK.Domain.Reader.BATCH_MODE.RESIDENT_ONLY;
                             combBatchMode.IsEnabled = false;
                         }
                     }

@@ -3,9 +3,7 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Model;
-using Symbol.RFID.SDK.Domain.Transport;
 using Symbol.RFID.SDK.Domain.Reader;
-using Symbol.RFID.SDK.Management;
 
 namespace RFIDReaderTool.Configuration.ViewModel
 {

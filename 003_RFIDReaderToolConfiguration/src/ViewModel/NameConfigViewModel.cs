@@ -3,7 +3,6 @@ using RFIDReaderTool.Common.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Symbol.RFID.SDK.Domain.Transport;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Documents;

@@ -833,7 +833,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
             {
                 reader = Globals.SelectedReader;
 
-                if (reader != null && reader.ReaderType == READERTYPE.FX)
+                if (reader != null && reader.ReaderType == READERTYPE.HHRFID)
                 {
                     // SetFilters writes the mask length of each of the four slots into indexes 0
                     // to 3 of this array, so it must hold four entries before filters are written

@@ -9,7 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Threading;
 using rfid.api;
-using rfid.api.ReaderRegion;
+using static rfid.api.ReaderRegion;
 using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Interface;
 using RFIDReaderTool.Common.Model;
@@ -122,7 +122,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     {
                         // A reader that is not logged in is logged in first, but only if it is an
                         // FX9600 or its IP text contains "com" in any case.
-                        if (selectedReaderForRegionSetting.ReaderType == READERTYPE.FX9600 || (selectedReaderForRegionSetting.IP.ToLower().Contains("com")))
+                        if (selectedReaderForRegionSetting.readerModelName == READER_MODEL_NAME.FX9600 || (selectedReaderForRegionSetting.IP.ToLower().Contains("com")))
                         {
                             selectedReaderForRegionSetting.Login();
                         }
@@ -670,7 +670,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 EnableSetRegionBusyIndicator();
 
                 bool isHoppingOn = IsFrequencyHoppingOn;
-                READERTYPE readerType = Globals.SelectedReader.ReaderType;
+                READER_MODEL_NAME readerType = Globals.SelectedReader.readerModelName;
                 int[] channels = new int[RegionChannels.Where(x => x.IsSet == true).ToList().Count];
                 int i = 0;
                 foreach (var channel in RegionChannels.Where(x => x.IsSet == true))
@@ -700,7 +700,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 // Disconnect notifications are turned off while settings are written to a
                 // connected reader that is not an FX9600. The finally block turns them back on,
                 // whichever path is taken.
-                if (Globals.SelectedReader.ReaderType != READERTYPE.FX9600 && Globals.SelectedReader.IsConnected)
+                if (Globals.SelectedReader.readerModelName != READER_MODEL_NAME.FX9600 && Globals.SelectedReader.IsConnected)
                 {
                     Globals.SelectedReader.Events.NotifyReaderDisconnectEvent = false;
                 }
@@ -736,7 +736,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 // For an FX9600 whose address matches the reader picked for connection, the model
                 // is marked as region-set. The reader list view is refreshed on the dispatcher so
                 // the change shows.
-                if ((readerType == READERTYPE.FX9600) && (SelectedReaderToConnect != null && SelectedReaderToConnect.IP.Trim() == SelectedReaderForRegionSetting.IP.Trim()))
+                if ((readerType == READER_MODEL_NAME.FX9600) && (SelectedReaderToConnect != null && SelectedReaderToConnect.IP.Trim() == SelectedReaderForRegionSetting.IP.Trim()))
                 {
                     SelectedReaderToConnect.UpdateRegionSet();
                     dispatcher.Invoke(new Action(() =>
@@ -820,7 +820,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
             }
             finally
             {
-                if (Globals.SelectedReader != null && Globals.SelectedReader.ReaderType != READERTYPE.FX9600 && Globals.SelectedReader.IsConnected)
+                if (Globals.SelectedReader != null && Globals.SelectedReader.readerModelName != READER_MODEL_NAME.FX9600 && Globals.SelectedReader.IsConnected)
                 {
                     Globals.SelectedReader.Events.NotifyReaderDisconnectEvent = true;
                 }

@@ -21,7 +21,7 @@ using System.Windows.Threading;
 using Microsoft.Win32;
 using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Model;
-using RFIDReaderTool.Common.Model.FxReader;
+using GPOTrigger = RFIDReaderTool.Common.Model.FxReader.GPOTrigger;
 using RFIDReaderTool.Configuration.View;
 using RFIDReaderTool.ConfigSettings;
 using RFIDReaderTool.Controls;
@@ -290,7 +290,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 //create Save File dialog
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 //Set file types
-                saveFileDialog.Filter = Globals.SelectedReader.ReaderType == READERTYPE.HH ? "RFID Config file (*.rfdcfg)|*.rfdcfg" : Globals.SelectedReader.ReaderType == READERTYPE.FX ? "Config file (*.cfg)|*.cfg" : "Config file (*.cfg)|*.cfg";
+                saveFileDialog.Filter = Globals.SelectedReader.ReaderType == READERTYPE.HHRFID ? "RFID Config file (*.rfdcfg)|*.rfdcfg" : Globals.SelectedReader.ReaderType == READERTYPE.FX ? "Config file (*.cfg)|*.cfg" : "Config file (*.cfg)|*.cfg";
                 saveFileDialog.InitialDirectory = ConfigDir;
 
                 //Set default file name
@@ -306,11 +306,11 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 {
                     saveFileDialog.FileName = "Config File_FX9500_Untitled1_" + System.DateTime.Now.ToString("yyyy.MM.dd");
                 }
-                else if (Globals.SelectedReader.Model.ToString().Contains("RE") || Globals.SelectedReader.ReaderType == READERTYPE.ATR)
+                else if (Globals.SelectedReader.Model.ToString().Contains("RE") || Globals.SelectedReader.isAARDevice)
                 {
                     saveFileDialog.FileName = "Config File_RE40_Untitled1_" + System.DateTime.Now.ToString("yyyy.MM.dd");
                 }
-                else if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
+                else if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
                 {
                     saveFileDialog.FileName = "Config File_HHReader_Untitled1_" + System.DateTime.Now.ToString("yyyy.MM.dd");
                 }
@@ -325,7 +325,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     }
                     else
                     {
-                        filePath = Globals.SelectedReader.ReaderType == READERTYPE.HH ? saveFileDialog.FileName + ".rfdcfg" : saveFileDialog.FileName + ".cfg";
+                        filePath = Globals.SelectedReader.ReaderType == READERTYPE.HHRFID ? saveFileDialog.FileName + ".rfdcfg" : saveFileDialog.FileName + ".cfg";
                     }
                     if (Globals.SelectedReader == null)
                     {
@@ -348,7 +348,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
 
                     Mouse.OverrideCursor = Cursors.Wait;
 
-                    if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
+                    if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
                     {
                         if (Globals.SelectedReader.Config != null)
                         {
@@ -1510,9 +1510,9 @@ namespace RFIDReaderTool.Configuration.ViewModel
 
                     BitmapImage readerImageTitle = new BitmapImage();
                     readerImageTitle.BeginInit();
-                    if (Globals.SelectedReader.ReaderType == READERTYPE.ATR)
+                    if (Globals.SelectedReader.isAARDevice)
                         readerImageTitle.UriSource = new Uri("pack://application:,,,/Assets/pixie.png", UriKind.RelativeOrAbsolute);
-                    else if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
+                    else if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
                     {
                         if (Globals.SelectedReader.modelName.IndexOf("4030") > -1)
                             readerImageTitle.UriSource = new Uri("pack://application:,,,/Assets/RFD40S.png", UriKind.RelativeOrAbsolute);
@@ -1676,7 +1676,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                                 txtBlk.Text = String.Format("{0}\t\t\t\t\t{1}", "Model: ", Globals.SelectedReader.Model);
                                 break;
                             case "3":
-                                if (Globals.SelectedReader.IP.ToLower().Contains("com") || Globals.SelectedReader.ReaderType == READERTYPE.ATR)
+                                if (Globals.SelectedReader.IP.ToLower().Contains("com") || Globals.SelectedReader.isAARDevice)
                                     txtBlk.Text = String.Format("{0}\t\t\t\t{1}", "Comport:   ", Globals.SelectedReader.IP);
                                 else
                                     txtBlk.Text = String.Format("{0}\t\t\t\t{1}", "Ip Addres: ", Globals.SelectedReader.IP);
@@ -1687,10 +1687,10 @@ namespace RFIDReaderTool.Configuration.ViewModel
                                 txtBlk.Text = String.Format("{0}\t\t\t\t{1}", "Firmware version:", Globals.SelectedReader.firmwareVersion);
                                 break;
                             case "5":
-                                txtBlk.Text = String.Format("{0}\t\t\t\t{1}", "Serial Number: ", Globals.SelectedReader.ReaderType == READERTYPE.ATR ? Globals.SelectedReader.ReaderID : Globals.SelectedReader.SerialNumber);
+                                txtBlk.Text = String.Format("{0}\t\t\t\t{1}", "Serial Number: ", Globals.SelectedReader.isAARDevice ? Globals.SelectedReader.ReaderID : Globals.SelectedReader.SerialNumber);
                                 break;
                             case "6":
-                                txtBlk.Text = String.Format("{0}\t\t\t{1}", "Manufacture Date: ", Globals.SelectedReader.ReaderType == READERTYPE.HH ? Globals.SelectedReader.MfgDate : GetManufacturingDate(Globals.SelectedReader.SerialNumber));
+                                txtBlk.Text = String.Format("{0}\t\t\t{1}", "Manufacture Date: ", Globals.SelectedReader.ReaderType == READERTYPE.HHRFID ? Globals.SelectedReader.MfgDate : GetManufacturingDate(Globals.SelectedReader.SerialNumber));
                                 break;
                         }
 
@@ -1778,7 +1778,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                                             catch { txtBlk.Text = "Antenna" + antennaID.ToString() + String.Format("{0}\t\t\t{1}", " Power (db): ", Globals.SelectedReader.ReaderCapabilities.TransmitPowerLevelValues[rFChannelIndex.TransmitPowerIndex]); }
                                             break;
                                         case "8":
-                                            if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
+                                            if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
                                             {
                                                 rfid.api.Antennas.AntennaRfConfig antConfig = Globals.SelectedReader.Config.GetAntennaRfConfig(1);
                                                 RfMode rFModeEntry = Globals.SelectedReader.RfModeTable.FirstOrDefault(e => e.RFModeTableIndex == antConfig.RfModeTableIndex);

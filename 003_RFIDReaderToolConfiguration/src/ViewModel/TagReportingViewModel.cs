@@ -51,8 +51,9 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     this.BatchMode.Add("AUTO");
                     this.BatchMode.Add("DISABLE");
                     this.BatchMode.Add("ENABLE");
+                    this.BatchMode.Add("RESIDENT_ONLY");
                     // The batch mode list index is cast straight to and from BATCH_MODE, so the
-                    // three entries added above must stay in the enum's order.
+                    // entries added above must stay in the enum's order.
                     this.selectedBatchModeIndex = (int)reader.Config.BatchModeConfig;
                     // Phase is not read back from the reader, so it always starts off here even if
                     // the reader reports it.

@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.Controls;
-using RFIDReaderTool.ReaderDiscovery.Interfaces;
 using rfid.api;
 using System;
 using System.Threading;

@@ -1,0 +1,46 @@
+using RFIDReaderTool.Common;
+using RFIDReaderTool.Configuration.ViewModel;
+using Xunit;
+
+namespace RFIDReaderTool.Tests
+{
+    // No reader object runs under Mono (FxReader, HHReader and the test ScannerReader reach WPF
+    // brushes), and the view models of save/load, region, prefilters, licences, user apps and
+    // profiles hold WPF-typed fields, so those jobs are followed through the code only. What runs
+    // here is the page logic that needs no reader.
+    public class ConfigurationTests
+    {
+        // Serial port: push mode starts from its defaults, and then requires the value of the
+        // chosen stop trigger.
+        [Fact]
+        public void SerialPushModeDefaultsAndMandatoryStopValue()
+        {
+            Globals.SelectedReader = null;
+            var vm = new SerialPortConfigurationViewModel();
+            Assert.Equal("", vm["AfterNumOfTags"]);
+
+            vm.IsPushDataSelected = true;
+            Assert.Equal("S1", vm.SelectedSession);
+            Assert.Equal("GPI Trigger", vm.StopTrigger);
+            Assert.True(vm.IsEPCSelected && vm.IsPCSelected && vm.IsAntennaIDSelected && vm.IsSeenCountSelected);
+            Assert.False(vm.IsRSSISelected);
+
+            vm.StopTrigger = "Tag Observation";
+            vm.AfterNumOfTags = "";
+            Assert.Equal("AfterNumOfTags is mandatory", vm["AfterNumOfTags"]);
+            Assert.Equal("", vm["NumOfRounds"]);
+        }
+
+        // Wi-Fi: the passkey is required only once an ESSID has been typed.
+        [Fact]
+        public void WifiPasskeyIsRequiredOnlyWithAnEssid()
+        {
+            var vm = new WirelessConfigViewModel();
+            vm.Passkey = "";
+            Assert.Equal("", vm["Passkey"]);
+
+            vm.ESSIDCell = "Warehouse";
+            Assert.Equal("Invalid Passkey!", vm["Passkey"]);
+        }
+    }
+}
