@@ -23,7 +23,7 @@ namespace RFIDReaderTool.Controls {
         public event RoutedEventHandler ButtonClick;
 
         /// <summary>
-        /// Sender is the power slider; the args are the slider's own.
+        /// Sender is the power slider; the args are the slider's own. Raised for user changes only.
         /// </summary>
         public event RoutedEventHandler ValueChanged;
 
@@ -46,10 +46,12 @@ namespace RFIDReaderTool.Controls {
         }
 
         /// <summary>
-        /// The handler may cap the slider value, so the text follows the value it leaves.
+        /// The handler may cap the slider value, so the text follows the value it leaves. Only
+        /// changes the user makes (dragging, clicking or keys on the slider) are passed on; the
+        /// binding taking the antenna's power index is not.
         /// </summary>
         private void powerSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
-            if (ValueChanged != null)
+            if (ValueChanged != null && (powerSlider.IsMouseCaptureWithin || powerSlider.IsKeyboardFocusWithin))
                 ValueChanged(sender, e);
             UpdatePowerText();
         }

@@ -92,6 +92,28 @@ namespace RFIDReaderTool.Tests
             }
         }
 
+        // Plugging in a scanner the table already holds replaces its row instead of adding a second one.
+        [Fact]
+        public void RepeatedAttachKeepsOneRowPerScanner()
+        {
+            ScannerDiscovery.DiscoveredScanners();
+            int before = ScannerDiscovery.NumberOfConnectedScanners();
+            AttachedScanner attached = NewScanner(45, "S45");
+            try
+            {
+                CCoreScanner.Attach(attached);
+                CCoreScanner.Attach(attached);
+                Assert.Equal(before + 1, ScannerDiscovery.NumberOfConnectedScanners());
+
+                CCoreScanner.Detach(attached);
+                Assert.Equal(before, ScannerDiscovery.NumberOfConnectedScanners());
+            }
+            finally
+            {
+                CCoreScanner.AttachedScanners.RemoveAll(s => s == attached);
+            }
+        }
+
         // Scanner settings: attributes written to the scanner are read back, only those of the plug-in's list.
         [Fact]
         public void ScannerAttributesAreReadBackForThePluginsParameters()

@@ -328,8 +328,7 @@ namespace RFIDReaderTool.Common.Model
                                     bFind = 2;
                                     if (SCANNER_ATTACHED == eventType)
                                     {
-                                        Scanners.SetValue(s, m_nTotalScanners);
-                                        m_nTotalScanners++;
+                                        Scanners.SetValue(s, index);
                                         ScannerAttachedEvent?.Invoke(s, s.SCANNERID);
                                     }
                                     else if (SCANNER_DETTACHED == eventType)
