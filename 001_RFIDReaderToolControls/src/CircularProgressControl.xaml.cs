@@ -1,10 +1,12 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using System.Windows.Media.Animation;
 
 namespace RFIDReaderTool.Controls {
     /// <summary>
     /// Busy spinner laid over a list; transparent and not hit-testable, so the list stays visible under it.
+    /// It is drawn in its Foreground; the dark variants below also show a caption.
     /// </summary>
     public partial class CircularProgressControl : UserControl {
         private readonly Storyboard spinStoryboard;
@@ -12,6 +14,14 @@ namespace RFIDReaderTool.Controls {
         public CircularProgressControl() {
             InitializeComponent();
             spinStoryboard = (Storyboard)Resources["spinStoryboard"];
+        }
+
+        protected CircularProgressControl(string captionText) : this() {
+            Foreground = new SolidColorBrush(Color.FromRgb(0x2D, 0x2D, 0x30));
+            if (captionText != null) {
+                caption.Text = captionText;
+                caption.Visibility = Visibility.Visible;
+            }
         }
 
         /// <summary>
@@ -23,5 +33,26 @@ namespace RFIDReaderTool.Controls {
             else
                 spinStoryboard.Stop(this);
         }
+    }
+
+    /// <summary>
+    /// The busy spinner in a dark colour.
+    /// </summary>
+    public class BlackCircularProgressControl : CircularProgressControl {
+        public BlackCircularProgressControl() : base(null) { }
+    }
+
+    /// <summary>
+    /// Dark busy spinner with a caption, shown while a configuration loads.
+    /// </summary>
+    public class BlackCircularLoadConfigProgressControl : CircularProgressControl {
+        public BlackCircularLoadConfigProgressControl() : base("Loading configuration...") { }
+    }
+
+    /// <summary>
+    /// Dark busy spinner with a caption, shown on the Scan tab while scanners are awaited.
+    /// </summary>
+    public class BlackCircularLoadScannerTabProgressControl : CircularProgressControl {
+        public BlackCircularLoadScannerTabProgressControl() : base("Loading scanners...") { }
     }
 }

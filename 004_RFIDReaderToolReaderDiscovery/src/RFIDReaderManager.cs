@@ -1045,8 +1045,8 @@ namespace RFIDReaderTool.ReaderDiscovery
                             DisconnectReader(rfExistingReader);
                         DisconnectReader(usbreader);
                     }
-                    else if (CheckForFXReader("https://" + "169.254.10.1" + "/readerindex.html") ||
-                        CheckForFXReader("http://" + "169.254.10.1" + "/readerindex.html")) 
+                    else if (CheckForFXReader("https://" + USB_FX_IP + "/readerindex.html") ||
+                        CheckForFXReader("http://" + USB_FX_IP + "/readerindex.html")) 
                     {
                         FxReader usbReader = new FxReader(USB_FX_IP, USB_FX_IP);
                         usbReader.IP = usbreader.IP;

@@ -75,7 +75,7 @@ namespace Symbol.RFID.SDK.Domain.Reader
         public string ModelName { get; set; }
         public string SerialNumber { get; set; }
         public string ManufacturingDate { get; set; }
-        public int NumAntennaSupported { get; set; } = 1;
+        public int NumAntennaSupported { get; set; }
         public int[] TransmitPowerLevelValues { get; set; } = new int[0];
     }
 
@@ -91,13 +91,26 @@ namespace Symbol.RFID.SDK.Domain.Reader
         internal Configurations(RfidReader reader)
         {
             this.reader = reader;
-            Antennas = new Antenna[reader.Capabilities.NumAntennaSupported];
-            for (int i = 0; i < Antennas.Length; i++)
-                Antennas[i] = new Antenna();
         }
 
         public string ERROR_REGION_NOT_CONFIGURED => "Region not configured";
-        public Antenna[] Antennas { get; }
+        private Antenna[] antennas = new Antenna[0];
+
+        // One antenna object per antenna the capabilities report; those already set are kept.
+        public Antenna[] Antennas
+        {
+            get
+            {
+                if (antennas.Length != reader.Capabilities.NumAntennaSupported)
+                {
+                    Antenna[] resized = new Antenna[reader.Capabilities.NumAntennaSupported];
+                    for (int i = 0; i < resized.Length; i++)
+                        resized[i] = i < antennas.Length ? antennas[i] : new Antenna();
+                    antennas = resized;
+                }
+                return antennas;
+            }
+        }
         public BATCH_MODE BatchModeConfig { get; set; }
         public BEEPER_VOLUME BeeperVolume { get; set; }
         public DYNAMIC_POWER DynamicPower { get; set; }
