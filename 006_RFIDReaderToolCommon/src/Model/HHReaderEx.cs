@@ -8,46 +8,19 @@ using IRfidReader = Symbol.RFID.SDK.Domain.Reader.IRfidReader;
 namespace RFIDReaderTool.Common.Model
 {
     /// <summary>
-    /// Base of HHReader: the handheld SDK reader (reader), an RM management object and the
-    /// identity and settings the tool keeps for the reader. Serialization keeps the identity only;
-    /// a deserialized reader has no SDK reader until discovery creates one.
+    /// Base of HHReader: the handheld SDK reader (reader), besides what ReaderEx keeps.
+    /// Serialization keeps the identity only; a deserialized reader has no SDK reader until
+    /// discovery creates one.
     /// </summary>
     [Serializable]
-    public class HHReaderEx : ISerializable
+    public class HHReaderEx : ReaderEx
     {
-        public const string FX7500_MODEL_NAME_PREFIX = RFIDReaderEx.FX7500_MODEL_NAME_PREFIX;
-        public const string FX9500_MODEL_NAME_PREFIX = RFIDReaderEx.FX9500_MODEL_NAME_PREFIX;
-        public const string FX9600_MODEL_NAME_PREFIX = RFIDReaderEx.FX9600_MODEL_NAME_PREFIX;
-
         public IRfidReader reader;
-        protected READERTYPE readerType;
-        protected string friendlyName;
-        protected string readerDescription;
-        protected string ipAddress;
         protected string readerName;
         protected string serialNumber;
         protected string bluethoothAddress;
-        protected bool inventoryInProgress;
 
-        public string HostName { get; set; }
-        public uint Port { get; set; }
-        public string discoverHostName { get; set; }
-        public ReaderManagement ReaderManagement { get; set; } = new ReaderManagement();
-        public AARAntennaBeamSequence aarAntennaBeamSequence { get; set; } = new AARAntennaBeamSequence();
         public bool isAARDevice => false;
-        public ReaderConfig readerConfig { get; set; } = new ReaderConfig();
-        public ushort[] connectedAntennas { get; private set; } = new ushort[0];
-        public string modelName { get; set; }
-        public string modelNumber { get; set; }
-        public string firmwareVersion { get; set; }
-        public string manufacturer { get; set; }
-        public string manufacturerUrl { get; set; }
-        public string modelUrl { get; set; }
-        public string presentationUrl { get; set; }
-        public TriggerInfo triggerInfo { get; set; }
-        public PreFilterSetting preFilterSetting { get; set; }
-        public READER_MODEL_NAME readerModelName { get; private set; } = READER_MODEL_NAME.OTHER_RFID_DEVICE;
-        public AntennaInfo enabledAntennaInfo { get; set; }
 
         public HHReaderEx()
         {
@@ -58,38 +31,19 @@ namespace RFIDReaderTool.Common.Model
             this.reader = reader;
         }
 
-        public HHReaderEx(SerializationInfo info, StreamingContext context)
+        public HHReaderEx(SerializationInfo info, StreamingContext context) : base(info, context)
         {
-            HostName = info.GetString("HostName");
-            Port = info.GetUInt32("Port");
-            discoverHostName = info.GetString("discoverHostName");
-            friendlyName = info.GetString("friendlyName");
-            readerDescription = info.GetString("readerDescription");
-            ipAddress = info.GetString("ipAddress");
             readerName = info.GetString("readerName");
             serialNumber = info.GetString("serialNumber");
             bluethoothAddress = info.GetString("bluethoothAddress");
-            readerType = (READERTYPE)info.GetValue("readerType", typeof(READERTYPE));
-            modelName = info.GetString("modelName");
-            modelNumber = info.GetString("modelNumber");
-            firmwareVersion = info.GetString("firmwareVersion");
         }
 
-        public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            info.AddValue("HostName", HostName);
-            info.AddValue("Port", Port);
-            info.AddValue("discoverHostName", discoverHostName);
-            info.AddValue("friendlyName", friendlyName);
-            info.AddValue("readerDescription", readerDescription);
-            info.AddValue("ipAddress", ipAddress);
+            base.GetObjectData(info, context);
             info.AddValue("readerName", readerName);
             info.AddValue("serialNumber", serialNumber);
             info.AddValue("bluethoothAddress", bluethoothAddress);
-            info.AddValue("readerType", readerType);
-            info.AddValue("modelName", modelName);
-            info.AddValue("modelNumber", modelNumber);
-            info.AddValue("firmwareVersion", firmwareVersion);
         }
 
         /// <summary>
@@ -98,8 +52,7 @@ namespace RFIDReaderTool.Common.Model
         /// </summary>
         public bool Connect()
         {
-            if (ReaderManagement == null)
-                ReaderManagement = new ReaderManagement();
+            EnsureReaderManagement();
             reader.Connect();
             updateConnectedAntennaInfo();
             return reader.IsConnected;
@@ -122,7 +75,7 @@ namespace RFIDReaderTool.Common.Model
         /// </summary>
         public void updateReaderModel()
         {
-            readerModelName = RFIDReaderEx.GetReaderModelName(reader.Capabilities.ModelName);
+            readerModelName = GetReaderModelName(reader.Capabilities.ModelName);
         }
 
         /// <summary>

@@ -8,46 +8,18 @@ using System.Runtime.Serialization;
 namespace RFIDReaderTool.Common.Model
 {
     /// <summary>
-    /// Base of FxReader: one LLRP connection (reader) to a fixed reader, its RM management session
-    /// and the identity and settings the tool keeps for it. Serialization keeps the identity only
-    /// (host, port, names, type, model); the SDK reader is created again from it.
+    /// Base of FxReader: one LLRP connection (reader) to a fixed reader, besides what ReaderEx
+    /// keeps. Serialization keeps the identity and the baud rate; the SDK reader is created again
+    /// from them.
     /// </summary>
     [Serializable]
-    public class RFIDReaderEx : ISerializable
+    public class RFIDReaderEx : ReaderEx
     {
-        // Model name prefixes the readers report.
-        public const string FX7500_MODEL_NAME_PREFIX = "FX75";
-        public const string FX9500_MODEL_NAME_PREFIX = "FX95";
-        public const string FX9600_MODEL_NAME_PREFIX = "FX96";
-
         public RFIDReader reader;
-        protected READERTYPE readerType;
-        protected string friendlyName;
-        protected string readerDescription;
-        protected string ipAddress;
         protected SUPPORTED_BAUDRATE baudrate;
-        protected bool inventoryInProgress;
         protected bool discoveryResult;
 
-        public string HostName { get; set; }
-        public uint Port { get; set; }
-        public string discoverHostName { get; set; }
-        public ReaderManagement ReaderManagement { get; set; } = new ReaderManagement();
-        public AARAntennaBeamSequence aarAntennaBeamSequence { get; set; } = new AARAntennaBeamSequence();
         public bool isAARDevice => readerModelName == READER_MODEL_NAME.AAR;
-        public ReaderConfig readerConfig { get; set; } = new ReaderConfig();
-        public ushort[] connectedAntennas { get; private set; } = new ushort[0];
-        public string modelName { get; set; }
-        public string modelNumber { get; set; }
-        public string firmwareVersion { get; set; }
-        public string manufacturer { get; set; }
-        public string manufacturerUrl { get; set; }
-        public string modelUrl { get; set; }
-        public string presentationUrl { get; set; }
-        public TriggerInfo triggerInfo { get; set; }
-        public PreFilterSetting preFilterSetting { get; set; }
-        public READER_MODEL_NAME readerModelName { get; private set; } = READER_MODEL_NAME.OTHER_RFID_DEVICE;
-        public AntennaInfo enabledAntennaInfo { get; set; }
         public bool IsScannerSupported { get; set; }
         public byte[] PrefliterMaskLength { get; set; } = new byte[4];
 
@@ -56,19 +28,9 @@ namespace RFIDReaderTool.Common.Model
             reader = new RFIDReader();
         }
 
-        public RFIDReaderEx(SerializationInfo info, StreamingContext context)
+        public RFIDReaderEx(SerializationInfo info, StreamingContext context) : base(info, context)
         {
-            HostName = info.GetString("HostName");
-            Port = info.GetUInt32("Port");
-            discoverHostName = info.GetString("discoverHostName");
-            friendlyName = info.GetString("friendlyName");
-            readerDescription = info.GetString("readerDescription");
-            ipAddress = info.GetString("ipAddress");
-            readerType = (READERTYPE)info.GetValue("readerType", typeof(READERTYPE));
             baudrate = (SUPPORTED_BAUDRATE)info.GetValue("baudrate", typeof(SUPPORTED_BAUDRATE));
-            modelName = info.GetString("modelName");
-            modelNumber = info.GetString("modelNumber");
-            firmwareVersion = info.GetString("firmwareVersion");
             reader = readerType == READERTYPE.RE ? new RFIDReader { Comport = HostName, BaudRate = baudrate } : new RFIDReader(HostName, Port, 0);
         }
 
@@ -120,19 +82,10 @@ namespace RFIDReaderTool.Common.Model
             reader = new RFIDReader(hostName, llrpPort, timeout);
         }
 
-        public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            info.AddValue("HostName", HostName);
-            info.AddValue("Port", Port);
-            info.AddValue("discoverHostName", discoverHostName);
-            info.AddValue("friendlyName", friendlyName);
-            info.AddValue("readerDescription", readerDescription);
-            info.AddValue("ipAddress", ipAddress);
-            info.AddValue("readerType", readerType);
+            base.GetObjectData(info, context);
             info.AddValue("baudrate", baudrate);
-            info.AddValue("modelName", modelName);
-            info.AddValue("modelNumber", modelNumber);
-            info.AddValue("firmwareVersion", firmwareVersion);
         }
 
         /// <summary>
@@ -141,8 +94,7 @@ namespace RFIDReaderTool.Common.Model
         /// </summary>
         public bool Connect()
         {
-            if (ReaderManagement == null)
-                ReaderManagement = new ReaderManagement();
+            EnsureReaderManagement();
             if (string.IsNullOrEmpty(reader.Comport))
             {
                 reader.HostName = HostName;
@@ -171,26 +123,6 @@ namespace RFIDReaderTool.Common.Model
         public void updateReaderModel()
         {
             readerModelName = GetReaderModelName(reader.ReaderCapabilities.ModelName);
-        }
-
-        internal static READER_MODEL_NAME GetReaderModelName(string model)
-        {
-            model = (model ?? "").ToUpper();
-            if (model.Contains("FX7400"))
-                return READER_MODEL_NAME.FX7400;
-            if (model.Contains(FX7500_MODEL_NAME_PREFIX))
-                return READER_MODEL_NAME.FX7500;
-            if (model.Contains(FX9500_MODEL_NAME_PREFIX))
-                return READER_MODEL_NAME.FX9500;
-            if (model.Contains(FX9600_MODEL_NAME_PREFIX))
-                return READER_MODEL_NAME.FX9600;
-            if (model.Contains("7000"))
-                return READER_MODEL_NAME.AAR;
-            if (model.Contains("RFD8500"))
-                return READER_MODEL_NAME.RFD8500;
-            if (model.Contains("RFD40"))
-                return READER_MODEL_NAME.RFD40;
-            return READER_MODEL_NAME.OTHER_RFID_DEVICE;
         }
 
         // Handheld features: a fixed reader has no SDK pre-filter list, channel list, tag locate
