@@ -1191,21 +1191,7 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
 
         public void OnNext(PropertyChangedEventArgs value)
         {
-            ObservablePropertyChangedEventArgs args = value as ObservablePropertyChangedEventArgs;
-            if (args == null || !(args.Sender is RFIDReaderTool.Common.Interface.IEvents))
-            {
-                return;
-            }
-            string hostName = ((RFIDReaderTool.Common.Interface.IEvents)args.Sender).HostName;
-            switch (args.PropertyName)
-            {
-                case "READ_NOTIFY":
-                    myUpdateRead(hostName, (args.EventArgs as ReadEventArgs)?.ReadEventData);
-                    break;
-                case "STATUS_NOTIFY":
-                    myUpdateStatus(hostName, ((StatusEventArgs)args.EventArgs).StatusEventData);
-                    break;
-            }
+            ReaderEventsProcessor.RouteReaderEvent(value, myUpdateRead, myUpdateStatus);
         }
 
         public void OnCompleted()

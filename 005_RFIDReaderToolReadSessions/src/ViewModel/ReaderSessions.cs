@@ -581,6 +581,15 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
         /// </summary>
         public void OnNext(PropertyChangedEventArgs value)
         {
+            RouteReaderEvent(value, myUpdateRead, myUpdateStatus);
+        }
+
+        /// <summary>
+        /// Hands a reader's READ_NOTIFY to onRead and its STATUS_NOTIFY to onStatus, with the
+        /// reader's host name; other notifications are ignored.
+        /// </summary>
+        internal static void RouteReaderEvent(PropertyChangedEventArgs value, Action<string, ReadEventData> onRead, Action<string, StatusEventData> onStatus)
+        {
             ObservablePropertyChangedEventArgs args = value as ObservablePropertyChangedEventArgs;
             if (args == null || !(args.Sender is RFIDReaderTool.Common.Interface.IEvents))
             {
@@ -590,10 +599,10 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
             switch (args.PropertyName)
             {
                 case "READ_NOTIFY":
-                    myUpdateRead(hostName, (args.EventArgs as ReadEventArgs)?.ReadEventData);
+                    onRead(hostName, (args.EventArgs as ReadEventArgs)?.ReadEventData);
                     break;
                 case "STATUS_NOTIFY":
-                    myUpdateStatus(hostName, ((StatusEventArgs)args.EventArgs).StatusEventData);
+                    onStatus(hostName, ((StatusEventArgs)args.EventArgs).StatusEventData);
                     break;
             }
         }
