@@ -104,14 +104,14 @@ namespace RFIDReaderTool.Configuration.View
                 if (Globals.SelectedReader != null)
                 {
                     // The hidden check box is ticked only for FX and HH readers.
-                    chkIsControlValidations.IsChecked = Globals.SelectedReader.ReaderType == READERTYPE.FX  || Globals.SelectedReader.ReaderType == READERTYPE.HHRFID;
+                    chkIsControlValidations.IsChecked = Globals.SelectedReader.ReaderType == READERTYPE.FX  || Globals.SelectedReader.ReaderType == READERTYPE.HH;
 
                     //to display saved value.
                     slider2.UpperValue = Globals.SelectedReader.RssiUperValue;
                     slider2.LowerValue = Globals.SelectedReader.RssiLowerValue;
                     RssiFilterPanel.IsEnabled = Globals.SelectedReader.FilterRssi;
 
-                    if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+                    if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
                         ((HHReader)Globals.SelectedReader).ClearUnreadReaderResponses();
 
                     fxReader = Globals.SelectedReader;
@@ -159,7 +159,7 @@ namespace RFIDReaderTool.Configuration.View
                     CableCompensationChanged(fxReader);
                 }
 
-                if (fxReader != null && fxReader.ReaderType == READERTYPE.HHRFID)
+                if (fxReader != null && fxReader.ReaderType == READERTYPE.HH)
                 {
                     ((HHReader)Globals.SelectedReader).ClearUnreadReaderResponses();
                     AdvancedConfigurationPanel.IsEnabled = true;

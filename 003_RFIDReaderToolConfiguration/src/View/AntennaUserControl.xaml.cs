@@ -83,7 +83,7 @@ namespace RFIDReaderTool.Configuration.View
             {
                 if (Globals.SelectedReader != null)
                 {
-                    if (Globals.SelectedReader.ReaderType != READERTYPE.HHRFID)
+                    if (Globals.SelectedReader.ReaderType != READERTYPE.HANDHELD)
                     {
                         // Every one of the nine slots is rebuilt on each read of this property, so
                         // callers always get lists that match the current reader type and
@@ -96,7 +96,7 @@ namespace RFIDReaderTool.Configuration.View
                             { _rfModeTableList[i].Clear(); }
 
                             // For all readers except rfid-3 and hand held, add profiles 
-                            if (Globals.SelectedReader.ReaderType != READERTYPE.R700_IOT_3 && Globals.SelectedReader.ReaderType != READERTYPE.HHRFID)
+                            if (Globals.SelectedReader.ReaderType != READERTYPE.R700_IOT_3 && Globals.SelectedReader.ReaderType != READERTYPE.HANDHELD)
                             {
                                 // These four fixed entries take combo positions 0 to 3.
                                 // RfModeCombo_SelectionChanged and
@@ -268,7 +268,7 @@ namespace RFIDReaderTool.Configuration.View
                     }
 
                     this.DataContext = fxReader;
-                    if (fxReader.ReaderType == READERTYPE.HHRFID)
+                    if (fxReader.ReaderType == READERTYPE.HANDHELD)
                     {
                         lblDwellTime.Visibility = Visibility.Hidden;
                         EnableAntennaLabelText.Visibility = Visibility.Hidden;
@@ -319,7 +319,7 @@ namespace RFIDReaderTool.Configuration.View
                     else
                         antennaListView.IsEnabled = true;
 
-                    if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+                    if (Globals.SelectedReader.ReaderType == READERTYPE.HANDHELD)
                         ((HHReader)Globals.SelectedReader).ClearUnreadReaderResponses(); 
 
                     antennaListView.ItemsSource = fxReader.FxReaderAntennas;
@@ -367,7 +367,7 @@ namespace RFIDReaderTool.Configuration.View
             CheckBox cb = sender as CheckBox;
             // On a handheld the box is checked again straight away, so the antenna can never be
             // disabled there.
-            if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+            if (Globals.SelectedReader.ReaderType == READERTYPE.HANDHELD)
             {
                // The HHR does not allow single antenna only. We always must read at least one antenna.
                cb.IsChecked = true;
@@ -467,7 +467,7 @@ namespace RFIDReaderTool.Configuration.View
         private void RfModeCombo_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             #region FHH Selection
-            if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+            if (Globals.SelectedReader.ReaderType == READERTYPE.HANDHELD)
             {
                 ComboBox box = sender as ComboBox;
                 if (box == null)
@@ -570,7 +570,7 @@ namespace RFIDReaderTool.Configuration.View
                 // Other index handling
                 cb.Tag = false;
 
-                if (Globals.SelectedReader.ReaderType != READERTYPE.R700_IOT_3 && Globals.SelectedReader.ReaderType != READERTYPE.HHRFID)
+                if (Globals.SelectedReader.ReaderType != READERTYPE.R700_IOT_3 && Globals.SelectedReader.ReaderType != READERTYPE.HANDHELD)
                 {
                     // Positions 0 to 3 are the fixed entries and map to a mode per region. These
                     // region numbers must stay in step with removeShowMoreModes in
@@ -676,7 +676,7 @@ namespace RFIDReaderTool.Configuration.View
                     return;
 
                 //Right now we populate FHH at initial run.
-                if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+                if (Globals.SelectedReader.ReaderType == READERTYPE.HANDHELD)
                 {
                     ComboBox c = sender as ComboBox;
                     c.Items.Clear();
@@ -1158,7 +1158,7 @@ namespace RFIDReaderTool.Configuration.View
         private void TextBox_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
             // On a handheld the name is always reset to "Antenna 1", so any edit is overwritten.
-            if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+            if (Globals.SelectedReader.ReaderType == READERTYPE.HANDHELD)
             {
                 ((TextBox)sender).Text = ("Antenna 1");
                 e.Handled = true;

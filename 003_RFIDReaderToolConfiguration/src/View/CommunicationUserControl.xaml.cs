@@ -43,7 +43,7 @@ namespace RFIDReaderTool.Configuration.View
             try
             {
                 // Readers other than FXRFID get a disabled control and no login prompt.
-                if (reader != null && reader.ReaderType != Common.Model.READERTYPE.FX)
+                if (reader != null && reader.ReaderType != Common.Model.READERTYPE.FXRFID)
                 {
                     IsEnabled = false;
                     return;

@@ -114,7 +114,7 @@ namespace RFIDReaderTool.Configuration.View
                             }
                     }                    
                 }
-                else if (Globals.SelectedReader.ReaderType == READERTYPE.RE)
+                else if (Globals.SelectedReader.ReaderType == READERTYPE.RM)
                 {
                     switch (selected_tab_idx)
                     {
@@ -222,7 +222,7 @@ namespace RFIDReaderTool.Configuration.View
                     }
                 }
             }
-            else if (Globals.SelectedReader.ReaderType == READERTYPE.RE)
+            else if (Globals.SelectedReader.ReaderType == READERTYPE.RM)
             {
                 switch (selected_tab_idx)
                 {
@@ -332,7 +332,7 @@ namespace RFIDReaderTool.Configuration.View
                         }
 
                     }
-                    else if (Globals.SelectedReader.ReaderType == READERTYPE.RE)
+                    else if (Globals.SelectedReader.ReaderType == READERTYPE.RM)
                     {
                         SDFTabItem.Visibility = Visibility.Collapsed;
                         GeneralSettingsTabItem.Visibility = Visibility.Collapsed;

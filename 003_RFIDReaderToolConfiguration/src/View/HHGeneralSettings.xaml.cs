@@ -31,12 +31,12 @@ namespace RFIDReaderTool.Configuration.View
         {
             if (Globals.SelectedConfigTabItem == "GeneralSettingsTabItem")
             {
-                if (Globals.SelectedReader != null && Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+                if (Globals.SelectedReader != null && Globals.SelectedReader.ReaderType == READERTYPE.HANDHELD)
                 {
                     hHGeneralSettingsViewModel = new HHGeneralSettingsViewModel();
                     DataContext = hHGeneralSettingsViewModel;
 
-                    if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+                    if (Globals.SelectedReader.ReaderType == READERTYPE.HANDHELD)
                     {
                         BlueToothSettings.Visibility = Visibility.Visible;
                         if (Globals.SelectedReader.DeviceType == "Standard")

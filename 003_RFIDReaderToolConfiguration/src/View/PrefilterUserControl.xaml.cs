@@ -34,7 +34,7 @@ namespace RFIDReaderTool.Configuration.View
             // Loading only does work while the prefilter tab is selected and a reader exists.
             // Pre-filters are editable only on handheld readers that are idle.
             if (Globals.SelectedConfigTabItem != "PrefilterTabItem" || Globals.SelectedReader == null)  {return;} 
-            if (Globals.SelectedReader.ReaderType != READERTYPE.HHRFID || Globals.SelectedReader.IsInventoryRunning || Globals.SelectedReader.UpdateInProgress)
+            if (Globals.SelectedReader.ReaderType != READERTYPE.READERTYPE_HH || Globals.SelectedReader.IsInventoryRunning || Globals.SelectedReader.UpdateInProgress)
 			{
 				IsEnabled = false;
 				return;

@@ -76,7 +76,7 @@ namespace RFIDReaderTool.Configuration.View
 
             // The wait cursor is restored at the end; an exception on the way would leave it set.
             this.Cursor = Cursors.Wait;
-            if (Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.HHRFID)
+            if (Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.HH)
             {
                 // HH readers use their own view model and grid; unread replies are cleared first
                 // so stale responses are not read as answers to LoadInit.

@@ -37,7 +37,7 @@ namespace RFIDReaderTool.Configuration.View
                 return;
             // MC9190 readers get antenna wording; the text is still set when no reader is
             // selected.
-            if (Globals.SelectedReader != null && Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.MC)
+            if (Globals.SelectedReader != null && Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.MC9190)
             {
                 this.Resettb.Text = "Reset antenna settings to factory defaults:";
             }
@@ -61,7 +61,7 @@ namespace RFIDReaderTool.Configuration.View
                     this.saveToLlrpPanel.Visibility = Visibility.Collapsed;
                     this.rebootBtnPanel.Visibility = Visibility.Collapsed;
                 }
-                else if (Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.HHRFID)
+                else if (Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.HH)
                 {
                     // Unread HH replies are cleared below so that later save commands do not pick
                     // up stale responses.

@@ -36,7 +36,7 @@ namespace RFIDReaderTool.Configuration.View
                     // Only fixed high-performance readers whose model name contains neither "7000"
                     // nor "7500" get this panel. Any other reader disables the whole control and
                     // skips login.
-                    if (reader.ReaderType != READERTYPE.FX || Globals.SelectedReader.modelName.IndexOf("7000") > -1 || Globals.SelectedReader.modelName.IndexOf("7500") > -1)
+                    if (reader.ReaderType != READERTYPE.FIXED_HIGH_PERF || Globals.SelectedReader.modelName.IndexOf("7000") > -1 || Globals.SelectedReader.modelName.IndexOf("7500") > -1)
                     {
                         //disable the configuration panel
                         this.IsEnabled = false;

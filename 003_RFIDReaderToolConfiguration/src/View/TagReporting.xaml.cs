@@ -42,7 +42,7 @@ namespace RFIDReaderTool.Configuration.View
                     TagReportingViewModel Tgrpviewmodel = new TagReportingViewModel();
                     this.DataContext = Tgrpviewmodel;
 
-                    if (Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.HHRFID)
+                    if (Globals.SelectedReader.ReaderType == Common.Model.READERTYPE.HANDHELD)
                     {
                         // A handheld reader without a scanner is forced to resident-only batch
                         // mode. The combo box shows that entry and is then locked.

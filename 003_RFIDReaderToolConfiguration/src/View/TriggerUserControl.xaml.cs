@@ -29,7 +29,7 @@ namespace RFIDReaderTool.Configuration.View
                 if (RFIDReaderTool.Common.Globals.SelectedReader != null)
                 {
                     fxReader = RFIDReaderTool.Common.Globals.SelectedReader;
-                    if (fxReader.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.HHRFID)
+                    if (fxReader.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.HH)
                     {
                         startTriggerGPI.Visibility = System.Windows.Visibility.Collapsed;
                         stopTriggerGPI.Visibility = System.Windows.Visibility.Collapsed;
@@ -53,7 +53,7 @@ namespace RFIDReaderTool.Configuration.View
         {
             // For HH readers the trigger info is fetched fresh from the device before filling the
             // controls. Other types show what is already held in triggerInfo.
-            if (fxReader.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.HHRFID)
+            if (fxReader.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.HH)
             {
                 fxReader.triggerInfo = fxReader.GetTriggerInfo();
             }
@@ -227,7 +227,7 @@ namespace RFIDReaderTool.Configuration.View
             }
             // Only HH readers have the settings pushed to the device here. Other reader types keep
             // the changes only in fxReader.triggerInfo.
-            if (fxReader.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.HHRFID)
+            if (fxReader.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.HH)
             {
                 fxReader.SetTriggerInfo(fxReader.triggerInfo);
             }
@@ -272,7 +272,7 @@ namespace RFIDReaderTool.Configuration.View
                 periodicTriggerDuration.Visibility = System.Windows.Visibility.Visible;
                 // The HH layout hides the GPI options and shows the handheld and periodic options.
                 // RFD2X and other readers do the reverse.
-                if (fxReader.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.HHRFID)
+                if (fxReader.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.HH)
                 {
                     lblReportTagData.Visibility = System.Windows.Visibility.Collapsed;
                     lblotherTriggerSettings.Visibility = System.Windows.Visibility.Collapsed;
@@ -332,7 +332,7 @@ namespace RFIDReaderTool.Configuration.View
                 stopTriggerGpiPort.Items.Clear();
                 stopHHTriggerComb.Items.Clear();
                 startHHTriggerComb.Items.Clear();
-                if (RFIDReaderTool.Common.Globals.SelectedReader.ReaderType != RFIDReaderTool.Common.Model.READERTYPE.HHRFID)
+                if (RFIDReaderTool.Common.Globals.SelectedReader.ReaderType != RFIDReaderTool.Common.Model.READERTYPE.HH)
                 {
                     // One item per GPI port, numbered from 1 up to the port count reported in the
                     // reader's config.

@@ -41,7 +41,7 @@ namespace RFIDReaderTool.Configuration.View
                 // Only FX readers can host user applications, so any other reader type gets a
                 // disabled control. A null reader cannot reach this point because of the earlier
                 // return.
-                if ((item != null) && (item.ReaderType != READERTYPE.FX))
+                if ((item != null) && (item.ReaderType != READERTYPE.FX_READER))
                 {
                     this.IsEnabled = false;
                 }

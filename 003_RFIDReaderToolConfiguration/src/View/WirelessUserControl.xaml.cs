@@ -38,7 +38,7 @@ namespace RFIDReaderTool.Configuration.View
             {
                 // Wireless settings apply only to FX readers. With no reader selected, the else
                 // branch runs and the tab check alone decides.
-                if ((item != null) && (item.ReaderType != READERTYPE.FX))
+                if ((item != null) && (item.ReaderType != READERTYPE.FX_READER))
                 {
                     this.IsEnabled = false;
                 }

@@ -290,7 +290,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 //create Save File dialog
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 //Set file types
-                saveFileDialog.Filter = Globals.SelectedReader.ReaderType == READERTYPE.HHRFID ? "RFID Config file (*.rfdcfg)|*.rfdcfg" : Globals.SelectedReader.ReaderType == READERTYPE.FX ? "Config file (*.cfg)|*.cfg" : "Config file (*.cfg)|*.cfg";
+                saveFileDialog.Filter = Globals.SelectedReader.ReaderType == READERTYPE.HH ? "RFID Config file (*.rfdcfg)|*.rfdcfg" : Globals.SelectedReader.ReaderType == READERTYPE.FX ? "Config file (*.cfg)|*.cfg" : "Config file (*.cfg)|*.cfg";
                 saveFileDialog.InitialDirectory = ConfigDir;
 
                 //Set default file name
@@ -310,7 +310,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 {
                     saveFileDialog.FileName = "Config File_RE40_Untitled1_" + System.DateTime.Now.ToString("yyyy.MM.dd");
                 }
-                else if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+                else if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
                 {
                     saveFileDialog.FileName = "Config File_HHReader_Untitled1_" + System.DateTime.Now.ToString("yyyy.MM.dd");
                 }
@@ -325,7 +325,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     }
                     else
                     {
-                        filePath = Globals.SelectedReader.ReaderType == READERTYPE.HHRFID ? saveFileDialog.FileName + ".rfdcfg" : saveFileDialog.FileName + ".cfg";
+                        filePath = Globals.SelectedReader.ReaderType == READERTYPE.HH ? saveFileDialog.FileName + ".rfdcfg" : saveFileDialog.FileName + ".cfg";
                     }
                     if (Globals.SelectedReader == null)
                     {
@@ -348,7 +348,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
 
                     Mouse.OverrideCursor = Cursors.Wait;
 
-                    if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+                    if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
                     {
                         if (Globals.SelectedReader.Config != null)
                         {
@@ -1512,7 +1512,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     readerImageTitle.BeginInit();
                     if (Globals.SelectedReader.isAARDevice)
                         readerImageTitle.UriSource = new Uri("pack://application:,,,/Assets/pixie.png", UriKind.RelativeOrAbsolute);
-                    else if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+                    else if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
                     {
                         if (Globals.SelectedReader.modelName.IndexOf("4030") > -1)
                             readerImageTitle.UriSource = new Uri("pack://application:,,,/Assets/RFD40S.png", UriKind.RelativeOrAbsolute);
@@ -1690,7 +1690,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                                 txtBlk.Text = String.Format("{0}\t\t\t\t{1}", "Serial Number: ", Globals.SelectedReader.isAARDevice ? Globals.SelectedReader.ReaderID : Globals.SelectedReader.SerialNumber);
                                 break;
                             case "6":
-                                txtBlk.Text = String.Format("{0}\t\t\t{1}", "Manufacture Date: ", Globals.SelectedReader.ReaderType == READERTYPE.HHRFID ? Globals.SelectedReader.MfgDate : GetManufacturingDate(Globals.SelectedReader.SerialNumber));
+                                txtBlk.Text = String.Format("{0}\t\t\t{1}", "Manufacture Date: ", Globals.SelectedReader.ReaderType == READERTYPE.HH ? Globals.SelectedReader.MfgDate : GetManufacturingDate(Globals.SelectedReader.SerialNumber));
                                 break;
                         }
 
@@ -1778,7 +1778,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                                             catch { txtBlk.Text = "Antenna" + antennaID.ToString() + String.Format("{0}\t\t\t{1}", " Power (db): ", Globals.SelectedReader.ReaderCapabilities.TransmitPowerLevelValues[rFChannelIndex.TransmitPowerIndex]); }
                                             break;
                                         case "8":
-                                            if (Globals.SelectedReader.ReaderType == READERTYPE.HHRFID)
+                                            if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
                                             {
                                                 rfid.api.Antennas.AntennaRfConfig antConfig = Globals.SelectedReader.Config.GetAntennaRfConfig(1);
                                                 RfMode rFModeEntry = Globals.SelectedReader.RfModeTable.FirstOrDefault(e => e.RFModeTableIndex == antConfig.RfModeTableIndex);

@@ -46,12 +46,13 @@ namespace RFIDReaderTool.Common.Model
         RFD2X,
         KIOSK,
         Barcode,
-        // Other names the discovery and firmware views give the same reader kinds (new distinct values go above).
-        HH = HHRFID, HHR = HHRFID, HHReader = HHRFID, HANDHELD_READER = HHRFID, BT = HHRFID,
+        // Other names the discovery, configuration and firmware views give the same reader kinds (new distinct values go above).
+        HH = HHRFID, HHR = HHRFID, HHReader = HHRFID, HANDHELD_READER = HHRFID, BT = HHRFID, READERTYPE_HH = HHRFID,
         SFXREADER = HHRFID, HANDHELD = HHRFID, SLED = HHRFID, SSI_READER = HHRFID, READER_TYPE_HHC = HHRFID,
         FXReader = FX, FIXED = FX, FIXED_READER = FX, FIXEDREADER = FX, STANDALONE_READER = FX, FXSERIES = FX,
-        READER_TYPE_FX = FX, READER_TYPE_INDY = FX, ET = FX,
-        PIXIE_COM = RE, PIXIE_READER = RE, SERIAL = RE, RFD40 = RE
+        READER_TYPE_FX = FX, READER_TYPE_INDY = FX, ET = FX, FXRFID = FX, FX_READER = FX, FIXED_HIGH_PERF = FX,
+        PIXIE_COM = RE, PIXIE_READER = RE, SERIAL = RE, RFD40 = RE, RM = RE,
+        MC9190 = MC
     }
     public enum READER_MODEL_NAME
     {
