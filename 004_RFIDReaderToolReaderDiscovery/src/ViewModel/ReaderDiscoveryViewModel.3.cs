@@ -346,11 +346,19 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
         }
         private void OpenReaderWebPageAction(Object commandParameter)
         {
+            OpenReaderWebPage(SelectedReaderToConnect.IP);
+        }
+
+        /// <summary>
+        /// Opens the web page of the reader at ip in the browser; the firmware view opens it too.
+        /// </summary>
+        public static void OpenReaderWebPage(string ip)
+        {
             // The address is probed over https. If the probe throws with an SSL or trust message,
             // https is kept, and any other failure falls back to http. If the probe succeeds,
             // https is used whatever RequestURL returns.
             string adress = string.Empty;
-            adress = "https://" + SelectedReaderToConnect.IP;
+            adress = "https://" + ip;
             try
             {
                 RequestURL(adress);
@@ -359,11 +367,11 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
             {
                 if (ex.Message.Contains("SSL") || ex.Message.Contains("trust"))
                 {
-                    adress = "https://" + SelectedReaderToConnect.IP;
+                    adress = "https://" + ip;
                 }
                 else
                 {
-                    adress = "http://" + SelectedReaderToConnect.IP;
+                    adress = "http://" + ip;
                 }
             }
             // The browser is started with whichever address survived the probe.
@@ -374,7 +382,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
         /// Returns true only when the page body contains "Zebra RFID Reader". An empty body returns
         /// false, and connection or certificate failures throw to the caller.
         /// </summary>
-        private Boolean RequestURL(string URL)
+        private static Boolean RequestURL(string URL)
         {
             Boolean Found = false;
             WebClient client = new WebClient();
