@@ -337,8 +337,8 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     IsHoppingSupported = false;
                 }
 
-                // IsFrequencyHoppingOn and RegionChannels are auto-properties that raise no change
-                // event themselves, so the bindings are notified here.
+                // IsFrequencyHoppingOn, IsHoppingSupported and RegionChannels are auto-properties that
+                // raise no change event themselves, so the bindings are notified here.
                 UpdateFrequencyHoppingOnPropertyChanged();
                 UpdateRegionChannelsPropertyChanged();
             }
@@ -352,6 +352,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
         public void UpdateFrequencyHoppingOnPropertyChanged()
         {
             RaisePropertyChanged("IsFrequencyHoppingOn");
+            RaisePropertyChanged("IsHoppingSupported");
         }
 
         public IReader SelectedReaderForRegionSetting
