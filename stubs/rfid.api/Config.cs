@@ -96,19 +96,19 @@ namespace rfid.api
 
         public class SingleAntenna
         {
-            private Config config = new Config();
             private PhysicalProperties physicalProperties = new PhysicalProperties();
+            // The antenna's one state: Config (power, sensitivity) and RFMode (table index, tari)
+            // read and write their fields of it.
             private AntennaRfConfig rfConfig = new AntennaRfConfig();
-            private RFMode rfMode = new RFMode();
             private SingulationControl singulationControl = new SingulationControl();
 
-            public Config GetConfig() { return config; }
-            public void SetConfig(Config value) { config = value; }
+            public Config GetConfig() { return new Config { ReceiveSensitivityIndex = rfConfig.ReceiveSensitivityIndex, TransmitPowerIndex = rfConfig.TransmitPowerIndex }; }
+            public void SetConfig(Config value) { rfConfig.ReceiveSensitivityIndex = value.ReceiveSensitivityIndex; rfConfig.TransmitPowerIndex = value.TransmitPowerIndex; }
             public PhysicalProperties GetPhysicalProperties() { return physicalProperties; }
             public AntennaRfConfig GetRfConfig() { return rfConfig; }
             public void SetRfConfig(AntennaRfConfig value) { rfConfig = value; }
-            public RFMode GetRFMode() { return rfMode; }
-            public void SetRFMode(RFMode value) { rfMode = value; }
+            public RFMode GetRFMode() { return new RFMode(rfConfig.RfModeTableIndex, rfConfig.Tari); }
+            public void SetRFMode(RFMode value) { rfConfig.RfModeTableIndex = value.TableIndex; rfConfig.Tari = value.Tari; }
             public SingulationControl GetSingulationControl() { return singulationControl; }
             public void SetSingulationControl(SingulationControl value) { singulationControl = value; }
         }

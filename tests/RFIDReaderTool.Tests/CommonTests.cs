@@ -210,5 +210,42 @@ namespace RFIDReaderTool.Tests
             Assert.False(Utilities.ValidateIPv4("256.0.0.1"));
             Assert.False(Utilities.ValidateIPv4("reader.local"));
         }
+
+        // Handheld antenna page: choosing RF modes keeps the transmit power that was set.
+        [Fact]
+        public void HandheldRfModeChangeKeepsThePower()
+        {
+            ReaderInfo info = new ReaderInfo("RFD4031-G10B700-US", "00:11:22:33:44:66", "COM8", ReaderStatus.Running, ReaderCommunicationMode.BLUETOOTH);
+            IRfidReader reader = RFIDLibraryUtility.CreateReader(info);
+            reader.Capabilities.NumAntennaSupported = 1;
+            HHConfigModel config = new HHConfigModel(reader);
+            config.SetAntennaConfig(new rfid.api.Antennas.Config { TransmitPowerIndex = 150 }, 1);
+            config.SetAntennaRFMode(new rfid.api.Antennas.RFMode(2, 0), 1);
+            config.SetAntennaRFMode(new rfid.api.Antennas.RFMode(3, 0), 1);
+            Assert.Equal(150, config.GetAntennaConfig(1).TransmitPowerIndex);
+            Assert.Equal(3u, config.GetAntennaRfConfig(1).RfModeTableIndex);
+        }
+
+        // Fixed reader antenna rows: power and RF mode, written the way FxReader writes them, read
+        // back through the RF config the rows show.
+        [Fact]
+        public void FixedReaderAntennaReadsBackPowerAndRfMode()
+        {
+            var config = (Common.Interface.IConfig)System.Activator.CreateInstance(typeof(HHConfigModel).Assembly.GetType("RFIDReaderTool.Common.Model.FxConfigModel"), new rfid.api.RFIDReader("127.0.0.1", 5084, 0));
+            rfid.api.Antennas.Config power = config.Antennas[1].GetConfig();
+            power.TransmitPowerIndex = 150;
+            config.Antennas[1].SetConfig(power);
+            config.Antennas[1].SetRFMode(new rfid.api.Antennas.RFMode(3, 0));
+            Assert.Equal(150, config.GetAntennaRfConfig(1).TransmitPowerIndex);
+            Assert.Equal(3u, config.GetAntennaRfConfig(1).RfModeTableIndex);
+        }
+
+        // RF mode combo: FM0 link modes are described like the Miller ones.
+        [Fact]
+        public void RfModeDescribesFm0AndMillerModes()
+        {
+            Assert.StartsWith("Mode 1: FM0/640K", new RfMode(new RFModeTableEntry { ModeIdentifier = 1, Modulation = rfid.api.MODULATION.FM0, BdrValue = 640000 }).ToString());
+            Assert.StartsWith("Mode 3: M4/250K", new RfMode(new RFModeTableEntry { ModeIdentifier = 3, Modulation = rfid.api.MODULATION.MV_4, BdrValue = 250000 }).ToString());
+        }
     }
 }

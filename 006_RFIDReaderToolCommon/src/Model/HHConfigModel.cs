@@ -310,9 +310,9 @@ namespace RFIDReaderTool.Common.Model
             Symbol.RFID.SDK.Domain.Reader.AntennaConfiguration configuration = new Symbol.RFID.SDK.Domain.Reader.AntennaConfiguration();
             configuration.LinkProfile =  (ushort)antennaRFMode.TableIndex;
             configuration.Tari = antennaRFMode.Tari;
-            // Reads the current SDK index and adds 100 again, so each call raises power by 100
-            // index steps.
-            configuration.TransmitPowerIndex = (ushort)(reader.Configurations.Antennas[0].Configuration.TransmitPowerIndex + 100);
+            // Keeps the current SDK index, which already carries the 100 offset, so the power
+            // stays as it is.
+            configuration.TransmitPowerIndex = reader.Configurations.Antennas[0].Configuration.TransmitPowerIndex;
             ushort[] antennaList = new ushort[] { 0 };
             reader.Configurations.Antennas[antennaList[0]].Configuration = configuration;
             AntennaRFConfigUserProfile.TransmitPowerIndex = (ushort)(reader.Configurations.Antennas[0].Configuration.TransmitPowerIndex - 100);

@@ -39,13 +39,12 @@ namespace RFIDReaderTool.Common.Model
             // The unit label is built through the Latin-1 encoding held in textencoding.
             string unit = textencoding.GetString(new byte[] { 181, 83 });
 
-            // Any exception returns the text built so far. A failure while parsing the modulation
-            // name, such as one without an underscore, returns an empty string because description
-            // is only filled afterwards.
+            // Any exception returns the text built so far.
             try
             {
-                // the last character of the modulation name after the underscore gives the Miller value
-                modulation = rfModeTableEntry.Modulation.ToString().Split(new char[] { '_' })[1];
+                // the last character of the modulation name gives the Miller value ("MV_4" gives 4,
+                // "FM0" gives 0)
+                modulation = rfModeTableEntry.Modulation.ToString();
                 modulation = modulation.Substring(modulation.Length - 1);
 
                 description = "Mode " + rfModeTableEntry.ModeIdentifier.ToString() + ": ";
