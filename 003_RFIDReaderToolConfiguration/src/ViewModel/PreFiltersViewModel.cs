@@ -756,25 +756,21 @@ namespace RFIDReaderTool.Configuration.ViewModel
         public PreFiltersViewModel()
         {
             Target1 = new List<string>();
-            Target1.AddRange(Enum.GetNames(typeof(rfid.api.SESSION)));
-            // "SL_FLAG" is appended after the SESSION names, so it takes the index one past the
-            // last session. SetFilters casts that index to FILTER_TARGET.
-            target1.Add("SL_FLAG");
+            // One entry per FILTER_TARGET (the four sessions, then SL_FLAG), so SetFilters can cast
+            // the index to FILTER_TARGET.
+            Target1.AddRange(Enum.GetNames(typeof(FILTER_TARGET)));
             MemoryBank1.AddRange(Enum.GetNames(typeof(FILTER_MASK_BANK)));
             Action1.AddRange(Enum.GetNames(typeof(FILTER_ACTION)));
 
-            Target2.AddRange(Enum.GetNames(typeof(rfid.api.SESSION)));
-            target2.Add("SL_FLAG");
+            Target2.AddRange(Enum.GetNames(typeof(FILTER_TARGET)));
             MemoryBank2.AddRange(Enum.GetNames(typeof(FILTER_MASK_BANK)));
             Action2.AddRange(Enum.GetNames(typeof(FILTER_ACTION)));
 
-            Target3.AddRange(Enum.GetNames(typeof(rfid.api.SESSION)));
-            target3.Add("SL_FLAG");
+            Target3.AddRange(Enum.GetNames(typeof(FILTER_TARGET)));
             MemoryBank3.AddRange(Enum.GetNames(typeof(FILTER_MASK_BANK)));
             Action3.AddRange(Enum.GetNames(typeof(FILTER_ACTION)));
 
-            Target4.AddRange(Enum.GetNames(typeof(rfid.api.SESSION)));
-            target4.Add("SL_FLAG");
+            Target4.AddRange(Enum.GetNames(typeof(FILTER_TARGET)));
             MemoryBank4.AddRange(Enum.GetNames(typeof(FILTER_MASK_BANK)));
             Action4.AddRange(Enum.GetNames(typeof(FILTER_ACTION)));
 
@@ -862,9 +858,8 @@ namespace RFIDReaderTool.Configuration.ViewModel
                                     // properties.
                                     Offset1 =(short)result[i].MaskStartPos;
                                     TagPattern1 =ByteArrayToHexString(result[i].MatchPattern);
-                                    // For targets the list is the SESSION names followed by
-                                    // "SL_FLAG", so a Target value maps to the entry at that same
-                                    // position.
+                                    // For targets the list is the FILTER_TARGET names, so a
+                                    // Target value maps to the entry at that same position.
                                     SelectedTargetIndex1 = (int)result[i].Target;
                                     break;
                                 case 2:
