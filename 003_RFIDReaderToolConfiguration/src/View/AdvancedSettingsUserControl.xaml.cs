@@ -110,6 +110,7 @@ namespace RFIDReaderTool.Configuration.View
                     slider2.UpperValue = Globals.SelectedReader.RssiUperValue;
                     slider2.LowerValue = Globals.SelectedReader.RssiLowerValue;
                     RssiFilterPanel.IsEnabled = Globals.SelectedReader.FilterRssi;
+                    RssiRangeCB.IsChecked = Globals.SelectedReader.FilterRssi;
 
                     if (Globals.SelectedReader.ReaderType == READERTYPE.HH)
                         ((HHReader)Globals.SelectedReader).ClearUnreadReaderResponses();
@@ -214,11 +215,12 @@ namespace RFIDReaderTool.Configuration.View
                     {
                         // Set before the write so that focus and visibility changes raised while
                         // the login dialog or wait panel is open do not start a second write; this
-                        // flag is static, so it covers every instance of the control, and only
-                        // UserControl_Loaded clears it.
+                        // flag is static, so it covers every instance of the control, and it is
+                        // cleared once the write has returned.
                         isAutoSaveInProgress = true;
                         fxReader.UpdateInProgress = true;
                         result = SetCableLossCompensationAllAntennas(fxReader);                        
+                        isAutoSaveInProgress = false;
                     }
                 }
             }

@@ -1397,6 +1397,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
             }
             if (iRet)
             {
+                previousUSBHostValue = "HID-Keyboard";
                 Dispatcher.Invoke(() =>
                 {
                     // If the reader isn't connected over USB HID, the message warns that the app
@@ -1435,6 +1436,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
             }
             if (iRet)
             {
+                previousUSBHostValue = "SSI over CDC";
                 Dispatcher.Invoke(() =>
                 {
                     MessageBoxEx.Show("Device switched to USB-SSI over CDC successfully.", "General", MessageBoxButtonEx.OK, MessageBoxImageEx.None);

@@ -55,9 +55,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     // The batch mode list index is cast straight to and from BATCH_MODE, so the
                     // entries added above must stay in the enum's order.
                     this.selectedBatchModeIndex = (int)reader.Config.BatchModeConfig;
-                    // Phase is not read back from the reader, so it always starts off here even if
-                    // the reader reports it.
-                    this.enablePhase = false;
+                    this.enablePhase = reader.Config.ReportConfig.Phase;
                     this.enableChannelIndex = reader.Config.ReportConfig.ChannelIndex;
                     this.enableFirstSeenTime = reader.Config.ReportConfig.FirstSeenTime;
                     this.enableLastSeenTime = reader.Config.ReportConfig.LastSeenTime;
