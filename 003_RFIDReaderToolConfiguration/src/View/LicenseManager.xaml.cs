@@ -41,7 +41,7 @@ namespace RFIDReaderTool.Configuration.View
 
                         if (!(CbLicenseOperation.SelectedItem.ToString() == "Acquire" && CbDevice.SelectedItem.ToString() == "OFF-Line"))
                         {
-                            GrdOffline.Visibility = Visibility.Hidden;
+                            ViewModel.GridOffline = Visibility.Hidden;
                         }
 
                         CbServerType.SelectedItem = "Local License Server";
@@ -100,8 +100,8 @@ namespace RFIDReaderTool.Configuration.View
             {
                 if (CbLicenseOperation.SelectedIndex == 0)
                 {
-                    GrdOffline.Visibility = Visibility.Hidden;
-                    GrdOnline.Visibility = Visibility.Visible;
+                    ViewModel.GridOffline = Visibility.Hidden;
+                    ViewModel.GridOnline = Visibility.Visible;
                     chkInstallRun.IsEnabled = true;
                     CbDevice.IsEnabled = true;
                     chkInstallRun.IsEnabled = true;
@@ -109,8 +109,8 @@ namespace RFIDReaderTool.Configuration.View
                 }
                 else if (CbLicenseOperation.SelectedIndex == 1)
                 {
-                    GrdOffline.Visibility = Visibility.Hidden;
-                    GrdOnline.Visibility = Visibility.Visible;
+                    ViewModel.GridOffline = Visibility.Hidden;
+                    ViewModel.GridOnline = Visibility.Visible;
                     CbDevice.SelectedIndex = 0;
                     chkInstallRun.IsEnabled = false;
                     CbDevice.IsEnabled = false;

@@ -31,7 +31,7 @@ namespace RFIDReaderTool.Configuration.View
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             IReader item = Common.Globals.SelectedReader;
-            this.BILoadApps.Visibility = Visibility.Hidden;
+            this.ViewModel.SetVisibility = Visibility.Hidden;
 
             if (Common.Globals.SelectedReader == null)
                 return;
@@ -82,7 +82,7 @@ namespace RFIDReaderTool.Configuration.View
                         }
                         else
                         {
-                            this.BILoadApps.Visibility = Visibility.Hidden;
+                            this.ViewModel.SetVisibility = Visibility.Hidden;
                             this.ViewModel.DisableBusyIndicator();
                             this.IsEnabled = false;
                         }
@@ -111,12 +111,12 @@ namespace RFIDReaderTool.Configuration.View
             if (string.IsNullOrEmpty(OpenFileDialog.FileName))
             {
                  txbApplicationPath.IsEnabled = true;
-                txbCurrentPackageStatus.Text = "Select Package From Browse Button";
+                ViewModel.CurrentStatus = "Select Package From Browse Button";
             }
             else
             {
                 txbApplicationPath.Text = System.IO.Path.GetFileName(OpenFileDialog.FileName.ToString());
-                txbCurrentPackageStatus.Text = "Package File is Selected";
+                ViewModel.CurrentStatus = "Package File is Selected";
                 txbApplicationPath.IsEnabled = false;
             }
            

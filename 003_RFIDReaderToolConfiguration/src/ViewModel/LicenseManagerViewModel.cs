@@ -494,7 +494,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                         {
                             try
                             {
-                                reader.ActivateOnline(cbServerType, ServerURL, ActivationID, chkChecked);
+                                reader.ActivateOnline(cbServerType, ServerURL, ActivationID, IsInstallRun);
                                 LoadGrid();
                                 if (AvailableLicense != null)
                                 {
@@ -530,7 +530,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                             }
                             // Offline activation takes the file path chosen through
                             // OpenFileDocPath.
-                            reader.ActivateOffline(OpenFilePath, chkChecked);
+                            reader.ActivateOffline(OpenFilePath, IsInstallRun);
                             LoadGrid();
                             if (AvailableLicense != null)
                             {
