@@ -490,9 +490,8 @@ namespace RFIDReaderTool.Configuration.ViewModel
             {
                 Mouse.OverrideCursor = Cursors.AppStarting;
                 Globals.Log("Save settings to reader: " + Globals.SelectedReader.Name);
-                Globals.SelectedReader.SaveLLRP();
-                IsSaveLLRPSuccess = true;
-                SaveLLRPStatusMessage = "Successfully saved configuration to reader.";
+                IsSaveLLRPSuccess = Globals.SelectedReader.SaveLLRP();
+                SaveLLRPStatusMessage = IsSaveLLRPSuccess ? "Successfully saved configuration to reader." : "Failed to save configuration to reader.";
                 RaisePropertyChanged("SaveLLRPStatusMessage");
                 saveLLRPStatusMessageTimer.Start();
                 Mouse.OverrideCursor = null;
@@ -972,9 +971,9 @@ namespace RFIDReaderTool.Configuration.ViewModel
 
                                 if (availableAntennaList.Contains(antennaID))
                                 {
-                                    reader.AntennaColorID[antennaID % 8] = genSetting.ColorID;
-                                    reader.AntennaEnableForReads[antennaID % 8] = genSetting.EnableForReads;
-                                    reader.AntennaStopTriggerActive[antennaID % 8] = genSetting.StopTriggerActive;
+                                    reader.AntennaColorID[antennaID % 9] = genSetting.ColorID;
+                                    reader.AntennaEnableForReads[antennaID % 9] = genSetting.EnableForReads;
+                                    reader.AntennaStopTriggerActive[antennaID % 9] = genSetting.StopTriggerActive;
                                     Dictionary<ushort, rfid.api.Antennas.AntennaRfConfig> d = new Dictionary<ushort, rfid.api.Antennas.AntennaRfConfig>();
                                     rfid.api.Antennas.AntennaRfConfig rFAntennaConfig = new rfid.api.Antennas.AntennaRfConfig();
                                     rFAntennaConfig.TransmitPowerIndex = genSetting.PowerIndex;
@@ -1091,11 +1090,11 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     rfid.api.Antennas.AntennaRfConfig rFChannelIndex = selectedReader.AntennaRfConfigs[antennaID];
                     AntennaGeneralSetting genSetting = new AntennaGeneralSetting()
                     {
-                        ColorID = selectedReader.AntennaColorID[antennaID % 8],
-                        EnableForReads = selectedReader.AntennaEnableForReads[antennaID % 8],
+                        ColorID = selectedReader.AntennaColorID[antennaID % 9],
+                        EnableForReads = selectedReader.AntennaEnableForReads[antennaID % 9],
                         PowerIndex = rFChannelIndex.TransmitPowerIndex,
                         RFModeTableIndex = rFChannelIndex.RfModeTableIndex,
-                        StopTriggerActive = selectedReader.AntennaStopTriggerActive[antennaID % 8],
+                        StopTriggerActive = selectedReader.AntennaStopTriggerActive[antennaID % 9],
                         StopTriggerType = rFChannelIndex.AntennaStopTriggerConfig.StopTriggerType,
                         StopConditionValue = rFChannelIndex.AntennaStopTriggerConfig.AntennaStopConditionValue
                     };
@@ -1682,7 +1681,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                                     txtBlk.Text = String.Format("{0}\t\t\t\t{1}", "Ip Addres: ", Globals.SelectedReader.IP);
                                 break;
                             case "4":
-                                if (Globals.SelectedReader.IsConnected)
+                                if (!Globals.SelectedReader.IsConnected)
                                     break;
                                 txtBlk.Text = String.Format("{0}\t\t\t\t{1}", "Firmware version:", Globals.SelectedReader.firmwareVersion);
                                 break;
