@@ -259,11 +259,22 @@ namespace rfid.api
     {
         private readonly ReaderManagement rm;
         private readonly List<string> profiles = new List<string>();
+        private readonly Dictionary<string, string> contents = new Dictionary<string, string>();
         private int activeIndex = -1;
 
         internal Profile(ReaderManagement rm)
         {
             this.rm = rm;
+        }
+
+        /// <summary>Puts a profile (its stored name and its content) on the reader; one of the same name is replaced.</summary>
+        public void Add(string profileName, string content)
+        {
+            if (!profiles.Contains(profileName))
+            {
+                profiles.Add(profileName);
+            }
+            contents[profileName] = content;
         }
 
         public string[] GetList(out int activeProfileIndex)
@@ -291,6 +302,7 @@ namespace rfid.api
             {
                 throw new OperationFailureException(RFIDResults.RFID_API_PARAM_ERROR, "No profile " + profileName + " on the reader");
             }
+            File.WriteAllText(Path.Combine(targetDirectory, profileName), contents[profileName]);
         }
     }
 
@@ -567,7 +579,10 @@ namespace rfid.api
 
         public void SetDHCPConfig(NetworkInfo info)
         {
-            SetNetworkInterfaceSettings(info);
+            NetworkInfo current = GetNetworkInterfaceSettings((NETWORK_INTERFACE)Enum.Parse(typeof(NETWORK_INTERFACE), info.Interface));
+            current.isDHCPEnabled = info.isDHCPEnabled;
+            current.isDHCPv6Enabled = info.isDHCPv6Enabled;
+            SetNetworkInterfaceSettings(current);
         }
 
         public BluetoothInfo GetBTConfig()
@@ -673,7 +688,7 @@ namespace rfid.api
 
     public class WireLessProperties
     {
-        public string Connectionstatus { get; set; } = "";
+        public string Connectionstatus { get; set; } = "Disconnected";
         public string Essid { get; set; } = "";
         public string IPAddress { get; set; } = "";
         public string SignalStrength { get; set; } = "";

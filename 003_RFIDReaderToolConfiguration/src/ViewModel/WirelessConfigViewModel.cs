@@ -399,8 +399,8 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 getIpStatus = true;
                 this.IsBusy(true);
                 // Polls until both the status flag and the IP flag are cleared. Each wait lasts
-                // one second, and the counters are not reset here. With leftover counts, an
-                // inactive link in a pending state can keep polling without pausing.
+                // one second, and the counters are not reset here. With leftover counts, a link in
+                // a pending state, or "Completed" without an address, ends the poll at once.
                 while (getStatus || getIpStatus)
                 {
                     ErrorMsg = "Getting Wifi network status...";
@@ -471,6 +471,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                         }
                         else
                         {
+                            getStatus = false;
                             getIpStatus = false;
                         }
 
