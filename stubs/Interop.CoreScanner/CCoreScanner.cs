@@ -2,6 +2,7 @@
 // The service is one per host: its attached scanners are an in-memory list, empty until a caller attaches one, and
 // its events reach every open CCoreScanner. Status codes are those the callers' status table documents.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -22,6 +23,8 @@ namespace Interop.CoreScanner
         public string DoM { get; set; } = "";
         public string Firmware { get; set; } = "";
         public string Port { get; set; } = "";
+        /// <summary>The firmware downloaded to the scanner and not yet started, null when none is.</summary>
+        public string DownloadedFirmware { get; set; }
         public Dictionary<int, KeyValuePair<string, string>> Attributes { get; } = new Dictionary<int, KeyValuePair<string, string>>();
 
         internal XElement ToXml()
@@ -40,11 +43,23 @@ namespace Interop.CoreScanner
         public const int ERROR_ALREADY_CLOSED = 201;
         public const int ERROR_CLOSED = 202;
         public const int ERROR_INVALID_INXML = 300;
+        public const int ERROR_OPCODE_NOT_SUPPORTED = 116;
+        public const int ERROR_OPERATION_FAILED = 117;
+        public const int ERROR_FW_INVALID_DATFILE = 500;
 
         private const int RSM_ATTR_GETALL = 5000;
         private const int RSM_ATTR_GET = 5001;
         private const int RSM_ATTR_SET = 5004;
         private const int RSM_ATTR_STORE = 5005;
+        private const int REGISTER_FOR_EVENTS = 1001;
+        private const int UNREGISTER_FOR_EVENTS = 1002;
+        private const int START_NEW_FIRMWARE = 5014;
+        private const int UPDATE_FIRMWARE = 5016;
+        private const short SCANNER_UF_SESS_START = 11;
+        private const short SCANNER_UF_DL_START = 12;
+        private const short SCANNER_UF_DL_PROGRESS = 13;
+        private const short SCANNER_UF_DL_END = 14;
+        private const short SCANNER_UF_SESS_END = 15;
 
         /// <summary>The scanners attached to the host.</summary>
         public static readonly List<AttachedScanner> AttachedScanners = new List<AttachedScanner>();
@@ -95,7 +110,8 @@ namespace Interop.CoreScanner
 
         /// <summary>
         /// A command naming a scannerID goes to that scanner, which must be attached. The scanner keeps the RSM
-        /// attributes set or stored on it and answers GETALL and GET from them; other commands are accepted.
+        /// attributes set or stored on it and answers GETALL and GET from them; it takes a firmware file (5016) and
+        /// starts it (5014). Registering for events is accepted; an opcode not modelled here answers an error.
         /// </summary>
         public void ExecCommand(int opcode, ref string inXml, out string outXml, out int status)
         {
@@ -109,7 +125,11 @@ namespace Interop.CoreScanner
             status = STATUS_SUCCESS;
             XElement id = inArgs.Element("scannerID");
             if (id == null)
+            {
+                if (opcode != REGISTER_FOR_EVENTS && opcode != UNREGISTER_FOR_EVENTS)
+                    status = ERROR_OPCODE_NOT_SUPPORTED;
                 return;
+            }
             AttachedScanner scanner;
             lock (AttachedScanners)
                 scanner = AttachedScanners.FirstOrDefault(s => s.ScannerID.ToString() == id.Value.Trim());
@@ -140,11 +160,54 @@ namespace Interop.CoreScanner
                         scanner.Attributes[int.Parse(attribute.Element("id").Value.Trim())] =
                             new KeyValuePair<string, string>((string)attribute.Element("datatype"), (string)attribute.Element("value"));
                     return;
+                case UPDATE_FIRMWARE:
+                    status = DownloadFirmware(scanner, (string)inArgs.Descendants("arg-string").FirstOrDefault());
+                    return;
+                case START_NEW_FIRMWARE:
+                    if (scanner.DownloadedFirmware == null)
+                    {
+                        status = ERROR_OPERATION_FAILED;
+                        return;
+                    }
+                    // The scanner reboots into the new firmware: it leaves the host and attaches again.
+                    Detach(scanner);
+                    scanner.Firmware = scanner.DownloadedFirmware;
+                    scanner.DownloadedFirmware = null;
+                    Attach(scanner);
+                    return;
                 default:
+                    status = ERROR_OPCODE_NOT_SUPPORTED;
                     return;
             }
             outXml = new XElement("outArgs", new XElement("scannerID", scanner.ScannerID),
                 new XElement("arg-xml", new XElement("response", new XElement("opcode", opcode), reply))).ToString();
+        }
+
+        /// <summary>
+        /// Sends a firmware file to the scanner: a session of ScanRMD events whose counts are the file's bytes, one
+        /// progress event per percent sent. The firmware the file carries is named by the file (its name without
+        /// the extension). A missing or empty file is an invalid firmware file.
+        /// </summary>
+        private static int DownloadFirmware(AttachedScanner scanner, string file)
+        {
+            if (string.IsNullOrEmpty(file) || !File.Exists(file) || new FileInfo(file).Length == 0)
+                return ERROR_FW_INVALID_DATFILE;
+            long length = new FileInfo(file).Length;
+            RaiseScanRMDEvent(SCANNER_UF_SESS_START, FirmwareXml(scanner, "sess_start", new XElement("maxcount", length)));
+            RaiseScanRMDEvent(SCANNER_UF_DL_START, FirmwareXml(scanner, "dl_start"));
+            for (int percent = 1; percent <= 100; percent++)
+                RaiseScanRMDEvent(SCANNER_UF_DL_PROGRESS, FirmwareXml(scanner, "dl_progress",
+                    new XElement("progress", length * percent / 100), new XElement("status", percent + "%")));
+            RaiseScanRMDEvent(SCANNER_UF_DL_END, FirmwareXml(scanner, "dl_end"));
+            scanner.DownloadedFirmware = Path.GetFileNameWithoutExtension(file);
+            RaiseScanRMDEvent(SCANNER_UF_SESS_END, FirmwareXml(scanner, "sess_end"));
+            return STATUS_SUCCESS;
+        }
+
+        private static string FirmwareXml(AttachedScanner scanner, string name, params XElement[] values)
+        {
+            return new XElement("outArgs", new XElement("scannerID", scanner.ScannerID),
+                new XElement("arg-xml", new XElement(name, values))).ToString();
         }
 
         /// <summary>Attaches a scanner to the host and reports it with a PNP event of type 0, status 1.</summary>

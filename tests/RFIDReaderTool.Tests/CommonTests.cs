@@ -210,5 +210,50 @@ namespace RFIDReaderTool.Tests
             Assert.False(Utilities.ValidateIPv4("256.0.0.1"));
             Assert.False(Utilities.ValidateIPv4("reader.local"));
         }
+
+        // Handheld firmware update (HHReader's commands over ScannerDiscovery): the file's download is reported
+        // until the session ends, the scanner then runs the file's firmware and attaches again; a missing file is refused.
+        [Fact]
+        public void ScannerFirmwareUpdateRunsTheFilesFirmware()
+        {
+            AttachedScanner attached = NewScanner(45, "S45");
+            CCoreScanner.AttachedScanners.Add(attached);
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "PAAFWS45.DAT");
+            System.IO.File.WriteAllBytes(file, new byte[5000]);
+            var events = new List<KeyValuePair<short, int>>();
+            _ICoreScannerEvents_ScanRMDEventEventHandler onEvent = (short type, ref string xml) =>
+            {
+                int max, progress;
+                string status, scannerId;
+                XmlReader.ReadXmlString_FW(xml, out max, out progress, out status, out scannerId);
+                events.Add(new KeyValuePair<short, int>(type, System.Math.Max(max, progress)));
+            };
+            ScannerDiscovery.ScanRMDEvent += onEvent;
+            try
+            {
+                ScannerDiscovery.DiscoveredScanners();
+                string inXml = "<inArgs><scannerID>45</scannerID><cmdArgs><arg-string>" + file + "</arg-string><arg-int>1</arg-int></cmdArgs></inArgs>", outXml;
+                int status;
+                ScannerDiscovery.ExecCmd(5016, ref inXml, out outXml, out status);
+                Assert.Equal(0, status);
+                Assert.Equal(new KeyValuePair<short, int>(11, 5000), events.First());
+                Assert.Equal(5000, events.Last(e => e.Key == 13).Value);
+                Assert.Equal(15, events.Last().Key);
+
+                inXml = "<inArgs><scannerID>45</scannerID></inArgs>";
+                ScannerDiscovery.ExecCmd(5014, ref inXml, out outXml, out status);
+                Assert.Equal("PAAFWS45", ScannerDiscovery.DiscoveredScanners().Single(s => s.SCANNERID == "45").SCANNERFIRMWARE);
+
+                inXml = "<inArgs><scannerID>45</scannerID><cmdArgs><arg-string>" + file + ".missing</arg-string></cmdArgs></inArgs>";
+                ScannerDiscovery.ExecCmd(5016, ref inXml, out outXml, out status);
+                Assert.Equal(500, status);
+            }
+            finally
+            {
+                ScannerDiscovery.ScanRMDEvent -= onEvent;
+                CCoreScanner.AttachedScanners.RemoveAll(s => s == attached);
+                System.IO.File.Delete(file);
+            }
+        }
     }
 }
