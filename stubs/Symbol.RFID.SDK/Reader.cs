@@ -3,6 +3,8 @@
 // link profiles are empty until a caller fills them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Interop.CoreScanner;
 
 namespace Symbol.RFID.SDK.Domain.Reader
 {
@@ -56,7 +58,17 @@ namespace Symbol.RFID.SDK.Domain.Reader
 
         public event EventHandler<BatteryStatusNotificationReceivedEventArgs> BatteryStatusNotification;
 
-        public void Connect() { IsConnected = true; }
+        /// <summary>
+        /// A sled and its scanner are one device: on connecting, the reader reports the firmware of the scanner of
+        /// its serial number attached to the scanner service.
+        /// </summary>
+        public void Connect()
+        {
+            IsConnected = true;
+            lock (CCoreScanner.AttachedScanners)
+                Version.Firmware = CCoreScanner.AttachedScanners.FirstOrDefault(s =>
+                    string.Equals(s.SerialNumber, Capabilities.SerialNumber, StringComparison.OrdinalIgnoreCase))?.Firmware ?? Version.Firmware;
+        }
 
         public void Disconnect() { IsConnected = false; }
 

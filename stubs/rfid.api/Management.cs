@@ -314,7 +314,11 @@ namespace rfid.api
         public string UpdateInfo { get; set; }
     }
 
-    /// <summary>Firmware update: the stand-in takes the update at once when the given path exists.</summary>
+    /// <summary>
+    /// Firmware update from a package: a folder holding a platform_* manifest, or that manifest. Its files are sent
+    /// one after the other and the percentage counts the bytes sent; the reader then runs the firmware the manifest
+    /// names (its name after "platform_", less the 6-character suffix the program cuts too) from its next connection.
+    /// </summary>
     public class SoftwareUpdateImpl
     {
         private readonly ReaderManagement rm;
@@ -329,11 +333,40 @@ namespace rfid.api
         public void Update(SoftwareUpdateInfo info)
         {
             rm.CheckLoggedIn();
-            if (!Directory.Exists(info.Path) && !File.Exists(info.Path))
+            UpdateStatus = new UpdateStatusImpl();
+            if (info.Path.StartsWith("ftp://", StringComparison.OrdinalIgnoreCase))
             {
-                throw new OperationFailureException(RFIDResults.RFID_API_PARAM_ERROR, "Update files not found: " + info.Path);
+                Refuse("The FTP server cannot be reached from this reader: " + info.Path);
             }
+            string[] files = Directory.Exists(info.Path) ? Directory.GetFiles(info.Path) : File.Exists(info.Path) ? new[] { info.Path } : new string[0];
+            string manifest = files.Select(Path.GetFileName).FirstOrDefault(f => f.StartsWith("platform_") && f.Length > "platform_".Length + 6);
+            if (manifest == null)
+            {
+                Refuse((files.Length == 0 ? "Update files not found: " : "No firmware package (platform_* manifest) in ") + info.Path);
+            }
+            long total = files.Sum(f => new FileInfo(f).Length), sent = 0;
+            byte[] block = new byte[65536];
+            foreach (string file in files)
+            {
+                UpdateStatus.UpdateInfo = "Sending " + Path.GetFileName(file);
+                using (FileStream stream = File.OpenRead(file))
+                {
+                    for (int read; (read = stream.Read(block, 0, block.Length)) > 0; )
+                    {
+                        sent += read;
+                        UpdateStatus.Percentage = (uint)(sent * 99 / Math.Max(total, 1));
+                    }
+                }
+            }
+            RFIDReader.InstallFirmware(rm.LoginInfo.HostName, manifest.Substring("platform_".Length, manifest.Length - "platform_".Length - 6));
+            UpdateStatus.UpdateInfo = "Firmware installed";
             UpdateStatus.Percentage = 100;
+        }
+
+        private void Refuse(string reason)
+        {
+            UpdateStatus.UpdateInfo = reason;
+            throw new OperationFailureException(RFIDResults.RFID_API_PARAM_ERROR, reason);
         }
     }
 

@@ -38,6 +38,17 @@ namespace rfid.api
             }
         }
 
+        private static readonly Dictionary<string, string> installedFirmware = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>A firmware update of the reader at this host: it reports the new version from its next connection on.</summary>
+        internal static void InstallFirmware(string hostName, string version)
+        {
+            lock (installedFirmware)
+            {
+                installedFirmware[hostName] = version;
+            }
+        }
+
         /// <summary>COM ports with a serial reader answering at this baud rate: none are attached to the stand-in.</summary>
         public static List<string> GetAvailableCOMPorts(int baudRate)
         {
@@ -88,6 +99,13 @@ namespace rfid.api
             lock (connected)
             {
                 connected.Add(this);
+            }
+            lock (installedFirmware)
+            {
+                if (installedFirmware.ContainsKey(Address))
+                {
+                    ReaderCapabilities.FirwareVersion = installedFirmware[Address];
+                }
             }
         }
 
