@@ -2110,7 +2110,7 @@ namespace RFIDReaderTool.Common.Model
                     RaisePropertyChanged("UpdateStatusInfo");
                     System.Threading.Thread.Sleep(1000);
                 }
-                if (!success || loopIndex >= 300)
+                if (!success || updatePercentValue < 100)
                 {
                     success = false;
                 }
@@ -2211,7 +2211,7 @@ namespace RFIDReaderTool.Common.Model
                     RaisePropertyChanged("UpdateStatusInfo");
                     System.Threading.Thread.Sleep(1000);
                 }
-                if (!success || loopIndex >= 300)
+                if (!success || updatePercentValue < 100)
                 {
                     success = false;
                 }

@@ -1734,8 +1734,8 @@ namespace RFIDReaderTool.Common.Model
                     RaisePropertyChanged(nameof(UpdateStatusInfo));
                     System.Threading.Thread.Sleep(1000);
                 }
-                // A run of 300 passes or more is reported as failed, even when it reached 100%.
-                if (!isSoftwareUpdateSucceded || timeout >= 300)
+                // A run that ends below 100% (600 passes) is reported as failed.
+                if (!isSoftwareUpdateSucceded || updatePercent < 100)
                 {
                     isSoftwareUpdateSucceded = false;
                 }

@@ -414,6 +414,7 @@ namespace RFIDReaderTool.Firmware.ViewModel
                 
             }
 
+            _currentBatchFirmwareUpdateReaders.Clear();
             updateFirwareWindow = new UpdateFirmwareWindow();
             updateFirwareWindow.Owner = Application.Current.MainWindow;
             updateFirwareWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
@@ -430,9 +431,9 @@ namespace RFIDReaderTool.Firmware.ViewModel
                 }
             }
 
-            // Closing the dialog without choosing a path ends the run state. Otherwise the
-            // continue actions are expected to end it.
-            if (string.IsNullOrWhiteSpace(SelectedFirmwareFilePath))
+            // Closing the dialog without starting a batch ends the run state. A batch that a
+            // continue action started ends it from its watcher thread.
+            if (_currentBatchFirmwareUpdateReaders.Count == 0)
             {
                 _isFirmwareUpdateRunning = false;
                 RaisePropertyChanged("IsEnabledForFirmwareUpdate");
@@ -1181,9 +1182,8 @@ namespace RFIDReaderTool.Firmware.ViewModel
 
         /// <summary>
         /// Waits for the reader to drop off after a reboot. It sleeps a fixed 60 s first, then
-        /// polls IsConnected every 5 s for up to 180 s more. The timeout check uses 100 rather than
-        /// the loop bound of 180, so a reader that disconnects after 100 to 175 s of polling is
-        /// still reported as a timeout.
+        /// polls IsConnected every 5 s for up to 180 s more. Only a reader still connected after
+        /// that is reported as a timeout.
         /// </summary>
         private bool WaitForShutdown(IReader reader)
         {
@@ -1197,9 +1197,8 @@ namespace RFIDReaderTool.Firmware.ViewModel
                 delay = delay + 5;
                 Thread.Sleep(5000);
             }
-            // The loop leaves with delay at 180 when IsConnected never clears. It also leaves with
-            // any multiple of 5 from 100 up, and those count as a timeout too.
-            if (delay >= 100)
+            // The loop leaves with delay at 180 when IsConnected never clears.
+            if (reader.IsConnected)
             {
                 Globals.Log("Reader shutdown timeout exceeded");
                 return false;
