@@ -642,19 +642,19 @@ namespace RFIDReaderTool.ConfigSettings
                         break;
                     // SL Flag
                     case 1551:
-                        // The reader's flag is mapped to option IDs 3, 2 and 0. Any other value
-                        // also gives "0".
+                        // The reader's flag is mapped to the plug-in's option IDs (PLUGIN_SL_FLAG).
+                        // Any other value also gives "0".
                         string selectedOption = "0";
                         switch (advSettings.SL_FLAG)
                         {
                             case SL_FLAG.ALL:
-                                selectedOption = Convert.ToString(3);
+                                selectedOption = Convert.ToString((int)PLUGIN_SL_FLAG.SL_ALL);
                                 break;
                             case SL_FLAG.ASSERTED:
-                                selectedOption = Convert.ToString(2);
+                                selectedOption = Convert.ToString((int)PLUGIN_SL_FLAG.SL_FLAG_ASSERTED);
                                 break;
                             case SL_FLAG.DEASSERTED:
-                                selectedOption = Convert.ToString(0);
+                                selectedOption = Convert.ToString((int)PLUGIN_SL_FLAG.SL_FLAG_DEASSERTED);
                                 break;
                         }
                         SetEnumValue(ref scannerObj, 1551, selectedOption);

@@ -350,7 +350,7 @@ namespace RFIDReaderTool.ConfigSettings
             btnLoad.IsEnabled = false;
             btnAbort.IsEnabled = true; 
             
-            fcDatViewModel.LoadFCDat(ifIncludeFirmware, curConfigFile, curFCDATFile, false);
+            fcDatViewModel.LoadFCDat(ifIncludeFirmware, curConfigFile, curFCDATFile, !OnlineScannerFlow);
            
             btnLoad.IsEnabled = true;
             btnAbort.IsEnabled = false;

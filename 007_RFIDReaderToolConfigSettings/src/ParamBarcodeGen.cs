@@ -558,9 +558,9 @@ namespace RFIDReaderTool.ConfigSettings
                                         paramInfo.paramCode == (1635).ToString())
                                     {
                                         // IDs 1644, 1649 and 1635 are passed as raw values, not
-                                        // hex. They keep the existing N6Rule and do not clear
-                                        // bFirstNGEncoded.
+                                        // hex.
                                         N6Rule = ParamBarcodes.GenericN6Rule(ParamBarcodes.toHexStr(paramInfo.paramCode), paramInfo.paramValue, paramInfo.paramValue, paramInfo.ItemDataType, true, N6Rule, false);
+                                        bFirstNGEncoded = false;
                                     }
                                     else
                                     {

@@ -10,7 +10,7 @@ namespace RFIDReaderTool.ConfigSettings
     {
         /// <summary>
         /// Writes the report header: version attributes on root, then a metadata element holding
-        /// timestamp, plug-in, models, config name, config version and notes. Both doc and root are
+        /// timestamp, plug-in, models, firmware, config name, config version and notes. Both doc and root are
         /// passed by ref, but neither is reassigned here, so callers keep the same objects.
         /// </summary>
         public static void CreateReportHeader(ref XmlDocument doc, ref XmlElement root, RFIDReaderTool.ConfigSettings.Models.Scanner scannerObj, ScannerParams scnParams)
@@ -59,8 +59,6 @@ namespace RFIDReaderTool.ConfigSettings
             // Add a firmware Node.
             XmlElement firmwareInfoElement;
        
-            // The firmware element is built but never appended to metadata, so it does not appear
-            // in the output.
             firmwareInfoElement = doc.CreateElement("firmware");
             XmlAttribute firmwareDescAttrib = doc.CreateAttribute("desc");
             firmwareDescAttrib.InnerText = "Firmware";
@@ -108,6 +106,7 @@ namespace RFIDReaderTool.ConfigSettings
             metaDataElement.AppendChild(timeParamElement);
             metaDataElement.AppendChild(plugInFileInfoElement);
             metaDataElement.AppendChild(modelInfoElement);
+            metaDataElement.AppendChild(firmwareInfoElement);
             metaDataElement.AppendChild(configNameElement);
             metaDataElement.AppendChild(configVersionElement);
             metaDataElement.AppendChild(configNotesElement);

@@ -355,11 +355,10 @@ namespace RFIDReaderTool.ConfigSettings
                                 continue;
                             }
 
-                            // The synapse buffer is always written, re-encoded here, so the
-                            // default substitution made above is not kept in the file.
+                            // The synapse buffer is always written, with the value worked out
+                            // above (the default buffer in place of an empty one).
                             if (paramItem.AttribID == 135)
                             {
-                                valueElement.InnerText = synapseDataParser.EncodeSynapseBuffer(scannerObj);
                                 attribElement.AppendChild(idElement);
                                 attribElement.AppendChild(dataTypeElement);
                                 attribElement.AppendChild(valueElement);
@@ -377,11 +376,11 @@ namespace RFIDReaderTool.ConfigSettings
                     }
                 }
 
-                // AppendChild moves the node out of the extended list, so that list shrinks on
-                // each pass while i grows. Only about half of the extended attributes get moved.
-                for (int i = 0; i < extListAttribsElement.GetElementsByTagName("attribute").Count; i++)
+                // AppendChild moves the node out of the extended list, so the first one left is
+                // moved until the list is empty.
+                while (extListAttribsElement.GetElementsByTagName("attribute").Count > 0)
                 {
-                    attribListelement.AppendChild(extListAttribsElement.GetElementsByTagName("attribute")[i]);
+                    attribListelement.AppendChild(extListAttribsElement.GetElementsByTagName("attribute")[0]);
                 }
 
                 scannerElement.AppendChild(attribListelement);

@@ -84,9 +84,9 @@ namespace RFIDReaderTool.ConfigSettings
                 Dictionary<int, string> data = GlobalEnums.HostTypeMapping();
                 if (data.ContainsKey(hostSerialOutCableID))
                 {
-                    // The mapped value must itself parse as an int naming a parameter in the
-                    // catalog; otherwise int.Parse throws or no default cable is set.
-                    if (scannerObject.PlugIn.ParamCat.AllParams.ContainsKey(int.Parse(data[hostSerialOutCableID])))
+                    // The mapped value is a cable name; it is set as the default cable only when
+                    // that cable is configured, so the host type read is kept otherwise.
+                    if (scannerObject.ConfiguredCables.ContainsValue(data[hostSerialOutCableID]))
                     {
                         scannerObject.RebootDefaultCable = data[hostSerialOutCableID];
                     }

@@ -60,8 +60,8 @@ namespace RFIDReaderTool.ConfigSettings.Models
         }
 
         /// <summary>
-        /// Scans every enabled value set for a parameter ID whose text equals the parameter's
-        /// current value, and returns that ID as text.
+        /// Scans every enabled value set for the parameter's ID, and returns the value that set
+        /// gives it.
         /// </summary>
         public static bool GetTriggerParamValue(Parameter parameter, out string outParamValue)
         {
@@ -76,9 +76,9 @@ namespace RFIDReaderTool.ConfigSettings.Models
                         {
                             foreach (KeyValuePair<int, string> setParamKeyValuePair in triggerParamSetKeyValuePair.Value.SetParamList)
                             {
-                                if (setParamKeyValuePair.Key.ToString() == parameter.AttribValue)
+                                if (setParamKeyValuePair.Key == parameter.AttribID)
                                 {
-                                    outParamValue = setParamKeyValuePair.Key.ToString();
+                                    outParamValue = setParamKeyValuePair.Value;
                                     return true;
                                 }
                             }

@@ -193,7 +193,8 @@ namespace RFIDReaderTool.ConfigSettings.ViewModels
 					// Every discovered ID is recorded, whether it matched or not.
 					selectedIDs.Add(scn.Value.ScannerID);
 				}
-				FCDatUpdatingFirmwareReaders.ToList().RemoveAll(s => !selectedIDs.Contains(int.Parse(s.ScannerID)) && s.UpdateStatusMessage != "Rebooting...");
+				foreach (var r in FCDatUpdatingFirmwareReaders.Where(s => !selectedIDs.Contains(int.Parse(s.ScannerID)) && s.UpdateStatusMessage != "Rebooting...").ToList())
+					FCDatUpdatingFirmwareReaders.Remove(r);
 				return isScannerFound;
 			}
 			return false;
@@ -552,8 +553,8 @@ namespace RFIDReaderTool.ConfigSettings.ViewModels
 			{
 				firmwareUpdateProgress.Add(prg.ScannerId, prg.CurrentValue);
 			}
-			// Both loops skip readers with a null Scanner. The online loop matches on the wrapped
-			// Scanner's ID.
+			// The online loop skips readers with a null Scanner and matches on the wrapped
+			// Scanner's ID; the offline rows are ScannerReaders matched on their own ID.
 			if (OnlineScannerFlow)
 			{
 				for (int i = 0; i < FCDatUpdatingFirmwareReaders.Count; i++)
@@ -568,7 +569,7 @@ namespace RFIDReaderTool.ConfigSettings.ViewModels
 			{
 				for (int i = 0; i < FCDatUpdatingFirmwareReaders.Count; i++)
 				{
-					if (FCDatUpdatingFirmwareReaders[i].Scanner != null && int.Parse(FCDatUpdatingFirmwareReaders[i].ScannerID) == prg.ScannerId)
+					if (int.Parse(FCDatUpdatingFirmwareReaders[i].ScannerID) == prg.ScannerId)
 					{
 						FCDatUpdatingFirmwareReaders[i].UpdateStatusMessage = "Updating(" + prg.CurrentValue.ToString() + " %) ";
 					}
@@ -582,11 +583,13 @@ namespace RFIDReaderTool.ConfigSettings.ViewModels
 			OnFCDATFirmwareUpdateProgressEvent?.Invoke(sender, p);
 		}
 		/// <summary>
-		/// Only signals cancellation. LoadFCDat sees it while waiting for generation.
+		/// Signals cancellation, which LoadFCDat sees while waiting for generation, and aborts the
+		/// scanners' updates, which DoFirmwareUpdate waits on.
 		/// </summary>
 		public void AbortFirmwareUpdate()
         {
 			fwTokenSource?.Cancel();
+			coreScannerManager.AbortAllFirmwareUpdate(firmwareUpdateInfoList);
         }
 		public Scanner GetPlugInScanner()
 		{
