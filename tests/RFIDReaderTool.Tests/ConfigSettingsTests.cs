@@ -119,5 +119,33 @@ namespace RFIDReaderTool.Tests
             Assert.False(PlugInFile.ImportPlugIn("/tmp/RFD40-PLUGIN-REVX.scnplg", out msg));
             Assert.Equal(" Invalid revision.", msg);
         }
+
+        // Configure tab: the shipped RFID plug-in sits in the layout DiscoverPlugIns walks and passes its checks
+        // (DiscoverPlugIns and PlugIn.Load themselves need Windows paths and WPF's Visibility).
+        [Fact]
+        public void ShippedPlugInIsAValidRfidPlugIn()
+        {
+            string file = Path.Combine(Path.GetDirectoryName(typeof(PlugInFile).Assembly.Location), "PlugIns", "RFD40", "RFD40-RFID-S", "001", "RFD40-RFID-S-001.scndef");
+            Assert.True(Validator.CheckValidity(file));
+            Assert.True(PlugInFile.IsRfidPlugIn(file));
+        }
+
+        // Data formatting: the shipped key codes hold the plug-in's default prefix/suffix (Enter) in the Commands group.
+        [Fact]
+        public void ShippedKeyCodesGiveTheDefaultSuffix()
+        {
+            string path = DataFormatting.ADFDataFilesPath;
+            DataFormatting.ADFDataFilesPath = Path.Combine(Path.GetDirectoryName(typeof(DataFormatting).Assembly.Location), "Specifications", "ADF") + "/";
+            try
+            {
+                ADFKeyCode enter;
+                Assert.True(new DataFormatting().GetADFKeyCode("0x07", "0x0D", out enter));
+                Assert.Equal(DataFormatting.FIRST_GROUP_CODE, enter.GroupID);
+            }
+            finally
+            {
+                DataFormatting.ADFDataFilesPath = path;
+            }
+        }
     }
 }
