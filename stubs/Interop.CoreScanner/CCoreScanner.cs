@@ -53,8 +53,14 @@ namespace Interop.CoreScanner
         private const int RSM_ATTR_STORE = 5005;
         private const int REGISTER_FOR_EVENTS = 1001;
         private const int UNREGISTER_FOR_EVENTS = 1002;
+        private const int ABORT_UPDATE_FIRMWARE = 2001;
+        private const int DEVICE_PULL_TRIGGER = 2011;
+        private const int DEVICE_RELEASE_TRIGGER = 2012;
+        private const int DEVICE_DETACH = 2023;
         private const int START_NEW_FIRMWARE = 5014;
         private const int UPDATE_FIRMWARE = 5016;
+        private const int UPDATE_FIRMWARE_FROM_PLUGIN = 5017;
+        private const int DEVICE_SWITCH_HOST_MODE = 6200;
         private const short SCANNER_UF_SESS_START = 11;
         private const short SCANNER_UF_DL_START = 12;
         private const short SCANNER_UF_DL_PROGRESS = 13;
@@ -110,8 +116,8 @@ namespace Interop.CoreScanner
 
         /// <summary>
         /// A command naming a scannerID goes to that scanner, which must be attached. The scanner keeps the RSM
-        /// attributes set or stored on it and answers GETALL and GET from them; it takes a firmware file (5016) and
-        /// starts it (5014). Registering for events is accepted; an opcode not modelled here answers an error.
+        /// attributes set or stored on it and answers GETALL and GET from them; it takes a firmware file (5016, 5017),
+        /// starts it (5014) or drops it (abort), takes its trigger, detaches and switches host mode. Registering for events is accepted; an opcode not modelled here answers an error.
         /// </summary>
         public void ExecCommand(int opcode, ref string inXml, out string outXml, out int status)
         {
@@ -161,6 +167,7 @@ namespace Interop.CoreScanner
                             new KeyValuePair<string, string>((string)attribute.Element("datatype"), (string)attribute.Element("value"));
                     return;
                 case UPDATE_FIRMWARE:
+                case UPDATE_FIRMWARE_FROM_PLUGIN:
                     status = DownloadFirmware(scanner, (string)inArgs.Descendants("arg-string").FirstOrDefault());
                     return;
                 case START_NEW_FIRMWARE:
@@ -173,6 +180,21 @@ namespace Interop.CoreScanner
                     Detach(scanner);
                     scanner.Firmware = scanner.DownloadedFirmware;
                     scanner.DownloadedFirmware = null;
+                    Attach(scanner);
+                    return;
+                case ABORT_UPDATE_FIRMWARE:
+                    scanner.DownloadedFirmware = null;
+                    return;
+                case DEVICE_PULL_TRIGGER:
+                case DEVICE_RELEASE_TRIGGER:
+                    // The trigger is taken; with no symbol in front of the scanner nothing is decoded.
+                    return;
+                case DEVICE_DETACH:
+                    Detach(scanner);
+                    return;
+                case DEVICE_SWITCH_HOST_MODE:
+                    // The scanner reboots into the host mode it is given: it leaves the host and attaches again.
+                    Detach(scanner);
                     Attach(scanner);
                     return;
                 default:
