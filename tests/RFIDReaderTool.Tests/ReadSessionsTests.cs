@@ -1,3 +1,4 @@
+using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.ReadSessions.ViewModel;
 using Xunit;
@@ -68,6 +69,32 @@ namespace RFIDReaderTool.Tests
             Assert.False(vm.EpcPatternIncludeMode);
             Assert.True(vm.EpcPatternExcludeMode);
             Assert.True(vm.IsHexMode);
+        }
+
+        // Reset while ASCII is shown: HEX is checked, on which the view converts its text to hex
+        // (asciiHexRadioButton_Click), before the stored pattern is put back, so it stays as stored.
+        [Fact]
+        public void ResetFromAsciiKeepsTheStoredHexPattern()
+        {
+            FxTagFilter filter = new FxTagFilter { FilterEpc = true, EpcPattern = "3008" };
+            TagFilteringViewModel vm = new TagFilteringViewModel(filter);
+            vm.IsHexMode = false;
+            vm.IsAsciiMode = true;
+            vm.EpcPattern = "0";
+            bool hexShown = false;
+            vm.PropertyChanged += (s, e) =>
+            {
+                if (vm.IsHexMode && !hexShown && (e.PropertyName == "IsHexMode" || e.PropertyName == ""))
+                {
+                    hexShown = true;
+                    vm.EpcPattern = Utilities.MultiAsciiToHex(vm.EpcPattern);
+                }
+            };
+
+            vm.ResetValues();
+
+            Assert.Equal("3008", vm.EpcPattern);
+            Assert.False(vm.IsAsciiMode);
         }
     }
 }

@@ -1087,10 +1087,6 @@ namespace RFIDReaderTool.ReadSessions.View
                 {
                     int lineCount = 0;
 
-                    // Side effect: this sets isAtlModeFName from the file's first line, even when
-                    // the file then turns out to be invalid.
-                    SetisAtlModeFName(fullPathFileName);
-
                     while (!reader.EndOfStream)
                     {
                         lineCount++;
@@ -2054,7 +2050,9 @@ namespace RFIDReaderTool.ReadSessions.View
             for (int i=count; i >= 0; i--)
             {
                 FxTagDataSummary item= readerEventsProcessor.TagDataItems.Items[i];
-                if (item.ReaderHostName == HostName)
+                // Rows carry the reader's DisplayedHostName, not its HostName, and the reader has
+                // already left ConnectedReaders: the rows of no connected reader go.
+                if (item.ReaderHostName != null && !Globals.ConnectedReaders.Any(r => r.DisplayedHostName == item.ReaderHostName))
                 {
                     readerEventsProcessor.TagDataItems.Remove(item);
                 }
@@ -2065,6 +2063,12 @@ namespace RFIDReaderTool.ReadSessions.View
 
         private void editTagControl_Click(object sender, RoutedEventArgs e)
         {
+            // Tags cannot be edited while inventory is running.
+            if (Globals.IsInventoryRunning)
+            {
+                return;
+            }
+
             var button = sender as Button;
             if (button != null && button.DataContext is FxTagDataSummary && ((FxTagDataSummary)button.DataContext).ReaderID >= 0)
             {

@@ -679,7 +679,7 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                         // The stored value is divided by 100 for display. If that throws, the raw
                         // value is printed instead.
                         strReaderConfig.AppendLine(indent1 + indent1 + "AntennaID: " + ((ra.AntennaID == 0) ? "ALL" : ra.AntennaID.ToString()) + indent2 +
-                                    "AntennaPowerValue: " + (ra.AntennaPowerValue / 100));
+                                    "AntennaPowerValue: " + (ra.AntennaPowerValue / 100.0));
                     }
                     catch
                     {

@@ -228,7 +228,8 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                         try
                         {
                             // Setting this flag lets the next read of an already found asset in
-                            // asset-list mode be counted again in myUpdateRead.
+                            // asset-list mode set its reader, first-seen time and GPO outputs
+                            // again in myUpdateRead; it is not counted again.
                             readSessionsViewModel.StartStopFlag = true;
 
                             IReader r = Globals.ConnectedReaders.FirstOrDefault(t => t.HostName == readerHostName);
@@ -501,7 +502,6 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                                 TagDataItems[i].ReaderID = readerId;
                                 readSessionsViewModel.StartStopFlag = false;
                                 TagDataItems[i].FirstSeenUTC = tag.SeenTime.UTCTime.FirstSeenTimeStamp + r.DateTimeOffset;
-                                UniqueTagCount++;
                             }
 
                             // ALL_TAG_ATL outputs are set once no summary is still marked "n",

@@ -35,9 +35,13 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
             // properties are set as opposites.
             EpcPatternIncludeMode = fxTagFilter.EpcPatternMatchMode;
             EpcPatternExcludeMode = !(fxTagFilter.EpcPatternMatchMode);
-            EpcPattern = fxTagFilter.EpcPattern;
-            // The stored pattern is hex, so editing always starts in hex mode.
+            // The stored pattern is hex, so editing always starts in hex mode. The switch is
+            // announced before the pattern is put back, because the view converts its text to hex
+            // when HEX gets checked.
             IsHexMode = true;
+            IsAsciiMode = false;
+            RaisePropertyChanged(nameof(IsHexMode));
+            EpcPattern = fxTagFilter.EpcPattern;
             FilterRssi = fxTagFilter.FilterRssi;
             RssiMatchMode = fxTagFilter.RssiMatchMode;
             RssiValue = fxTagFilter.RssiValue;
