@@ -2479,14 +2479,14 @@ namespace RFIDReaderTool.Common.Model
                     ReaderMetricsDataTable.Rows[0]["ReadsCount"] = ReadsCount;
                     ReaderMetricsDataTable.Rows[0]["ReadRate"] = ReadRate;
 
-                    // Column names follow BuildReaderMetricsTable. IDs up to 8 use "a" plus two
-                    // digits, such as "a03", and others use the plain number. The unboxing cast
-                    // needs the column DataType to be UInt32. A missing column throws and is
-                    // ignored.
-                    if (tag.AntennaID <= 8)
+                    // Column names follow BuildReaderMetricsTable. With up to 8 antennas (its
+                    // "a01".."a08" columns) they are "a" plus two digits, such as "a03", otherwise
+                    // the three-digit number. The unboxing cast needs the column DataType to be
+                    // UInt32. A missing column throws and is ignored.
+                    if (ReaderMetricsDataTable.Columns.Contains("a01"))
                         ReaderMetricsDataTable.Rows[0]["a" + tag.AntennaID.ToString("00")] = (uint)ReaderMetricsDataTable.Rows[0]["a" + tag.AntennaID.ToString("00")] + 1;
                     else
-                        ReaderMetricsDataTable.Rows[0][tag.AntennaID.ToString()] = (uint)ReaderMetricsDataTable.Rows[0][tag.AntennaID.ToString()] + 1;
+                        ReaderMetricsDataTable.Rows[0][tag.AntennaID.ToString("000")] = (uint)ReaderMetricsDataTable.Rows[0][tag.AntennaID.ToString("000")] + 1;
                 }
                 catch (System.Exception)
                 {

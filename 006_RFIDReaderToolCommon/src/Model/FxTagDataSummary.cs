@@ -321,10 +321,9 @@ namespace RFIDReaderTool.Common.Model
 			}
 			this.LastSeenUTC = tag.SeenTime.UTCTime.LastSeenTimeStamp + this.offset;
 			this.RSSI = tag.PeakRSSI;
-			// On the first read MaxRSSI starts from the current value instead of the -128 floor.
-			// If the first report has a seen count above one, this branch is skipped and the
-			// maximum is taken by comparison.
-			if (this.Count == 1)
+			// On the first report (Count was 0: a new row or one cleared) MaxRSSI starts from the
+			// current value, whatever the report's seen count.
+			if (this.Count == tag.TagSeenCount)
 			{
 				this.MaxRSSI = this.RSSI;
 			}

@@ -249,6 +249,8 @@ namespace RFIDReaderTool.Common.Model
                     this.events = new HHEventsModel(this.reader, this.HostName, this.DisplayedHostName);
                     this.actions = new HHActionsModel(this.reader);
                     this.config = new HHConfigModel(this.reader);
+                    // The tag list's columns, the stop handler and the export read triggerInfo.
+                    this.GetTriggerInfo();
 
                     /* To avoid attaching multiple handles */
                     reader.BatteryStatusNotification -= Reader_BatteryStatusNotification;
@@ -4748,7 +4750,7 @@ namespace RFIDReaderTool.Common.Model
 
                 if (reader.AccessOperations.TagRead.TagData != null && reader.AccessOperations.TagRead.TagData.Length>0)
                 {
-                    _returnData.MemoryBankData = BitConverter.ToString(reader.AccessOperations.TagRead.TagData);
+                    _returnData.MemoryBankData = BitConverter.ToString(reader.AccessOperations.TagRead.TagData).Replace("-", "");
                     _returnData.OpStatus = rfid.api.ACCESS_OPERATION_STATUS.ACCESS_SUCCESS;
                 }else
                 {
@@ -4791,7 +4793,8 @@ namespace RFIDReaderTool.Common.Model
                         break;
                 }
 
-                reader.AccessOperations.TagWrite.Offset = Convert.ToInt16(writeAccessParams.ByteOffset);
+                // ByteOffset is halved into 16-bit words, as for the read.
+                reader.AccessOperations.TagWrite.Offset = Convert.ToInt16(writeAccessParams.ByteOffset / 2);
                 reader.AccessOperations.TagWrite.Password = (pwd == "" || pwd == null) ? "00" : pwd;
                 reader.AccessOperations.TagWrite.TagPattern = Utilities.getBytesFromHex(tag);
                 reader.AccessOperations.TagWrite.TagData = writeAccessParams.WriteData;
@@ -4868,13 +4871,13 @@ namespace RFIDReaderTool.Common.Model
                         reader.AccessOperations.TagLock.Permission = Symbol.RFID.SDK.Domain.Reader.ACCESS_PERMISSIONS.LOCK;
                         break;
                     case rfid.api.LOCK_PRIVILEGE.UNLOCK:
-                        reader.AccessOperations.TagLock.Permission = Symbol.RFID.SDK.Domain.Reader.ACCESS_PERMISSIONS.PERMANENTLY_UNLOCK;
+                        reader.AccessOperations.TagLock.Permission = Symbol.RFID.SDK.Domain.Reader.ACCESS_PERMISSIONS.UNLOCK;
                         break;
                     case rfid.api.LOCK_PRIVILEGE.PERMANENTLY_LOCK:
                         reader.AccessOperations.TagLock.Permission = Symbol.RFID.SDK.Domain.Reader.ACCESS_PERMISSIONS.PERMANENTLY_LOCK;
                         break;
                     case rfid.api.LOCK_PRIVILEGE.PERMANENTLY_UNLOCK:
-                        reader.AccessOperations.TagLock.Permission = Symbol.RFID.SDK.Domain.Reader.ACCESS_PERMISSIONS.UNLOCK;
+                        reader.AccessOperations.TagLock.Permission = Symbol.RFID.SDK.Domain.Reader.ACCESS_PERMISSIONS.PERMANENTLY_UNLOCK;
                         break;
                 }
 
