@@ -113,6 +113,8 @@ namespace Symbol.RFID.SDK.Domain.Reader
             InventoryStarted?.Invoke(reader, EventArgs.Empty);
             foreach (TagDataReceivedEventArgs tag in tags)
             {
+                // A tag read is seen at least once.
+                tag.TagSeenCount = Math.Max((ushort)1, tag.TagSeenCount);
                 lock (readTags)
                     readTags.Add(tag);
                 TagDataReceived?.Invoke(reader, AttachTagDataWithTagDataReceivedEvent ? tag : new TagDataReceivedEventArgs());
@@ -145,13 +147,23 @@ namespace Symbol.RFID.SDK.Domain.Reader
         }
     }
 
+    /// <summary>Locating a tag in the field reports its proximity from its RSSI: -100 dBm or weaker is 0%, 0 dBm is 100%.</summary>
     public class TagLocate
     {
+        private readonly RfidReader reader;
+        internal TagLocate(RfidReader reader) { this.reader = reader; }
+
         public event EventHandler<ProximityPercentReceivedEventArgs> ProximityPercentReceived;
 
         public string LocatedTag { get; private set; }
 
-        public void Perform(string tagId) { LocatedTag = tagId; }
+        public void Perform(string tagId)
+        {
+            LocatedTag = tagId;
+            TagDataReceivedEventArgs tag = reader.TagPopulation.FirstOrDefault(t => string.Equals(t.EPCId, tagId, StringComparison.OrdinalIgnoreCase));
+            if (tag != null)
+                ProximityPercentReceived?.Invoke(reader, new ProximityPercentReceivedEventArgs { ProximityPercent = Math.Max(0, Math.Min(100, 100 + tag.RSSI)) });
+        }
 
         public void Stop() { LocatedTag = null; }
     }

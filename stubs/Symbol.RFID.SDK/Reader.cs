@@ -35,6 +35,7 @@ namespace Symbol.RFID.SDK.Domain.Reader
             Configurations = new Configurations(this);
             Inventory = new ReaderInventory(this);
             AccessOperations = new AccessOperations(this);
+            TagLocate = new TagLocate(this);
         }
 
         public IRfidReaderInfo Info { get; }
@@ -47,7 +48,7 @@ namespace Symbol.RFID.SDK.Domain.Reader
         public Version Version { get; } = new Version();
         public ReaderInventory Inventory { get; }
         public AccessOperations AccessOperations { get; }
-        public TagLocate TagLocate { get; } = new TagLocate();
+        public TagLocate TagLocate { get; }
         public ReaderPreFilters PreFilters { get; } = new ReaderPreFilters();
         public RemoteScannerManagement RemoteScannerManagement { get; } = new RemoteScannerManagement();
 

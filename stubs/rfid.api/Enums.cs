@@ -201,7 +201,7 @@ namespace rfid.api
 
     public enum MODULATION { FM0, MV_2, MV_4, MV_8 }
 
-    public enum FORWARD_LINK_MODULATION { PR_ASK }
+    public enum FORWARD_LINK_MODULATION { FORWARD_LINK_MODULATION_PR_ASK = 0, PR_ASK = FORWARD_LINK_MODULATION_PR_ASK }
 
     public enum DIVIDE_RATIO { }
 

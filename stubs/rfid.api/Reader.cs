@@ -452,12 +452,12 @@ namespace rfid.api
         public SeenTime SeenTime { get; set; } = new SeenTime();
         public TagZoneInfo TagZoneInfo { get; set; }
 
-        /// <summary>Contents of a memory bank as hex; the EPC bank holds the tag ID.</summary>
+        /// <summary>Contents of a memory bank as hex; the EPC bank holds the CRC and PC words, then the tag ID.</summary>
         internal string Memory(MEMORY_BANK bank)
         {
             if (bank == MEMORY_BANK.MEMORY_BANK_EPC)
             {
-                return TagID ?? "";
+                return CRC.ToString("X4") + PC.ToString("X4") + (TagID ?? "");
             }
             string data;
             return memory.TryGetValue(bank, out data) ? data : (MemoryBank == bank && MemoryBankData != null ? MemoryBankData : "");
@@ -467,7 +467,9 @@ namespace rfid.api
         {
             if (bank == MEMORY_BANK.MEMORY_BANK_EPC)
             {
-                TagID = data;
+                CRC = Convert.ToUInt16(data.Substring(0, 4), 16);
+                PC = Convert.ToUInt16(data.Substring(4, 4), 16);
+                TagID = data.Substring(8);
             }
             else
             {

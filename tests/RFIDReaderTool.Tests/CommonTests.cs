@@ -210,5 +210,43 @@ namespace RFIDReaderTool.Tests
             Assert.False(Utilities.ValidateIPv4("256.0.0.1"));
             Assert.False(Utilities.ValidateIPv4("reader.local"));
         }
+
+        // Locate on a handheld: a tag in the field reports its proximity from its RSSI, a tag not
+        // in the field reports none.
+        [Fact]
+        public void LocatingATagReportsItsProximity()
+        {
+            RfidReader reader = new RfidReader(new ReaderInfo("RFD4031-G10B700-US", "00:11:22:33:44:66", "COM8", ReaderStatus.Running, ReaderCommunicationMode.USB));
+            reader.TagPopulation.Add(new TagDataReceivedEventArgs { EPCId = "E2801160", RSSI = -40 });
+            List<int> proximities = new List<int>();
+            reader.TagLocate.ProximityPercentReceived += (s, e) => proximities.Add(e.ProximityPercent);
+            RFIDLibraryUtility utility = new RFIDLibraryUtility();
+
+            utility.PerfomTagLocate(reader, "E2801160");
+            utility.PerfomTagLocate(reader, "3008");
+            utility.StopTagLocate(reader);
+
+            Assert.Equal(new[] { 60 }, proximities);
+        }
+
+        // Handheld inventory: each tag read is counted as seen at least once.
+        [Fact]
+        public void HandheldReadsAreSeenAtLeastOnce()
+        {
+            RfidReader reader = new RfidReader(new ReaderInfo("RFD4031-G10B700-US", "00:11:22:33:44:77", "COM7", ReaderStatus.Running, ReaderCommunicationMode.USB));
+            reader.TagPopulation.Add(new TagDataReceivedEventArgs { EPCId = "E2801160", RSSI = -40 });
+            RFIDLibraryUtility utility = new RFIDLibraryUtility();
+            try
+            {
+                utility.InventoryPerfom(reader);
+                rfid.api.TagData tag = Assert.Single(new HHActionsModel(reader).GetReadTags(10));
+                Assert.Equal(1, tag.TagSeenCount);
+            }
+            finally
+            {
+                utility.StopInventory(reader);
+                ActiveReaderStatus.IsInventoryRunning = false;
+            }
+        }
     }
 }
