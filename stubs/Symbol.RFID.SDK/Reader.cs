@@ -37,6 +37,7 @@ namespace Symbol.RFID.SDK.Domain.Reader
             Configurations = new Configurations(this);
             Inventory = new ReaderInventory(this);
             AccessOperations = new AccessOperations(this);
+            TagLocate = new TagLocate(this);
         }
 
         public IRfidReaderInfo Info { get; }
@@ -49,7 +50,7 @@ namespace Symbol.RFID.SDK.Domain.Reader
         public Version Version { get; } = new Version();
         public ReaderInventory Inventory { get; }
         public AccessOperations AccessOperations { get; }
-        public TagLocate TagLocate { get; } = new TagLocate();
+        public TagLocate TagLocate { get; }
         public ReaderPreFilters PreFilters { get; } = new ReaderPreFilters();
         public RemoteScannerManagement RemoteScannerManagement { get; } = new RemoteScannerManagement();
 
