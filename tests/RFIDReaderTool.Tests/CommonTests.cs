@@ -290,6 +290,7 @@ namespace RFIDReaderTool.Tests
                 ScannerDiscovery.ScanRMDEvent -= onEvent;
                 CCoreScanner.AttachedScanners.RemoveAll(s => s == attached);
                 System.IO.File.Delete(file);
+            }
         }
 
         // Locate on a handheld: a tag in the field reports its proximity from its RSSI, a tag not
