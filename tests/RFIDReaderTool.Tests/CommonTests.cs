@@ -1,5 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Interop.CoreScanner;
 using RFIDReaderTool.Common;
 using RFIDReaderTool.Common.Model;
@@ -209,6 +213,63 @@ namespace RFIDReaderTool.Tests
             Assert.False(Utilities.ValidateIPv4("127.0.0"));
             Assert.False(Utilities.ValidateIPv4("256.0.0.1"));
             Assert.False(Utilities.ValidateIPv4("reader.local"));
+        }
+
+        private class NetworkReader : RFIDReaderEx
+        {
+            public NetworkReader(int discoveryPort) : base("127.0.0.1", 0, 0, true, discoveryPort, "urn:uuid:reader-1") { }
+            public bool Found => discoveryResult;
+            public string Serial => serialNumber;
+        }
+
+        // A reader found on the network: its device description (WS-Transfer Get to its discovery
+        // address) fills model, firmware and serial; a device that answers nothing is not found.
+        [Fact]
+        public void NetworkReaderTakesItsDeviceDescription()
+        {
+            TcpListener device = new TcpListener(IPAddress.Loopback, 0);
+            device.Start();
+            try
+            {
+                int port = ((IPEndPoint)device.LocalEndpoint).Port;
+                Task<string> answer = Task.Run(() =>
+                {
+                    using (TcpClient client = device.AcceptTcpClient())
+                    {
+                        NetworkStream stream = client.GetStream();
+                        string request = "";
+                        while (!request.Contains("</soap:Envelope>"))
+                        {
+                            byte[] buffer = new byte[4096];
+                            request += Encoding.UTF8.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
+                        }
+                        string body =
+                            "<soap:Envelope xmlns:soap=\"http://www.w3.org/2003/05/soap-envelope\" xmlns:wsdp=\"http://schemas.xmlsoap.org/ws/2006/02/devprof\"><soap:Body>" +
+                            "<wsdp:ThisModel><wsdp:Manufacturer>Maker</wsdp:Manufacturer><wsdp:ModelName>FX9600</wsdp:ModelName><wsdp:ModelNumber>FX9600-8</wsdp:ModelNumber></wsdp:ThisModel>" +
+                            "<wsdp:ThisDevice><wsdp:FriendlyName>Dock 4</wsdp:FriendlyName><wsdp:FirmwareVersion>3.10.30</wsdp:FirmwareVersion><wsdp:SerialNumber>20123520100123</wsdp:SerialNumber></wsdp:ThisDevice>" +
+                            "</soap:Body></soap:Envelope>";
+                        byte[] reply = Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/soap+xml\r\nConnection: close\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\n\r\n" + body);
+                        stream.Write(reply, 0, reply.Length);
+                        return request;
+                    }
+                });
+                NetworkReader reader = new NetworkReader(port);
+                Assert.True(answer.Wait(5000));
+                Assert.Contains("<wsa:To>urn:uuid:reader-1</wsa:To>", answer.Result);
+                Assert.Contains("http://schemas.xmlsoap.org/ws/2004/09/transfer/Get", answer.Result);
+                Assert.True(reader.Found);
+                Assert.Equal("FX9600-8", reader.modelNumber);
+                Assert.Equal("3.10.30", reader.firmwareVersion);
+                Assert.Equal("20123520100123", reader.Serial);
+
+                NetworkReader silent = new NetworkReader(port);
+                Assert.False(silent.Found);
+                Assert.Equal("", silent.modelNumber);
+            }
+            finally
+            {
+                device.Stop();
+            }
         }
     }
 }

@@ -1424,7 +1424,6 @@ namespace RFIDReaderTool.Common.Model
             }
         }
 
-        string serialNumber = string.Empty;
         public string SerialNumber
         {
             get

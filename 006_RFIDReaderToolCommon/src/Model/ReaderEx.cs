@@ -31,7 +31,7 @@ namespace RFIDReaderTool.Common.Model
         public ReaderConfig readerConfig { get; set; } = new ReaderConfig();
         public ushort[] connectedAntennas { get; protected set; } = new ushort[0];
         public string modelName { get; set; }
-        public string modelNumber { get; set; }
+        public string modelNumber { get; set; } = string.Empty;
         public string firmwareVersion { get; set; }
         public string manufacturer { get; set; }
         public string manufacturerUrl { get; set; }
