@@ -72,7 +72,7 @@ namespace Symbol.RFID.SDK.Domain.Reader
 
     public class Capabilities
     {
-        public string ModelName { get; set; }
+        public string ModelName { get; set; } = "";
         public string SerialNumber { get; set; }
         public string ManufacturingDate { get; set; }
         public int NumAntennaSupported { get; set; }
@@ -81,7 +81,7 @@ namespace Symbol.RFID.SDK.Domain.Reader
 
     public class Version
     {
-        public string Firmware { get; set; }
+        public string Firmware { get; set; } = "";
     }
 
     public class Configurations

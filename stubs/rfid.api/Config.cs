@@ -242,7 +242,7 @@ namespace rfid.api
         public COMMUNICATION_STANDARD CommunicationStandard { get; set; }
         public int CountryCode { get; set; }
         public ushort[] DutyCycleValues { get; set; } = new ushort[0];
-        public string FirwareVersion { get; set; }
+        public string FirwareVersion { get; set; } = "";
         public int[] FixedFreqValues { get; set; } = new int[0];
         public FrequencyHopInfo FrequencyHopInfo { get; set; }
         public bool IsAntennaRFConfigSupported { get; set; }
@@ -268,7 +268,7 @@ namespace rfid.api
         public bool IsZoneSuppported { get; set; }
         public int MaxNumOperationsInAccessSequence { get; set; }
         public int MaxNumPreFilters { get; set; }
-        public string ModelName { get; set; }
+        public string ModelName { get; set; } = "";
         public int NumAntennaSupported { get; set; }
         public int NumGPIPorts { get; set; }
         public int NumGPOPorts { get; set; }

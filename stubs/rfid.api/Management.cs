@@ -209,17 +209,31 @@ namespace rfid.api
             return activeRegion;
         }
 
-        /// <summary>Regions the reader supports: the stand-in holds no region tables.</summary>
+        private static readonly Dictionary<string, Dictionary<string, CommunicationStandardInfo[]>> regionTables = new Dictionary<string, Dictionary<string, CommunicationStandardInfo[]>>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Regions the reader at this host (or COM port) supports, each with its communication standards. Callers fill it.</summary>
+        public static Dictionary<string, CommunicationStandardInfo[]> RegionTable(string hostName)
+        {
+            lock (regionTables)
+            {
+                Dictionary<string, CommunicationStandardInfo[]> table;
+                if (!regionTables.TryGetValue(hostName ?? "", out table))
+                    regionTables[hostName ?? ""] = table = new Dictionary<string, CommunicationStandardInfo[]>();
+                return table;
+            }
+        }
+
         public string[] GetSupportedRegionList()
         {
             rm.CheckLoggedIn();
-            return new string[0];
+            return RegionTable(rm.LoginInfo.HostName).Keys.ToArray();
         }
 
         public CommunicationStandardInfo[] GetRegionStandardList(string region)
         {
             rm.CheckLoggedIn();
-            return new CommunicationStandardInfo[0];
+            CommunicationStandardInfo[] standards;
+            return RegionTable(rm.LoginInfo.HostName).TryGetValue(region ?? "", out standards) ? standards : new CommunicationStandardInfo[0];
         }
 
         public void SetActiveRegion(string region, string standard)

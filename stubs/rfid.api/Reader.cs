@@ -38,10 +38,13 @@ namespace rfid.api
             }
         }
 
-        /// <summary>COM ports with a serial reader answering at this baud rate: none are attached to the stand-in.</summary>
+        /// <summary>Serial readers attached to this machine: COM port to the baud rate it answers at. Callers fill it.</summary>
+        public static Dictionary<string, int> SerialReaders { get; } = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>COM ports with a serial reader answering at this baud rate.</summary>
         public static List<string> GetAvailableCOMPorts(int baudRate)
         {
-            return new List<string>();
+            return SerialReaders.Where(p => p.Value == baudRate).Select(p => p.Key).ToList();
         }
 
         public RFIDReader()
