@@ -509,7 +509,8 @@ namespace RFIDReaderTool.ReaderDiscovery
                     {
                         if (!item.FriendlyName.Contains("RFD85"))
                         {
-                            ScannerDevice device = null;
+                            // The reader's scanner part: the scanner whose serial number ends its friendly name.
+                            ScannerDevice device = scannerDevice?.FirstOrDefault(d => d.SerialNumber == item.FriendlyName.Substring(item.FriendlyName.LastIndexOf("_") + 1));
 
                             try
                             {

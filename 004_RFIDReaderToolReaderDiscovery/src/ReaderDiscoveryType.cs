@@ -13,5 +13,8 @@ namespace RFIDReaderTool.ReaderDiscovery
         NETWORK=2,
         BACKTOBACK=3,  
         BLUETOOTH=4,
+        // Other names the discovery view models give the same types (new distinct values go above).
+        BLE = BLUETOOTH, LE = BLUETOOTH, BT = BLUETOOTH, Ethernet = NETWORK, ETHERNET = NETWORK, NetworkFx = NETWORK,
+        HANDHELD = NETWORK, FIXED = NETWORK, FxUsb = USB, HHUsb = USB,
     }
 }

@@ -590,8 +590,9 @@ namespace RFIDReaderTool.ReaderDiscovery.View
             if (viewModel != null)
             {
                 // PingSelectedReaderCommand takes no parameter, so the target reader is passed
-                // through SelectedReaderToConnect.
+                // through SelectedReaderToConnect; the row is selected so that it shows the result.
                 viewModel.SelectedReaderToConnect = rm;
+                DiscoverAvailableReadersListView.SelectedItem = rm;
 
                 try
                 {

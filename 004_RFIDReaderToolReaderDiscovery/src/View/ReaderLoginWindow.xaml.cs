@@ -149,7 +149,9 @@ namespace RFIDReaderTool.ReaderDiscovery.View
                     if(this.IsReaderLoggedin)
                     {
                         // A working stored password skips the form and runs the same flow as a
-                        // manual Login, which logs in a second time.
+                        // manual Login, which logs in a second time with the stored password put
+                        // in the box (it copies the box over the stored password).
+                        passwordEntry.Password = reader.Password;
                         btnLogin_Click(null, null);
                     }
                     else

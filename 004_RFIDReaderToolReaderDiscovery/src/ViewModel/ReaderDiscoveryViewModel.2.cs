@@ -177,7 +177,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                         {
                             readerModel2 = new ReaderModel(this)
                             {
-                                ReaderDiscoveryType = ((reader2.ReaderType == READERTYPE.KIOSK) ? ReaderDiscoveryType.USB : ((reader2.ReaderType == READERTYPE.HHReader) ? ((reader2.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.UCP) ? ReaderDiscoveryType.BLUETOOTH : ((reader2.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.MFI) ? ReaderDiscoveryType.USB : ReaderDiscoveryType.NETWORK)) : ReaderDiscoveryType.NETWORK)),
+                                ReaderDiscoveryType = ((reader2.ReaderType == READERTYPE.KIOSK) ? ReaderDiscoveryType.USB : ((reader2.ReaderType == READERTYPE.HHReader) ? ((reader2.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.UCP) ? ReaderDiscoveryType.BLE : ((reader2.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.MFI) ? ReaderDiscoveryType.USB : ReaderDiscoveryType.Ethernet)) : ReaderDiscoveryType.Ethernet)),
                                 FriendlyName = fxReader.FriendlyName,
                                 ReaderNetworkIPAddress = fxReader.HostName,
                                 ReaderHostName = fxReader.ReaderName,
@@ -310,16 +310,15 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 {
                     if (item.IP == rd.IP)
                     {
-                        // When the last entry matches, the collection is replaced rather than
-                        // emptied. The bound view only picks up the new instance through the
-                        // AvailableReaders change notification raised below.
+                        // When the last entry matches, the collection is emptied in place, so
+                        // its NoAvailableReaders notification stays attached.
                         if (availablereaders.Count > 1)
                         {
                             availablereaders.Remove(item);
                         }
                         else
                         {
-                            availablereaders = new ObservableCollection<ReaderModel>();
+                            availablereaders.Clear();
                         }
                     }
                 }

@@ -555,13 +555,14 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 }
                 else
                 {
-                    // Handhelds map to BT. SFX readers map to LE over BT_LE, BT over BT_SPP, and
+                    // Handhelds (HANDHELD and SFXREADER name the same type) map by communication
+                    // mode: HHUsb over USB, BT over BLUETOOTH or BT_SPP, LE over BT_LE, and
                     // ETHERNET otherwise. All other readers map to ETHERNET.
                     r = new ReaderModel(this)
                     {
-                        ReaderDiscoveryType = rdr.ReaderType == READERTYPE.HANDHELD ? ReaderDiscoveryType.BLUETOOTH
-                        : (rdr.ReaderType == READERTYPE.SFXREADER ? (rdr.CommunicationMode == ReaderCommunicationMode.BT_LE ? ReaderDiscoveryType.BLUETOOTH
-                        : (rdr.CommunicationMode == ReaderCommunicationMode.BT_SPP ? ReaderDiscoveryType.BLUETOOTH : ReaderDiscoveryType.NETWORK)) : ReaderDiscoveryType.NETWORK),
+                        ReaderDiscoveryType = rdr.ReaderType == READERTYPE.HANDHELD && rdr.CommunicationMode == ReaderCommunicationMode.USB ? ReaderDiscoveryType.HHUsb : rdr.ReaderType == READERTYPE.HANDHELD && rdr.CommunicationMode == ReaderCommunicationMode.BLUETOOTH ? ReaderDiscoveryType.BT
+                        : (rdr.ReaderType == READERTYPE.SFXREADER ? (rdr.CommunicationMode == ReaderCommunicationMode.BT_LE ? ReaderDiscoveryType.LE
+                        : (rdr.CommunicationMode == ReaderCommunicationMode.BT_SPP ? ReaderDiscoveryType.BT : ReaderDiscoveryType.ETHERNET)) : ReaderDiscoveryType.ETHERNET),
                         FriendlyName = rdr.FriendlyName,
                         ReaderNetworkIPAddress = rdr.HostName,
                         ReaderHostName = rdr.ReaderName,

@@ -212,7 +212,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 {
                     ConnectedReader = new ReaderModel(this)
                     {
-                        ReaderDiscoveryType = reader.ReaderType == READERTYPE.RFD40 ? ReaderDiscoveryType.NETWORK : reader.ReaderType == READERTYPE.HHR ? reader.CommunicationMode == ReaderCommunicationMode.USB ? ReaderDiscoveryType.USB : ReaderDiscoveryType.NETWORK : ReaderDiscoveryType.NETWORK,
+                        ReaderDiscoveryType = reader.ReaderType == READERTYPE.RFD40 ? ReaderDiscoveryType.HANDHELD : reader.ReaderType == READERTYPE.HHR ? reader.CommunicationMode == ReaderCommunicationMode.USB ? ReaderDiscoveryType.USB : ReaderDiscoveryType.HANDHELD : ReaderDiscoveryType.FIXED,
                         FriendlyName = reader.FriendlyName,
                         ReaderNetworkIPAddress = reader.HostName,
                         ReaderHostName = reader.ReaderName,
@@ -635,7 +635,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                             {
                                 ConnectedReader = new ReaderModel(this)
                                 {
-                                    ReaderDiscoveryType = (FxReader.ReaderType == READERTYPE.HHR) ? (FxReader.CommunicationMode == ReaderCommunicationMode.USB) ? ReaderDiscoveryType.USB : (FxReader.CommunicationMode == ReaderCommunicationMode.WIFI) ? ReaderDiscoveryType.NETWORK : ReaderDiscoveryType.NETWORK : (FxReader.ReaderType == READERTYPE.RFD40) ? ReaderDiscoveryType.NETWORK : ReaderDiscoveryType.NETWORK,
+                                    ReaderDiscoveryType = (FxReader.ReaderType == READERTYPE.HHR) ? (FxReader.CommunicationMode == ReaderCommunicationMode.USB) ? ReaderDiscoveryType.USB : (FxReader.CommunicationMode == ReaderCommunicationMode.WIFI) ? ReaderDiscoveryType.HANDHELD : ReaderDiscoveryType.FIXED : (FxReader.ReaderType == READERTYPE.RFD40) ? ReaderDiscoveryType.HANDHELD : ReaderDiscoveryType.FIXED,
                                     FriendlyName = FxReader.FriendlyName,
                                     ReaderHostName = FxReader.ReaderName,
                                     ReaderNetworkIPAddress = FxReader.HostName,

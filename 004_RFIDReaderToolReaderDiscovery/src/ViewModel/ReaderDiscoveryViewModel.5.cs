@@ -28,6 +28,8 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
         {
             // ConnectReader takes this by ref, but nothing below reads it after the call.
             bool isRFIDDevice = true;
+            // A failed run must not leave an earlier run's success behind.
+            isConnected = false;
             try
             {
                 // The handheld path is used once: the flag is cleared before connecting, so the
@@ -175,7 +177,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                     // serial-port readers take the ReaderID as their serial.
                     reader = new ReaderModel(this)
                     {
-                        ReaderDiscoveryType = readerToBeAdded.IP.Equals(USB_FX_IP) || readerToBeAdded.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.PIXIE_COM ? ReaderDiscoveryType.USB : readerToBeAdded.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.BT ? readerToBeAdded.CommunicationMode == ReaderCommunicationMode.USB ? ReaderDiscoveryType.USB : readerToBeAdded.CommunicationMode == ReaderCommunicationMode.SSI ? ReaderDiscoveryType.USB : ReaderDiscoveryType.NETWORK : ReaderDiscoveryType.NETWORK,
+                        ReaderDiscoveryType = readerToBeAdded.IP.Equals(USB_FX_IP) || readerToBeAdded.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.PIXIE_COM ? ReaderDiscoveryType.FxUsb : readerToBeAdded.ReaderType == RFIDReaderTool.Common.Model.READERTYPE.BT ? readerToBeAdded.CommunicationMode == ReaderCommunicationMode.USB ? ReaderDiscoveryType.HHUsb : readerToBeAdded.CommunicationMode == ReaderCommunicationMode.SSI ? ReaderDiscoveryType.FxUsb : ReaderDiscoveryType.NetworkFx : ReaderDiscoveryType.NetworkFx,
                         FriendlyName = readerToBeAdded.FriendlyName,
                         ReaderNetworkIPAddress = readerToBeAdded.discoverHostName,
                         ReaderHostName = readerToBeAdded.ReaderName,
@@ -465,7 +467,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
 				}
 				reader = new ReaderModel(this)
 				{
-					ReaderDiscoveryType = readerToBeAdded.IP.Equals(USB_FX_IP) ? ReaderDiscoveryType.USB : ReaderDiscoveryType.NETWORK,
+					ReaderDiscoveryType = readerToBeAdded.IP.Equals(USB_FX_IP) ? ReaderDiscoveryType.FxUsb : ReaderDiscoveryType.NetworkFx,
 					FriendlyName = readerToBeAdded.FriendlyName,
 					ReaderNetworkIPAddress = readerToBeAdded.discoverHostName,
 					ReaderHostName = readerToBeAdded.ReaderName,

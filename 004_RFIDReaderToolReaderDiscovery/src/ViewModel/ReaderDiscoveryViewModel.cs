@@ -288,7 +288,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                             // ReaderID is used.
                             ReaderModel rdr = new ReaderModel(this)
                             {
-                                ReaderDiscoveryType = discoveredReader.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.USB ? ReaderDiscoveryType.USB : discoveredReader.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.BLUETOOTH ? ReaderDiscoveryType.BLUETOOTH : ReaderDiscoveryType.NETWORK,
+                                ReaderDiscoveryType = discoveredReader.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.USB ? ReaderDiscoveryType.USB : discoveredReader.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.BLUETOOTH ? ReaderDiscoveryType.BLUETOOTH : ReaderDiscoveryType.ETHERNET,
                                 FriendlyName = discoveredReader.FriendlyName,
                                 ReaderNetworkIPAddress = discoveredReader.HostName,
                                 ReaderHostName = discoveredReader.ReaderName,

@@ -144,9 +144,9 @@ namespace RFIDReaderTool.Common.Model
         }
 
         /// <summary>
-        /// The deserialized object is assigned only to the local parameter, so the caller's
-        /// reference and this instance are left unchanged; a missing or unreadable file leaves the
-        /// defaults.
+        /// The properties are backed by static fields, so the setters the deserializer calls apply
+        /// the file's values to every instance, this one included (the assignment to the parameter
+        /// adds nothing); a missing or unreadable file leaves the defaults.
         /// </summary>
         public void LoadSettings(ApplicationSettings appSettings)
         {
