@@ -277,6 +277,8 @@ namespace RFIDReaderTool.Common.Model
             discoveryResult = this.discoveryResult;
             aPIreaderType = READER_TYPE.READER_TYPE_FX;
             CommunicationMode = ReaderCommunicationMode.ETHERNET;
+            // The reader is named as its device description calls it (else by its host name).
+            ReaderName = FriendlyName;
             Initialize();
         }
 
