@@ -180,8 +180,8 @@ namespace RFIDReaderTool.Common.Model
         }
 
         /// <summary>
-        /// Always returns true, including when the directory is missing or writing fails, because
-        /// exceptions are swallowed.
+        /// Creates the settings folder when it is missing. Always returns true, including when
+        /// writing fails, because exceptions are swallowed.
         /// </summary>
         public bool SaveSettings()
         {
@@ -190,6 +190,8 @@ namespace RFIDReaderTool.Common.Model
                 // Calculate the file name.
                 string filePath = Utilities.getApplicationDataDirectory() +
                                   "\\Example Devices\\123RFID";
+                if (!Directory.Exists(filePath))
+                    Directory.CreateDirectory(filePath);
 
                 // File name for the config file
                 filePath = filePath + "\\settings.xml";
