@@ -256,13 +256,7 @@ namespace Interop.CoreScanner
 
         public static void RaisePNPEvent(short eventType, string xml) { foreach (CCoreScanner s in OpenInstances()) s.PNPEvent?.Invoke(eventType, ref xml); }
 
-        public static void RaiseBarcodeEvent(short eventType, string xml) { foreach (CCoreScanner s in OpenInstances()) s.BarcodeEvent?.Invoke(eventType, ref xml); }
-
         public static void RaiseScanRMDEvent(short eventType, string xml) { foreach (CCoreScanner s in OpenInstances()) s.ScanRMDEvent?.Invoke(eventType, ref xml); }
-
-        public static void RaiseCommandResponseEvent(short status, string xml) { foreach (CCoreScanner s in OpenInstances()) s.CommandResponseEvent?.Invoke(status, ref xml); }
-
-        public static void RaiseScannerNotificationEvent(short type, string xml) { foreach (CCoreScanner s in OpenInstances()) s.ScannerNotificationEvent?.Invoke(type, ref xml); }
 
         private static List<CCoreScanner> OpenInstances()
         {

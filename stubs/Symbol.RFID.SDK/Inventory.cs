@@ -45,7 +45,6 @@ namespace Symbol.RFID.SDK.Domain.Reader
         public List<TagAccessOperationInfo> TagAccessOperations { get; set; }
         /// <summary>The tag's memory banks; the EPC bank defaults to CRC, PC and EPC words.</summary>
         public Dictionary<MEMORY_BANK, byte[]> Memory { get; } = new Dictionary<MEMORY_BANK, byte[]>();
-        public Dictionary<LOCK_MEMORY_BANK, ACCESS_PERMISSIONS> Locks { get; } = new Dictionary<LOCK_MEMORY_BANK, ACCESS_PERMISSIONS>();
 
         internal byte[] Bank(MEMORY_BANK bank)
         {
@@ -155,17 +154,14 @@ namespace Symbol.RFID.SDK.Domain.Reader
 
         public event EventHandler<ProximityPercentReceivedEventArgs> ProximityPercentReceived;
 
-        public string LocatedTag { get; private set; }
-
         public void Perform(string tagId)
         {
-            LocatedTag = tagId;
             TagDataReceivedEventArgs tag = reader.TagPopulation.FirstOrDefault(t => string.Equals(t.EPCId, tagId, StringComparison.OrdinalIgnoreCase));
             if (tag != null)
                 ProximityPercentReceived?.Invoke(reader, new ProximityPercentReceivedEventArgs { ProximityPercent = Math.Max(0, Math.Min(100, 100 + tag.RSSI)) });
         }
 
-        public void Stop() { LocatedTag = null; }
+        public void Stop() { }
     }
 
     public class AccessOperations
@@ -246,7 +242,7 @@ namespace Symbol.RFID.SDK.Domain.Reader
 
         public void Perform()
         {
-            reader.FindTag(TagPattern).Locks[MemoryBank] = Permission;
+            reader.FindTag(TagPattern);
         }
     }
 

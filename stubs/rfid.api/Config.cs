@@ -21,8 +21,6 @@ namespace rfid.api
         public TRACE_LEVEL TraceLevel { get; set; }
         public uint SledBatteryLevel { get; set; }
         public BATTERY_STATUS SledBatteryStatus { get; set; }
-        public string DebugMask { get; private set; }
-        public ushort DebugMaskByteOffset { get; private set; }
 
         public TagStorageSettings GetTagStorageSettings()
         {
@@ -55,10 +53,9 @@ namespace rfid.api
             llrpConfigSaved = false;
         }
 
+        /// <summary>Nothing reads the debug mask back, so it is not kept.</summary>
         public void SetDebugMask(string mask, ushort byteOffset)
         {
-            DebugMask = mask;
-            DebugMaskByteOffset = byteOffset;
         }
     }
 

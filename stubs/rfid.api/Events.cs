@@ -34,9 +34,9 @@ namespace rfid.api
 
         internal object Sender { get; set; }
 
-        internal void RaiseRead(TagData tag)
+        internal void RaiseRead()
         {
-            ReadNotify?.Invoke(Sender, new ReadEventArgs { ReadEventData = new ReadEventData { TagData = AttachTagDataWithReadEvent ? tag : null } });
+            ReadNotify?.Invoke(Sender, new ReadEventArgs { ReadEventData = new ReadEventData() });
         }
 
         /// <summary>Raises a status event when its switch is on (disconnection, start and stop events).</summary>
@@ -80,7 +80,6 @@ namespace rfid.api
 
         public class ReadEventData
         {
-            public TagData TagData { get; set; }
         }
 
         public class ReadEventArgs : System.EventArgs

@@ -13,24 +13,14 @@ namespace rfid.api
         public LoginInfo(string hostName, SUPPORTED_BAUDRATE baudRate)
         {
             HostName = hostName;
-            BaudRate = baudRate;
         }
 
         public LoginInfo(string hostName, string userName, string password, SECURE_MODE secureMode, bool forceLogin)
         {
             HostName = hostName;
-            UserName = userName;
-            Password = password;
-            SecureMode = secureMode;
-            ForceLogin = forceLogin;
         }
 
         public string HostName { get; set; }
-        public string UserName { get; set; }
-        public string Password { get; set; }
-        public SECURE_MODE SecureMode { get; set; }
-        public bool ForceLogin { get; set; }
-        public SUPPORTED_BAUDRATE BaudRate { get; set; }
     }
 
     /// <summary>Reader-management session with one reader.</summary>
@@ -57,7 +47,6 @@ namespace rfid.api
 
         public bool IsLoggedIn { get; private set; }
         public LoginInfo LoginInfo { get; private set; }
-        public READER_TYPE ReaderType { get; private set; }
         public CloudCommunicationImpl CloudCommunication { get; set; }
         public LicensingImpl Licensing { get; set; }
         public LLRPConnectionImpl LLRPConnection { get; set; }
@@ -78,7 +67,6 @@ namespace rfid.api
                 throw new InvalidUsageException("No host name given");
             }
             LoginInfo = loginInfo;
-            ReaderType = readerType;
             IsLoggedIn = true;
         }
 
@@ -325,13 +313,9 @@ namespace rfid.api
         public SoftwareUpdateInfo(string path, string userName, string password)
         {
             Path = path;
-            UserName = userName;
-            Password = password;
         }
 
         public string Path { get; set; }
-        public string UserName { get; set; }
-        public string Password { get; set; }
     }
 
     public class UpdateStatusImpl

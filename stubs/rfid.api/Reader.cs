@@ -244,7 +244,7 @@ namespace rfid.api
             {
                 readTags.Enqueue(tag);
             }
-            reader.Events.RaiseRead(tag);
+            reader.Events.RaiseRead();
         }
     }
 
@@ -549,11 +549,9 @@ namespace rfid.api
 
         public AntennaInfo(ushort[] antennaID, OPERATION_QUALIFER[] operationQualifier) : this(antennaID)
         {
-            OperationQualifier = operationQualifier;
         }
 
         public ushort[] AntennaID { get; set; }
-        public OPERATION_QUALIFER[] OperationQualifier { get; set; }
     }
 
     public class PostFilter
