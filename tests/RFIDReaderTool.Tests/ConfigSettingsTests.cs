@@ -120,14 +120,15 @@ namespace RFIDReaderTool.Tests
             Assert.Equal(" Invalid revision.", msg);
         }
 
-        // Configure tab: the shipped RFID plug-in sits in the layout DiscoverPlugIns walks and passes its checks
-        // (DiscoverPlugIns and PlugIn.Load themselves need Windows paths and WPF's Visibility).
+        // Configure tab: the shipped RFID plug-in is found where the program looks (its PlugIns folder)
+        // and passes the checks DiscoverPlugIns makes (PlugIn.Load itself needs WPF's Visibility).
         [Fact]
-        public void ShippedPlugInIsAValidRfidPlugIn()
+        public void ShippedPlugInIsDiscovered()
         {
-            string file = Path.Combine(Path.GetDirectoryName(typeof(PlugInFile).Assembly.Location), "PlugIns", "RFD40", "RFD40-RFID-S", "001", "RFD40-RFID-S-001.scndef");
-            Assert.True(Validator.CheckValidity(file));
-            Assert.True(PlugInFile.IsRfidPlugIn(file));
+            string folder = Path.Combine(Path.GetDirectoryName(typeof(PlugInFile).Assembly.Location), "PlugIns");
+            PlugInFile plugIn = Assert.Single(PlugInFile.DiscoverPlugIns(folder, null));
+            Assert.True(plugIn.IsRFIDScanner);
+            Assert.EndsWith("RFD40-RFID-S-001.scndef", plugIn.AbsolutePath);
         }
 
         // Data formatting: the shipped key codes hold the plug-in's default prefix/suffix (Enter) in the Commands group.
