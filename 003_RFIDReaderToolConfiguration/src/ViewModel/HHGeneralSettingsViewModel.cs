@@ -1344,7 +1344,8 @@ namespace RFIDReaderTool.Configuration.ViewModel
         //Switch to usb hid
         public void SwitchToUSBHIDModeAction()
         {
-            // The selection is compared against the mode recorded at load. If they are the same,
+            // The selection is compared against the mode last recorded (at load or after a
+            // successful switch). If they are the same,
             // no write is made and the user is told.
             if (_selectedUSBHostMode == previousUSBHostValue)
             {

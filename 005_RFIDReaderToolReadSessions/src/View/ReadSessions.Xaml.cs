@@ -2586,7 +2586,8 @@ namespace RFIDReaderTool.ReadSessions.View
                 switch (column.Header.ToString())
                 {
                     case "FriendlyName":
-                        column.Header = "ATR Reader";
+                        // The reader metrics list tags its grids with its own header.
+                        column.Header = (dg.Tag as string) ?? "ATR Reader";
                         column.MinWidth = 200;
                         break;
                     case "UniqueReadsCount":
