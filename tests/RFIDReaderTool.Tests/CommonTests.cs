@@ -252,8 +252,9 @@ namespace RFIDReaderTool.Tests
             Assert.StartsWith("Mode 3: M4/250K", new RfMode(new RFModeTableEntry { ModeIdentifier = 3, Modulation = rfid.api.MODULATION.MV_4, BdrValue = 250000 }).ToString());
         }
 
-        // Handheld firmware update (HHReader's commands over ScannerDiscovery): the file's download is reported
-        // until the session ends, the scanner then runs the file's firmware and attaches again; a missing file is refused.
+        // Handheld firmware update, as HHReader sends it through ScannerDiscovery: the relayed download events parse
+        // up to the session end, and after the start command the scanner table shows the file's firmware; a missing
+        // file is refused.
         [Fact]
         public void ScannerFirmwareUpdateRunsTheFilesFirmware()
         {

@@ -277,8 +277,9 @@ namespace RFIDReaderTool.Common.Model
             discoveryResult = this.discoveryResult;
             aPIreaderType = READER_TYPE.READER_TYPE_FX;
             CommunicationMode = ReaderCommunicationMode.ETHERNET;
-            // The reader is named as its device description calls it (else by its host name).
-            ReaderName = FriendlyName;
+            // The reader is named by its host name (a manual connect takes Name as the host to
+            // reach); its device description's name stays its FriendlyName.
+            ReaderName = HostName;
             Initialize();
         }
 
