@@ -6,7 +6,7 @@ dotnet build RFIDReaderTool.sln -c Debug -nologo -v q
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 dll=tests/RFIDReaderTool.Tests/bin/Debug/net48/RFIDReaderTool.Tests.dll
 set +e
-MONO_IOMAP=all mono "$runner" "$dll" -noappdomain -xml /tmp/rfidreadertool-tests.xml | tee /tmp/rfidreadertool-tests.log
+MONO_IOMAP=all xvfb-run -a mono "$runner" "$dll" -noappdomain -xml /tmp/rfidreadertool-tests.xml | tee /tmp/rfidreadertool-tests.log
 rc=${PIPESTATUS[0]}
 set -e
 python3 - <<'PY'

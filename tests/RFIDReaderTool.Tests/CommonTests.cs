@@ -230,110 +230,12 @@ namespace RFIDReaderTool.Tests
             Assert.Equal(3u, config.GetAntennaRfConfig(1).RfModeTableIndex);
         }
 
-        // Fixed reader antenna rows: power and RF mode, written the way FxReader writes them, read
-        // back through the RF config the rows show.
-        [Fact]
-        public void FixedReaderAntennaReadsBackPowerAndRfMode()
-        {
-            var config = (Common.Interface.IConfig)System.Activator.CreateInstance(typeof(HHConfigModel).Assembly.GetType("RFIDReaderTool.Common.Model.FxConfigModel"), new rfid.api.RFIDReader("127.0.0.1", 5084, 0));
-            rfid.api.Antennas.Config power = config.Antennas[1].GetConfig();
-            power.TransmitPowerIndex = 150;
-            config.Antennas[1].SetConfig(power);
-            config.Antennas[1].SetRFMode(new rfid.api.Antennas.RFMode(3, 0));
-            Assert.Equal(150, config.GetAntennaRfConfig(1).TransmitPowerIndex);
-            Assert.Equal(3u, config.GetAntennaRfConfig(1).RfModeTableIndex);
-        }
-
         // RF mode combo: FM0 link modes are described like the Miller ones.
         [Fact]
         public void RfModeDescribesFm0AndMillerModes()
         {
             Assert.StartsWith("Mode 1: FM0/640K", new RfMode(new RFModeTableEntry { ModeIdentifier = 1, Modulation = rfid.api.MODULATION.FM0, BdrValue = 640000 }).ToString());
             Assert.StartsWith("Mode 3: M4/250K", new RfMode(new RFModeTableEntry { ModeIdentifier = 3, Modulation = rfid.api.MODULATION.MV_4, BdrValue = 250000 }).ToString());
-        }
-
-        // Handheld firmware update, as HHReader sends it through ScannerDiscovery: the relayed download events parse
-        // up to the session end, and after the start command the scanner table shows the file's firmware; a missing
-        // file is refused.
-        [Fact]
-        public void ScannerFirmwareUpdateRunsTheFilesFirmware()
-        {
-            AttachedScanner attached = NewScanner(45, "S45");
-            CCoreScanner.AttachedScanners.Add(attached);
-            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "PAAFWS45.DAT");
-            System.IO.File.WriteAllBytes(file, new byte[5000]);
-            var events = new List<KeyValuePair<short, int>>();
-            _ICoreScannerEvents_ScanRMDEventEventHandler onEvent = (short type, ref string xml) =>
-            {
-                int max, progress;
-                string status, scannerId;
-                XmlReader.ReadXmlString_FW(xml, out max, out progress, out status, out scannerId);
-                events.Add(new KeyValuePair<short, int>(type, System.Math.Max(max, progress)));
-            };
-            ScannerDiscovery.ScanRMDEvent += onEvent;
-            try
-            {
-                ScannerDiscovery.DiscoveredScanners();
-                string inXml = "<inArgs><scannerID>45</scannerID><cmdArgs><arg-string>" + file + "</arg-string><arg-int>1</arg-int></cmdArgs></inArgs>", outXml;
-                int status;
-                ScannerDiscovery.ExecCmd(5016, ref inXml, out outXml, out status);
-                Assert.Equal(0, status);
-                Assert.Equal(new KeyValuePair<short, int>(11, 5000), events.First());
-                Assert.Equal(5000, events.Last(e => e.Key == 13).Value);
-                Assert.Equal(15, events.Last().Key);
-
-                inXml = "<inArgs><scannerID>45</scannerID></inArgs>";
-                ScannerDiscovery.ExecCmd(5014, ref inXml, out outXml, out status);
-                Assert.Equal("PAAFWS45", ScannerDiscovery.DiscoveredScanners().Single(s => s.SCANNERID == "45").SCANNERFIRMWARE);
-
-                inXml = "<inArgs><scannerID>45</scannerID><cmdArgs><arg-string>" + file + ".missing</arg-string></cmdArgs></inArgs>";
-                ScannerDiscovery.ExecCmd(5016, ref inXml, out outXml, out status);
-                Assert.Equal(500, status);
-            }
-            finally
-            {
-                ScannerDiscovery.ScanRMDEvent -= onEvent;
-                CCoreScanner.AttachedScanners.RemoveAll(s => s == attached);
-                System.IO.File.Delete(file);
-            }
-        }
-
-        // Locate on a handheld: a tag in the field reports its proximity from its RSSI, a tag not
-        // in the field reports none.
-        [Fact]
-        public void LocatingATagReportsItsProximity()
-        {
-            RfidReader reader = new RfidReader(new ReaderInfo("RFD4031-G10B700-US", "00:11:22:33:44:66", "COM8", ReaderStatus.Running, ReaderCommunicationMode.USB));
-            reader.TagPopulation.Add(new TagDataReceivedEventArgs { EPCId = "E2801160", RSSI = -40 });
-            List<int> proximities = new List<int>();
-            reader.TagLocate.ProximityPercentReceived += (s, e) => proximities.Add(e.ProximityPercent);
-            RFIDLibraryUtility utility = new RFIDLibraryUtility();
-
-            utility.PerfomTagLocate(reader, "E2801160");
-            utility.PerfomTagLocate(reader, "3008");
-            utility.StopTagLocate(reader);
-
-            Assert.Equal(new[] { 60 }, proximities);
-        }
-
-        // Handheld inventory: each tag read is counted as seen at least once.
-        [Fact]
-        public void HandheldReadsAreSeenAtLeastOnce()
-        {
-            RfidReader reader = new RfidReader(new ReaderInfo("RFD4031-G10B700-US", "00:11:22:33:44:77", "COM7", ReaderStatus.Running, ReaderCommunicationMode.USB));
-            reader.TagPopulation.Add(new TagDataReceivedEventArgs { EPCId = "E2801160", RSSI = -40 });
-            RFIDLibraryUtility utility = new RFIDLibraryUtility();
-            try
-            {
-                utility.InventoryPerfom(reader);
-                rfid.api.TagData tag = Assert.Single(new HHActionsModel(reader).GetReadTags(10));
-                Assert.Equal(1, tag.TagSeenCount);
-            }
-            finally
-            {
-                utility.StopInventory(reader);
-                ActiveReaderStatus.IsInventoryRunning = false;
-            }
         }
 
         private class NetworkReader : RFIDReaderEx

@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using DataFormattingLib;
 using Interop.CoreScanner;
+using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.ConfigSettings;
 using RFIDReaderTool.ConfigSettings.Models;
 using RFIDReaderTool.ConfigSettings.NGValidator;
@@ -98,6 +101,55 @@ namespace RFIDReaderTool.Tests
                 manager.DeInit();
                 CCoreScanner.Detach(rfd40);
                 CCoreScanner.Detach(keyboard);
+            }
+        }
+
+        // A row of the update list that keeps what is set on it. ScannerReader, the list's own row, holds WPF colours,
+        // which Mono lacks; a proxy class emitted for IReader would load them too, so this one is not emitted.
+        private class UpdateListRow : RealProxy
+        {
+            private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+            public UpdateListRow() : base(typeof(IReader)) { }
+
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
+                object value = null;
+                if (call.MethodName.StartsWith("set_"))
+                    values[call.MethodName.Substring(4)] = call.InArgs[0];
+                else
+                    values.TryGetValue(call.MethodName.Substring(4), out value);
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        // Flashing a DAT file from the update window: the scanner runs the file's firmware and its row ends
+        // "Update Complete"; a missing file is refused with its code.
+        [Fact]
+        public void ScannerFirmwareUpdateRunsTheFilesFirmware()
+        {
+            var scanner = new AttachedScanner { ScannerID = 7003, Type = "SNAPI", ModelNumber = "RFD4031-G10B", Firmware = "PAACWS00" };
+            CCoreScanner.Attach(scanner);
+            var reader = (IReader)new UpdateListRow().GetTransparentProxy();
+            var update = new FirmwareParamInfo(TempFile("PAAFWS45.DAT", new string('0', 5000)), 7003) { FirmwareUpdateReader = reader };
+            var missing = new FirmwareParamInfo(update.FirmwareFile + ".missing", 7003) { FirmwareUpdateReader = reader };
+            var manager = new CoreScannerManager();
+            try
+            {
+                Assert.Equal(0, manager.Init());
+                manager.DoFirmwareUpdate(new List<FirmwareParamInfo> { update });
+                Assert.Equal(0, update.StatusResult);
+                Assert.Equal("Update Complete", reader.UpdateStatusMessage);
+                Assert.Equal("PAAFWS45", scanner.Firmware);
+
+                manager.DoFirmwareUpdate(new List<FirmwareParamInfo> { missing });
+                Assert.Equal((int)CoreScannerWrapper.FirmwareUpdateErrorCode.FirmwareFileNotFound, missing.StatusResult);
+            }
+            finally
+            {
+                manager.DeInit();
+                CCoreScanner.Detach(scanner);
             }
         }
 
