@@ -344,7 +344,7 @@ namespace rfid.api
         {
             rm.CheckLoggedIn();
             UpdateStatus = new UpdateStatusImpl();
-            if (info.Path.StartsWith("ftp://", StringComparison.OrdinalIgnoreCase))
+            if ((info.Path ?? "").StartsWith("ftp://", StringComparison.OrdinalIgnoreCase))
             {
                 Refuse("The FTP server cannot be reached from this reader: " + info.Path);
             }
@@ -354,6 +354,12 @@ namespace rfid.api
             {
                 Refuse((files.Length == 0 ? "Update files not found: " : "No firmware package (platform_* manifest) in ") + info.Path);
             }
+            System.Threading.Tasks.Task.Run(() => Send(files, manifest));
+        }
+
+        /// <summary>Sends the package after Update has returned, while the caller polls UpdateStatus.</summary>
+        private void Send(string[] files, string manifest)
+        {
             long total = files.Sum(f => new FileInfo(f).Length), sent = 0;
             byte[] block = new byte[65536];
             foreach (string file in files)

@@ -4,6 +4,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 
 namespace rfid.api
 {
@@ -45,7 +47,20 @@ namespace rfid.api
         {
             lock (installedFirmware)
             {
-                installedFirmware[hostName] = version;
+                installedFirmware[ReaderAddress(hostName)] = version;
+            }
+        }
+
+        /// <summary>One reader reached by its name and by its address: the IPv4 address the host resolves to, or the host itself.</summary>
+        private static string ReaderAddress(string hostName)
+        {
+            try
+            {
+                return Dns.GetHostAddresses(hostName).First(a => a.AddressFamily == AddressFamily.InterNetwork).ToString();
+            }
+            catch (Exception)
+            {
+                return hostName;
             }
         }
 
@@ -105,9 +120,9 @@ namespace rfid.api
             }
             lock (installedFirmware)
             {
-                if (installedFirmware.ContainsKey(Address))
+                if (installedFirmware.ContainsKey(ReaderAddress(Address)))
                 {
-                    ReaderCapabilities.FirwareVersion = installedFirmware[Address];
+                    ReaderCapabilities.FirwareVersion = installedFirmware[ReaderAddress(Address)];
                 }
             }
         }

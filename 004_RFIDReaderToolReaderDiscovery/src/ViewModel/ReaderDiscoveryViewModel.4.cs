@@ -654,9 +654,8 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                                 };
                             }
 
-                            // These branches dereference modelNumber, discoverHostName and
-                            // ReaderName without null checks. A null here throws, and the outer
-                            // catch ends the whole loop.
+                            // A 9500 is shown under its discovery host name, a 7500/9600 under
+                            // its host name, which a loaded reader carries as its ReaderName too.
                             if (reader.modelNumber.Contains("9500"))
                             {
                                 ConnectedReader.ReaderNetworkIPAddress = reader.discoverHostName.Split('.')[0].ToUpper();

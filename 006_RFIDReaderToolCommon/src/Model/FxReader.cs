@@ -243,12 +243,14 @@ namespace RFIDReaderTool.Common.Model
         }
 
         /// <summary>
-        /// Deserialization restores only what the base constructor reads. Initialize rebuilds the
-        /// runtime state: queues, antenna maps and dispatcher timers.
+        /// Deserialization restores only what the base constructor reads; the reader is named by its
+        /// host name, as a found one is. Initialize rebuilds the runtime state: queues, antenna maps
+        /// and dispatcher timers.
         /// </summary>
         public FxReader(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
         {
             Globals.Log("Create object FxReader(SerializationInfo info, StreamingContext ctxt)");
+            ReaderName = HostName;
             Initialize();
         }
 
