@@ -172,15 +172,20 @@ namespace RFIDReaderTool.Tests
             Assert.Equal(" Invalid revision.", msg);
         }
 
-        // Configure tab: the shipped RFID plug-in is found where the program looks (its PlugIns folder)
-        // and passes the checks DiscoverPlugIns makes (PlugIn.Load itself needs WPF's Visibility).
+        // Configure tab: the shipped RFID plug-in is found where the program looks (its PlugIns folder), passes the
+        // checks DiscoverPlugIns makes (PlugIn.Load itself needs WPF's Visibility), has its model picture, and is the
+        // plug-in the online Scanner tab picks for its model (a Premium Plus reader takes RFD40-PREMIUM-PLUS-S).
         [Fact]
         public void ShippedPlugInIsDiscovered()
         {
             string folder = Path.Combine(Path.GetDirectoryName(typeof(PlugInFile).Assembly.Location), "PlugIns");
             PlugInFile plugIn = Assert.Single(PlugInFile.DiscoverPlugIns(folder, null));
             Assert.True(plugIn.IsRFIDScanner);
-            Assert.EndsWith("RFD40-RFID-S-001.scndef", plugIn.AbsolutePath);
+            Assert.EndsWith("RFD40-PREMIUM-PLUS-S-001.scndef", plugIn.AbsolutePath);
+            Assert.True(plugIn.HasPicture);
+            Assert.True(File.Exists(plugIn.PictureFile));
+            Assert.Equal(ScannerConfigManager.RFD40Model.RFD40_Premium_Plus, ScannerConfigManager.GetRFD40ScannerType("RFD4031-G10B"));
+            Assert.StartsWith("RFD40-PREMIUM-PLUS-S", plugIn.DetailModel);
         }
 
         // Data formatting: the shipped key codes hold the plug-in's default prefix/suffix (Enter) in the Commands group.

@@ -122,8 +122,9 @@ namespace RFIDReaderTool.ConfigSettings.ViewModels
 		}
 
 		/// <summary>
-		/// Returns false both when discovery returns nonzero and when nothing matches. Readers
-		/// already listed are kept, and a scanner is added only if its ID is not present yet.
+		/// Returns false both when discovery returns nonzero and when nothing matches. A listed
+		/// reader stays while its scanner is attached or rebooting and leaves the list once it is
+		/// unplugged; a scanner is added only if its ID is not present yet.
 		/// </summary>
 		public bool DiscoverAllScanners()
 		{
