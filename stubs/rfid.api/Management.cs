@@ -369,6 +369,8 @@ namespace rfid.api
                 {
                     for (int read; (read = stream.Read(block, 0, block.Length)) > 0; )
                     {
+                        // The reader takes a 64 KB block in about 100 ms, so a package's progress is seen while it is sent.
+                        System.Threading.Thread.Sleep(100);
                         sent += read;
                         UpdateStatus.Percentage = (uint)(sent * 99 / Math.Max(total, 1));
                     }
