@@ -45,9 +45,10 @@ namespace rfid.api
         /// <summary>A firmware update of the reader at this host: it reports the new version from its next connection on.</summary>
         internal static void InstallFirmware(string hostName, string version)
         {
+            string address = ReaderAddress(hostName);
             lock (installedFirmware)
             {
-                installedFirmware[ReaderAddress(hostName)] = version;
+                installedFirmware[address] = version;
             }
         }
 
@@ -118,11 +119,12 @@ namespace rfid.api
             {
                 connected.Add(this);
             }
+            string address = ReaderAddress(Address);
             lock (installedFirmware)
             {
-                if (installedFirmware.ContainsKey(ReaderAddress(Address)))
+                if (installedFirmware.ContainsKey(address))
                 {
-                    ReaderCapabilities.FirwareVersion = installedFirmware[ReaderAddress(Address)];
+                    ReaderCapabilities.FirwareVersion = installedFirmware[address];
                 }
             }
         }
