@@ -523,6 +523,7 @@ using System; using System.Collections.Generic; using System.Threading; using Sy
                 // The apply runs on its own thread so that the modal message panel below can block
                 // the UI while the profile is set. The thread closes the panel through the
                 // dispatcher, and closing it is what lets ShowDialog return.
+                string applyError = null;
                 Thread t = new Thread(new ThreadStart(delegate()
                 {
                     // UpdateInProgress stays set for the whole apply and wait, so CanApply,
@@ -535,9 +536,9 @@ using System; using System.Collections.Generic; using System.Threading; using Sy
                         Globals.SelectedReader.CurrentProfileName = profileName;
                         _isNotApplied = false;
                     }
-                    catch (rfid.api.OperationFailureException) { }
-                    catch (rfid.api.InvalidUsageException) { }
-                    catch (Exception) { }
+                    catch (rfid.api.OperationFailureException ex) { applyError = ex.Message; }
+                    catch (rfid.api.InvalidUsageException ex) { applyError = ex.Message; }
+                    catch (Exception ex) { applyError = ex.Message; }
 
                     // The reader resets after a profile is made active, so the worker waits five
                     // seconds before checking the connection and reconnecting on the UI thread.
@@ -564,6 +565,12 @@ using System; using System.Collections.Generic; using System.Threading; using Sy
                 // This blocks until the worker thread closes the panel, so the code after it runs
                 // only once the reconnect attempt has finished.
                 msgPanel.ShowDialog();
+
+                if (applyError != null)
+                {
+                    Globals.Log("Set Active Profile failed: " + applyError);
+                    MessageBoxEx.Show("The reader profile could not be set active: " + applyError, "Set Active Profile", MessageBoxButtonEx.OK, MessageBoxImageEx.Warning);
+                }
 
                 // The profile list is reloaded only when the reconnect succeeded, because reading
                 // it needs a live, logged-in reader.
