@@ -49,8 +49,8 @@ namespace RFIDReaderTool.Configuration.View
         };
 
         /// <summary>
-        /// Nine per-antenna slots, indexed by FxReaderAntenna.Index, so an antenna index of 9 or
-        /// more would go outside these arrays.
+        /// Per-antenna slots, indexed by FxReaderAntenna.Index. They start with nine slots and
+        /// are grown in RfModeCombo_Loaded when an antenna index needs more.
         /// </summary>
         private Boolean[] RfModeShowMore = new Boolean[9];
         private List<string>[] _rfModeTableList = new List<string>[9];
@@ -85,10 +85,10 @@ namespace RFIDReaderTool.Configuration.View
                 {
                     if (Globals.SelectedReader.ReaderType != READERTYPE.HANDHELD)
                     {
-                        // Every one of the nine slots is rebuilt on each read of this property, so
+                        // Every slot is rebuilt on each read of this property, so
                         // callers always get lists that match the current reader type and
                         // show-more flags.
-                        for (int i = 0; i < 9; i++)
+                        for (int i = 0; i < _rfModeTableList.Length; i++)
                         {
                             if (_rfModeTableList[i] == null)
                             { _rfModeTableList[i] = new List<string>(); }
@@ -633,12 +633,12 @@ namespace RFIDReaderTool.Configuration.View
                 }
                 else
                 {
-                    // R700_IOT_3 has a single fixed entry at position 0, so later positions shift
-                    // down by one.
+                    // R700_IOT_3 has a single fixed entry at position 0 that stands for table
+                    // index 0, so later positions equal the table index.
                     if (idxselect == 0)
                         idxselect = 0;
                     else
-                        idxselect--;
+                        idxselect = cb.SelectedIndex;
 
                 }
 
@@ -744,6 +744,12 @@ namespace RFIDReaderTool.Configuration.View
               
                 else    // default PROVIDE ALL CATEGORIES
                 { removeShowMoreModes = new List<UInt32>() { 0,0,0,0,0 }; }
+
+                if (rdrAntenna.Index >= RfModeShowMore.Length)
+                {
+                    Array.Resize(ref RfModeShowMore, rdrAntenna.Index + 1);
+                    Array.Resize(ref _rfModeTableList, rdrAntenna.Index + 1);
+                }
 
                 // The flag must be set before RfModeTableList is read below, because that getter
                 // builds the list from it.
