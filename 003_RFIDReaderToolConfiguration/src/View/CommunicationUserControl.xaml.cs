@@ -103,8 +103,11 @@ namespace RFIDReaderTool.Configuration.View
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ViewModel.IsBusy(false);
+                IsEnabled = false;
+                MessageBoxEx.Show(ex.Message, "Communication", MessageBoxButtonEx.OK, MessageBoxImageEx.Error);
                
             }
         }
