@@ -175,7 +175,8 @@ namespace RFIDReaderTool.Configuration.View
                 }
 
                 // Backing from Save lands on Misc (14). It refreshes the scanner grid when that
-                // tab is shown, otherwise it returns to Advanced (8).
+                // tab is shown, otherwise it returns to the last tab shown before Scanner for
+                // this reader type.
                 if (SelectedReaderConfigControl.SelectedIndex == 14)
                 {
                     if (ScannerConfigTabItem.Visibility == System.Windows.Visibility.Visible)
@@ -184,7 +185,15 @@ namespace RFIDReaderTool.Configuration.View
                     } 
                     else
                     {
-                        SelectedReaderConfigControl.SelectedIndex = 8;
+                        if (Globals.SelectedReader.ReaderType == READERTYPE.FX)
+                            SelectedReaderConfigControl.SelectedIndex = Globals.SelectedReader.modelName.IndexOf("7000") > -1 ? 9 : 11;
+                        else if (Globals.SelectedReader.ReaderType == READERTYPE.RM)
+                            SelectedReaderConfigControl.SelectedIndex = 8;
+                        else
+                        {
+                            SelectedReaderConfigControl.SelectedIndex = 12;
+                            sdfOnlineCtrl.UpdateOnlineSDFControlUI();
+                        }
                     }
                 }
             }
