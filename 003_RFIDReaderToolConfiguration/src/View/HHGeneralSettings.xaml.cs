@@ -170,7 +170,7 @@ namespace RFIDReaderTool.Configuration.View
         {
             try
             {
-                if (Globals.SelectedReader != null)
+                if (Globals.SelectedReader != null && combUpperTrigger.SelectedIndex >= 0 && combLowerTrigger.SelectedIndex >= 0)
                 {
                     TriggerMapping lTriggerMapping = new TriggerMapping();
                     lTriggerMapping.UpperTrigger = (TRIGGER_MAPPING)combUpperTrigger.SelectedIndex;
@@ -178,8 +178,9 @@ namespace RFIDReaderTool.Configuration.View
                     RFIDLibraryUtility.SetTriggerMapping(((HHReaderEx)(Globals.SelectedReader as HHReader)).reader, lTriggerMapping);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBoxEx.Show(ex.Message, "Trigger Mapping", MessageBoxButtonEx.OK, MessageBoxImageEx.Error);
             }
         }
     }
