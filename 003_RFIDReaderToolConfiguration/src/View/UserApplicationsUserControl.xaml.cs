@@ -90,8 +90,11 @@ namespace RFIDReaderTool.Configuration.View
                     
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                this.ViewModel.DisableBusyIndicator();
+                this.IsEnabled = false;
+                MessageBoxEx.Show(ex.Message, "Applications", MessageBoxButtonEx.OK, MessageBoxImageEx.Error);
 
             }
         }
