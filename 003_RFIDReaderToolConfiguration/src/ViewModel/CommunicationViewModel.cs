@@ -151,7 +151,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
 
         /// <summary>
         /// Loads Ethernet settings off the UI thread. isPageLoad stops the setters used for loading
-        /// from marking fields as changed. Load errors are swallowed here.
+        /// from marking fields as changed. Load errors are reported by GetEthernetNetworkInterfaceSettingsAction.
         /// </summary>
         public void LoadInit()
         {
@@ -195,7 +195,18 @@ namespace RFIDReaderTool.Configuration.ViewModel
                         IsBusy(true);
                     }).ContinueWith(t =>
                     {
-                        GetBlueToothSettingsAction();
+                        try
+                        {
+                            GetBlueToothSettingsAction();
+                        }
+                        catch (Exception)
+                        {
+                            IsBusy(false);
+                            Dispatcher.Invoke(new Action(() =>
+                            {
+                                RFIDReaderTool.Controls.MessageBoxEx.Show("Failed to read Bluetooth settings!", "Error", MessageBoxButtonEx.OK, MessageBoxImageEx.Error);
+                            }));
+                        }
                     });
                 }
                 RaisePropertyChanged("BTIsExpanded");
@@ -414,14 +425,14 @@ namespace RFIDReaderTool.Configuration.ViewModel
 
         /// <summary>
         /// Recomputes the whole Ethernet comparison against ethernetNetworkInfo on every call, so
-        /// the flag is correct after whichever setter ran last. ethernetNetworkInfo must be loaded
-        /// before any Ethernet setter runs outside page load. While isPageLoad is true, the flag is
+        /// the flag is correct after whichever setter ran last. Until ethernetNetworkInfo is
+        /// loaded, the flag stays false. While isPageLoad is true, the flag is
         /// forced to false.
         /// </summary>
         void IsETHChkChanged()
         {
             bool Ischecked = false;
-            if (!isPageLoad)
+            if (!isPageLoad && ethernetNetworkInfo != null)
             {
                 #region Ethernet Changes
                 // Switch values are inverted booleans: 0 means DHCP on and 1 means off. For
@@ -479,13 +490,13 @@ namespace RFIDReaderTool.Configuration.ViewModel
         }
 
         /// <summary>
-        /// Same scheme for Bluetooth, compared against blueToothInfo, which must be loaded first. 0
-        /// means discoverable or pairable.
+        /// Same scheme for Bluetooth, compared against blueToothInfo. Until blueToothInfo is
+        /// loaded, the flag stays false. 0 means discoverable or pairable.
         /// </summary>
         void IsBTChkChanged()
         {
             bool Ischecked = false;
-            if (!isPageLoad)
+            if (!isPageLoad && blueToothInfo != null)
             {
                 #region Bluetooth Changes
                 if (_iPv4BluetoothDiscoverable != (blueToothInfo.isDiscoverable ? 0 : 1)) { Ischecked = true; }
@@ -1299,6 +1310,10 @@ namespace RFIDReaderTool.Configuration.ViewModel
             }
             catch (Exception)
             {
+                if (Globals.SelectedReader != null) Dispatcher.Invoke(new Action(() =>
+                {
+                    RFIDReaderTool.Controls.MessageBoxEx.Show("Failed to read Ethernet settings!", "Error", MessageBoxButtonEx.OK, MessageBoxImageEx.Error);
+                }));
             }
             IsBusy(false);
         }
