@@ -59,6 +59,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     {
                           // Convert.ToUInt32 throws on a negative value, so negatives are dropped
                           // without notice.
+                          tagStorageSetting = Common.Globals.SelectedReader.Config.GetTagStorageSettings();
                           tagStorageSetting.MaxTagIDLength = Convert.ToUInt32(value);
                           Common.Globals.SelectedReader.Config.SetTagStorageSettings(tagStorageSetting);
                           // Raised only after the reader accepted the settings, so bindings
