@@ -171,10 +171,12 @@ namespace RFIDReaderTool.Configuration.ViewModel
             }
             catch
             {
-                new Thread(() =>
+                Thread t = new Thread(() =>
                 {
                     ShowRegionConfigurationSuccessPopupWindow("Failed to region information.", "Try later.");
                 });
+                t.SetApartmentState(ApartmentState.STA);
+                t.Start();
             }
         }
 
@@ -216,6 +218,12 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     HHChannels.Clear();
                 }
 
+                // WPF sets the selection to null when the list behind it changes: that is no
+                // failed read.
+                if (SelectedHHRegion == null)
+                {
+                    return;
+                }
                 List<string> allChannels = selectedReaderForRegionSetting.GetChannels(SelectedHHRegion.Value);
                 string[] enabledChannels;
                 // Enabled channels are read from the reader only for the region it is configured
@@ -263,10 +271,12 @@ namespace RFIDReaderTool.Configuration.ViewModel
             }
             catch
             {
-                new Thread(() =>
+                Thread t = new Thread(() =>
                 {
                     ShowRegionConfigurationSuccessPopupWindow("Failed to region information.", "Try later.");
                 });
+                t.SetApartmentState(ApartmentState.STA);
+                t.Start();
             }
         }
 
@@ -428,7 +438,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 DisableSetRegionBusyIndicator();
                 if (RegionConfigurationWindowObject != null)//To handle the case auto disconnect case, The RegionConfigurationWindow will be closed already.
                 {
-                    dispatcher.Invoke(new Action(() => RegionConfigurationWindowObject.Close()));
+                    RegionConfigurationWindowObject.Dispatcher.Invoke(new Action(() => RegionConfigurationWindowObject.Close()));
                 }
                 // The exception text is stored on the reader and then logged.
                 Globals.SelectedReader.UpdateStatusMessage = excp.Message;
