@@ -840,6 +840,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                    List<Filter> result =  reader.GetPreFilter() as List<Filter>;
                     if(result!=null && result.Count >0)
                     {
+                        ResetDefaultSettings();
                         // Returned filters fill the slots in list order: the first goes to slot 1,
                         // the second to slot 2, and so on. The switch has no case above 4, so a
                         // fifth or later filter is ignored.
@@ -1063,6 +1064,10 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     {
                         error = "Should enter Hex only!!!";
                     }
+                    else if (TagPattern1.Trim().Length % 2 != 0)
+                    {
+                        error = "Should enter an even number of Hex digits!!!";
+                    }
                 }
 
                 if (columnName == "Offset1")
@@ -1086,6 +1091,10 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     else if (!OnlyHexInString(TagPattern2))
                     {
                         error = "Should enter Hex only!!!";
+                    }
+                    else if (TagPattern2.Trim().Length % 2 != 0)
+                    {
+                        error = "Should enter an even number of Hex digits!!!";
                     }
                 }
 
@@ -1111,6 +1120,10 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     {
                         error = "Should enter Hex only!!!";
                     }
+                    else if (TagPattern3.Trim().Length % 2 != 0)
+                    {
+                        error = "Should enter an even number of Hex digits!!!";
+                    }
                 }
 
                 if (columnName == "Offset3")
@@ -1133,6 +1146,10 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     else if (!OnlyHexInString(TagPattern4))
                     {
                         error = "Should enter Hex only!!!";
+                    }
+                    else if (TagPattern4.Trim().Length % 2 != 0)
+                    {
+                        error = "Should enter an even number of Hex digits!!!";
                     }
                 }
 
@@ -1261,13 +1278,13 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 {
                     reader.PrefliterMaskLength[3] = 0;
                 }
-                // Any exception from building or sending the filters is swallowed, and the user
-                // gets no message.
+                // Any exception from building or sending the filters is reported through a modal
+                // message.
                 reader.AddPreFilter(filters);
             }
             catch (Exception)
             {
-                
+                ShowMessage("Failed to set pre-filter! ");
             }
         }
         /// <summary>
