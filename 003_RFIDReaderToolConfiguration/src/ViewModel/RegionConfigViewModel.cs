@@ -118,18 +118,18 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 if (Globals.SelectedReader != null)
                 {
                     selectedReaderForRegionSetting = Globals.SelectedReader;
-                    if (!Globals.SelectedReader.IsLogin)
-                    {
-                        // A reader that is not logged in is logged in first, but only if it is an
-                        // FX9600 or its IP text contains "com" in any case.
-                        if (selectedReaderForRegionSetting.readerModelName == READER_MODEL_NAME.FX9600 || (selectedReaderForRegionSetting.IP.ToLower().Contains("com")))
-                        {
-                            selectedReaderForRegionSetting.Login();
-                        }
-                    }
-
                     try
                     {
+                        if (!Globals.SelectedReader.IsLogin)
+                        {
+                            // A reader that is not logged in is logged in first, but only if it is an
+                            // FX9600 or its IP text contains "com" in any case.
+                            if (selectedReaderForRegionSetting.readerModelName == READER_MODEL_NAME.FX9600 || (selectedReaderForRegionSetting.IP.ToLower().Contains("com")))
+                            {
+                                selectedReaderForRegionSetting.Login();
+                            }
+                        }
+
                         this.SupportedRegions = Globals.SelectedReader.GetSupportedRegions();
                         this.activeRegion = Globals.SelectedReader.GetActiveRegion();
 
@@ -145,7 +145,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     {
                         // Any failure while reading the regions is reported to the operator and
                         // not rethrown. The busy indicator is still cleared afterwards.
-                        ShowRegionConfigurationSuccessPopupWindow("Failed to get active region information!", "Try later.");
+                        base.Dispatcher.Invoke(new Action(() => { ShowRegionConfigurationSuccessPopupWindow("Failed to get active region information!", "Try later."); }));
                     }
                 }
                 DisableSetRegionBusyIndicator();
@@ -209,6 +209,10 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     {
                         CommuStandardList.Add(standard.StandardName);
                     }
+                }
+                else
+                {
+                    CommuStandardList.Clear();
                 }
                 // Only the first selection after loading takes the active standard. isControlLoad
                 // is then cleared, so later region changes select the list's first entry instead.
@@ -740,9 +744,13 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 if ((readerType == READER_MODEL_NAME.FX9600) && (SelectedReaderToConnect != null && SelectedReaderToConnect.IP.Trim() == SelectedReaderForRegionSetting.IP.Trim()))
                 {
                     SelectedReaderToConnect.UpdateRegionSet();
-                    dispatcher.Invoke(new Action(() =>
+                    base.Dispatcher.Invoke(new Action(() =>
                     {
-                        CollectionViewSource.GetDefaultView(availablereaders).Refresh();
+                        var readersView = CollectionViewSource.GetDefaultView(availablereaders);
+                        if (readersView != null)
+                        {
+                            readersView.Refresh();
+                        }
                     }));
                 }
 
@@ -769,7 +777,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 DisableSetRegionBusyIndicator();
                 if (RegionConfigurationWindowObject != null)
                 {
-                    dispatcher.Invoke(new Action(() => { RegionConfigurationWindowObject.Close(); }));
+                    base.Dispatcher.Invoke(new Action(() => { RegionConfigurationWindowObject.Close(); }));
                 }
                 // The vendor message is appended in brackets unless it is the literal "None".
                 Globals.SelectedReader.UpdateStatusMessage = ex.Info + (ex.VendorMessage == "None" ? String.Empty : " ( " + ex.VendorMessage + " )");
@@ -790,7 +798,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 DisableSetRegionBusyIndicator();
                 if (RegionConfigurationWindowObject != null)
                 {
-                    dispatcher.Invoke(new Action(() => { RegionConfigurationWindowObject.Close(); }));
+                    base.Dispatcher.Invoke(new Action(() => { RegionConfigurationWindowObject.Close(); }));
                 }
                 Globals.SelectedReader.UpdateStatusMessage = oe.StatusDescription + (oe.VendorMessage == "None" ? String.Empty : " ( " + oe.VendorMessage + " )");
                 Globals.Log(Globals.SelectedReader.UpdateStatusMessage);
@@ -808,7 +816,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 DisableSetRegionBusyIndicator();
                 if (RegionConfigurationWindowObject != null)
                 {
-                    dispatcher.Invoke(new Action(() => { RegionConfigurationWindowObject.Close(); }));
+                    base.Dispatcher.Invoke(new Action(() => { RegionConfigurationWindowObject.Close(); }));
                 }
                 Globals.SelectedReader.UpdateStatusMessage = ex.Message;
                 Globals.Log(Globals.SelectedReader.UpdateStatusMessage);
