@@ -307,7 +307,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     ResetToDefaultFiels();
                     DisableBusyIndicator();
                     Globals.Log("Errors in UserApp Installation " + ex.Message);
-                    PopupAppStatus("User Application Installation Failed.");
+                    dispatcher.Invoke((Action)(() => { PopupAppStatus("User Application Installation Failed."); }));
                 }
             }
             else
