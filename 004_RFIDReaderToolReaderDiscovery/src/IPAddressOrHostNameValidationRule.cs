@@ -19,10 +19,10 @@ namespace RFIDReaderTool.ReaderDiscovery
             {
                 if (ip != null)
                 {
-                    // Text containing "com" and longer than three characters is treated as a port
+                    // Text starting with "com" and longer than three characters is treated as a port
                     // name; everything after the first three characters must be digits, so "COM12"
                     // passes and "COMx" fails.
-                    if (ip.ToLower().IndexOf("com") > -1 && ip.Length > 3)
+                    if (ip.ToLower().StartsWith("com", StringComparison.Ordinal) && ip.Length > 3)
                     {
                         if (IsNumeric(ip.Substring(3, (ip.Length - 3))))
                         {
