@@ -598,9 +598,14 @@ namespace RFIDReaderTool.ReaderDiscovery
                             var GUIDPos = id.IndexOf("{");
                             string serialPortServiceGuid = id.Substring(GUIDPos, id.IndexOf("}") - GUIDPos + 1);
                             RegistryKey serialPortServicesForKey = servicesForKey.OpenSubKey(serialPortServiceGuid);
+                            if (serialPortServicesForKey == null)
+                                continue;
 
                             string instanceID = id.Substring(id.LastIndexOf("_") + 1);
-                            var val = serialPortServicesForKey.OpenSubKey(instanceID).GetValue("PriLangServiceName");
+                            RegistryKey instanceKey = serialPortServicesForKey.OpenSubKey(instanceID);
+                            if (instanceKey == null)
+                                continue;
+                            var val = instanceKey.GetValue("PriLangServiceName");
                             if (val != null)
                             {
                                 byte[] bytes = val as byte[];
