@@ -740,12 +740,20 @@ namespace RFIDReaderTool.ReaderDiscovery.View
                     WindowStyle = ProcessWindowStyle.Hidden,
                     Verb = "runas"
                 };
-                         Process.Start(info);
-                // This sleep blocks the UI thread. It gives taskkill time to end the process
-                // before "net start" runs.
-                Thread.Sleep(800);
-                info.Arguments = "/C net start CoreScanner";
-                Process.Start(info);
+                try
+                {
+                    Process.Start(info);
+                    // This sleep blocks the UI thread. It gives taskkill time to end the process
+                    // before "net start" runs.
+                    Thread.Sleep(800);
+                    info.Arguments = "/C net start CoreScanner";
+                    Process.Start(info);
+                }
+                catch (Win32Exception ex)
+                {
+                    Globals.Log(ex.Message);
+                    return;
+                }
                 Application.Current.Shutdown();
             }
         }
