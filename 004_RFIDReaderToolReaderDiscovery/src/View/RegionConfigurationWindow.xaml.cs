@@ -76,8 +76,8 @@ namespace RFIDReaderTool.ReaderDiscovery.View
             {
                 supportedRegions.Remove("Select a Region");
                 regionsCb.ItemsSource = supportedRegions;   
-                // Fetched each time the region changes; a null result leaves the previous
-                // standards list in place.
+                // Fetched each time the region changes; a null result empties the standards
+                // list.
                 commuList = ViewModelStaticWrapper.readerDisocveryViewModel.SelectedReaderForRegionSetting.GetCommunicationStandardForRegion(regionsCb.SelectedItem.ToString());
 
                 if (commuList != null)
@@ -97,6 +97,10 @@ namespace RFIDReaderTool.ReaderDiscovery.View
                     {
                         commuStandardList.Add(commu.StandardName);
                     }
+                }
+                else
+                {
+                    commuStandardList.Clear();
                 }
 
                 commuStandardCb.ItemsSource = commuStandardList;
