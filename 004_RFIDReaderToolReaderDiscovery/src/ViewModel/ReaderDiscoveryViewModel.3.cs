@@ -260,14 +260,14 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 if (Globals.ConnectedReaders.Any())
                 {
 
-                    // Matched by exact IP, untrimmed. Elsewhere in this method IPs are compared
-                    // after trimming.
-                    var readerToBeDisconnected = Globals.ConnectedReaders.FirstOrDefault(x => x.IP == SelectedReaderToDisconnect.IP);
+                    // Matched by IP after trimming, as elsewhere in this method.
+                    var readerToBeDisconnected = Globals.ConnectedReaders.FirstOrDefault(x => x.IP.Trim() == SelectedReaderToDisconnect.IP.Trim());
 
                     // Validation is turned off for PIXIE_COM readers and for SFX readers over
                     // Bluetooth SPP. The same rule is used when readers are built during
                     // discovery.
-                    SelectedReaderToDisconnect.IsEnabledValidation = (readerToBeDisconnected.IP.Contains(PIXIE_COM) || (readerToBeDisconnected.ReaderType == READERTYPE.SFXREADER && readerToBeDisconnected.CommunicationMode == ReaderCommunicationMode.BT_SPP) ) ? false : true;
+                    if (readerToBeDisconnected != null)
+                        SelectedReaderToDisconnect.IsEnabledValidation = (readerToBeDisconnected.IP.Contains(PIXIE_COM) || (readerToBeDisconnected.ReaderType == READERTYPE.SFXREADER && readerToBeDisconnected.CommunicationMode == ReaderCommunicationMode.BT_SPP) ) ? false : true;
                     // If the global available list lacks this reader, the reader moves between
                     // both the global lists and the bound lists. Otherwise only the bound lists
                     // change, so the global list does not get a duplicate.
