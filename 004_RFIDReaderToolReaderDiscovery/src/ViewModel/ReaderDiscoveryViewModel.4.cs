@@ -229,10 +229,10 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                     };
 
 
-                    // This runs once per reader inside the loop, so the whole Pixie_Readers set,
-                    // filtered to non-empty models, is appended to Globals.AvailableReaders again
-                    // on every pass. With n readers, each one is added n times.
-                    dispatcher.Invoke(new Action(() => Globals.AvailableReaders.AddRange(Pixie_Readers.Where(p => p.Model.Length > 0))));
+                    // Each reader with a non-empty model is appended to Globals.AvailableReaders
+                    // once, on its own pass through the loop.
+                    if (reader.Model.Length > 0)
+                        dispatcher.Invoke(new Action(() => Globals.AvailableReaders.Add(reader)));
 
 
                     // The available list is kept unique by IP, so a reader already shown there is
