@@ -494,7 +494,8 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
         private void SwitchToSSICDC(RFIDReaderTool.ReaderDiscovery.Model.ReaderModel readerModel)
         {
             // The reader is found by matching the model's host name against ReaderName in
-            // Globals.AvailableReaders. If there is no match, or no scanner, nothing happens.
+            // Globals.AvailableReaders. If there is no match, or no scanner, only the busy
+            // indicator is cleared.
             var reader = Globals.AvailableReaders.FirstOrDefault(ee => ee.ReaderName == readerModel.ReaderHostName);
             if (reader != null && reader.Scanner != null)
             {
@@ -506,10 +507,13 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 else
                 {
                     // On success the thread waits 4 seconds, presumably to give the device time to
-                    // re-enumerate in serial emulation mode. The busy indicator is cleared here
-                    // only on failure.
+                    // re-enumerate in serial emulation mode. The busy indicator is left on.
                     Thread.Sleep(4000);
                 }
+            }
+            else
+            {
+                DisableBusyIndicator();
             }
         }
         #endregion
