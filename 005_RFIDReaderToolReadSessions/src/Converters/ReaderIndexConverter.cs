@@ -25,10 +25,18 @@ namespace RFIDReaderTool.ReadSessions.Converters
                     {
                         return "";
                     }
-                    // ListView numbers come from a static running counter, not the item position,
-                    // so they depend on the order containers are converted.
-                    readerCount++;
-                    return readerCount.ToString();
+                    // ListView numbers count the connected readers up to and including this item,
+                    // so they follow the item position.
+                    int position = itemsControl.ItemContainerGenerator.IndexFromContainer(item);
+                    for (int i = 0; i <= position; i++)
+                    {
+                        var reader = itemsControl.Items[i] as IReader;
+                        if (reader != null && reader.IsConnected)
+                        {
+                            index++;
+                        }
+                    }
+                    return index.ToString();
                 }
                 else if (value.GetType() == typeof(DataGridRow))
                 {
@@ -58,14 +66,6 @@ namespace RFIDReaderTool.ReadSessions.Converters
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             return null;
-        }
-        /// <summary>
-        /// Static, so every instance shares the counter and each new instance resets it to zero.
-        /// </summary>
-        private static int readerCount;
-        public  ReaderIndexConverter() 
-        {
-            readerCount = 0;
         }
     }
 }
