@@ -64,7 +64,7 @@ namespace RFIDReaderTool.ReadSessions.Converters
             {
                 // values[1] is read as a colour string here but as the power index above; when a
                 // reader exists the colour is replaced below anyway.
-                var color = (isConnected ? (SolidColorBrush)new BrushConverter().ConvertFromString((string)values[1]) : Brushes.LightGray);
+                var color = ((isConnected && values[1] is string) ? (SolidColorBrush)new BrushConverter().ConvertFromString((string)values[1]) : Brushes.LightGray);
 
                 if (fxReader != null)
                 {
