@@ -312,9 +312,10 @@ namespace RFIDReaderTool.ReadSessions.View
 
       string os2 = offset.Text.Replace(" ", string.Empty);
 
-      // int.Parse throws if os2 holds no digits. PreviewTextInput only admits 0-9, but pasted text
+      // os2 may hold non-digits. PreviewTextInput only admits 0-9, but pasted text
       // does not pass through it.
-      if (vm.originalUserData != null && vm.originalUserData.Length > 0 && int.Parse(os2) >= (vm.originalUserData.Length / 4))
+      int os2Value;
+      if (vm.originalUserData != null && vm.originalUserData.Length > 0 && int.TryParse(os2, out os2Value) && os2Value >= (vm.originalUserData.Length / 4))
       {
         offset.Text = ((vm.originalUserData.Length / 4) - 1).ToString();
       }
