@@ -86,6 +86,7 @@ namespace RFIDReaderTool.ReadSessions.View {
                 _unsubscriber.Dispose();
 
             _unsubscriber = null;
+            dispatcherTimer.Stop();
         }
 
 
