@@ -1460,7 +1460,15 @@ namespace RFIDReaderTool.ReadSessions.View
                 // together.
                 isAtlMode = (readerEventsProcessor.isAtlMode = true);
 
-                SetisAtlModeFName(filename);
+                if (File.Exists(filename))
+                {
+                    SetisAtlModeFName(filename);
+                }
+                else
+                {
+                    var firstAtlTag = readerEventsProcessor.assetTagDatabase[itemname].FirstOrDefault();
+                    isAtlModeFName = firstAtlTag != null && !string.IsNullOrWhiteSpace(firstAtlTag.FriendlyName);
+                }
 
                 readerEventsProcessor.AtlName = itemname;
                 tagDataListView.IsEnabled = true;
