@@ -163,8 +163,9 @@ namespace RFIDReaderTool.ReadSessions.View
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                RFIDReaderTool.Controls.MessageBoxEx.Show(ex.Message + " Please close the file and try again!", "Export");
             }
         }
 
@@ -269,8 +270,10 @@ namespace RFIDReaderTool.ReadSessions.View
             {
                 // The control observes both the scanner and reader collections. Their
                 // notifications arrive through OnNext.
+                _unsubscriber?.Dispose();
+                _unsubscriber1?.Dispose();
                 _unsubscriber = Globals.ConnectedScanners.Subscribe((IObserver<PropertyChangedEventArgs>)this);
-                _unsubscriber = Globals.ConnectedReaders.Subscribe((IObserver<PropertyChangedEventArgs>)this);
+                _unsubscriber1 = Globals.ConnectedReaders.Subscribe((IObserver<PropertyChangedEventArgs>)this);
 
                 if (scannerViewModel.ConnectedScanners.Count > 0)
                 {
