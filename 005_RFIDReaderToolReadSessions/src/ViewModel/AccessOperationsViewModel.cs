@@ -98,7 +98,7 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                 // the full editor.
                 this.IsRetryDialog = true;
 
-                AccessOperationGridVisibility = Visibility.Visible;
+                AccessOperationGridVisibility = Visibility.Collapsed;
                 WindowWidth = 400;
                 WindowHeight = 136;
 
@@ -1117,7 +1117,7 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                 }
                 else
                 {
-                    tag = TagUserData;
+                    tag = Regex.Replace(TagUserData, @"\s+", "");
                 }
                 if (IsNewTagInField == false)
                 {
