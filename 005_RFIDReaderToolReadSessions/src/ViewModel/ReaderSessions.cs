@@ -443,6 +443,7 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                             }
 
                         int index = -1;
+                        FxTagDataSummary _fxTagDataSummary = null;
 
                         try
                         {
@@ -451,7 +452,7 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                             // the read is handled as a tag not yet listed.
                             if (TagDataItems != null && TagDataItems.ToArray().Length > 0)
                             {
-                                FxTagDataSummary _fxTagDataSummary = TagDataItems.ToArray().FirstOrDefault(p => p.TagID == tag.TagID);
+                                _fxTagDataSummary = TagDataItems.ToArray().FirstOrDefault(p => p.TagID == tag.TagID);
 
                                 if (_fxTagDataSummary != null)
                                 {
@@ -462,16 +463,14 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                             }
                         }
                         catch (Exception ex) { }
-                        // The range is checked again because the list may have shrunk since the
-                        // snapshot was taken.
-                        if (index >= 0 && index < TagDataItems.Count)
+                        // The summary found is used directly because the list may have changed
+                        // since the snapshot was taken.
+                        if (_fxTagDataSummary != null && index >= 0)
                         {
-                            int i = index;
-
                             // In asset-list mode, the first read of an expected tag still marked
                             // "n" changes it to found, sets the reader ID and first-seen time, and
                             // adds one to the found count.
-                            if (isAtlMode && TagDataItems[i].MatchCode.Equals("n"))
+                            if (isAtlMode && _fxTagDataSummary.MatchCode.Equals("n"))
                             {
                                 if (any_atl_trigger != null)
                                 {
@@ -481,15 +480,15 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                                     }
                                 }
 
-                                TagDataItems[i].ReaderID = readerId;
-                                TagDataItems[i].MatchCode = "y";
+                                _fxTagDataSummary.ReaderID = readerId;
+                                _fxTagDataSummary.MatchCode = "y";
 
                                 // The reader's time offset is added so first-seen times from
                                 // different readers line up on one clock.
-                                TagDataItems[i].FirstSeenUTC = tag.SeenTime.UTCTime.FirstSeenTimeStamp + r.DateTimeOffset;
+                                _fxTagDataSummary.FirstSeenUTC = tag.SeenTime.UTCTime.FirstSeenTimeStamp + r.DateTimeOffset;
                                 UniqueTagCount++;
                             }
-                            else if (isAtlMode && readSessionsViewModel.StartStopFlag && TagDataItems[i].MatchCode.Equals("y"))
+                            else if (isAtlMode && readSessionsViewModel.StartStopFlag && _fxTagDataSummary.MatchCode.Equals("y"))
                             {
                                 if (any_atl_trigger != null)
                                 {
@@ -499,9 +498,9 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                                     }
                                 }
 
-                                TagDataItems[i].ReaderID = readerId;
+                                _fxTagDataSummary.ReaderID = readerId;
                                 readSessionsViewModel.StartStopFlag = false;
-                                TagDataItems[i].FirstSeenUTC = tag.SeenTime.UTCTime.FirstSeenTimeStamp + r.DateTimeOffset;
+                                _fxTagDataSummary.FirstSeenUTC = tag.SeenTime.UTCTime.FirstSeenTimeStamp + r.DateTimeOffset;
                             }
 
                             // ALL_TAG_ATL outputs are set once no summary is still marked "n",
@@ -519,12 +518,12 @@ namespace RFIDReaderTool.ReadSessions.ViewModel
                             // The AtlAssetTag setter also holds each shown asset for at least the
                             // display time.
                             if (isAtlMode)
-                                if (TagDataItems[i].AssetImageFileName.Length > 4)
+                                if (_fxTagDataSummary.AssetImageFileName.Length > 4)
                                 {
-                                    AtlAssetTag = TagDataItems[i];
+                                    AtlAssetTag = _fxTagDataSummary;
                                 }
 
-                            TagDataItems[i].UpdateTagSummary(readerId, r.DisplayedHostName, tag);
+                            _fxTagDataSummary.UpdateTagSummary(readerId, r.DisplayedHostName, tag);
                         }
                         else
                         {
