@@ -170,6 +170,10 @@ namespace RFIDReaderTool.Common.Model
             bFilter = rssiFilter != FilterSetting.NotSet ? _rssiFilter() : bFilter & bFilter;
             if (!bFilter) return bFilter;   // since AND all filter return options if any of them are false we exit filter and do not display this tag in tag table
 
+            // Check Minimum Read Count
+            bFilter = minimumReadCountFilter != FilterSetting.NotSet ? _minimumReadCountFilter() : bFilter & bFilter;
+            if (!bFilter) return bFilter;
+
             // Check Tag Pattern
             bFilter = epcPatternFilter != FilterSetting.NotSet ? _epcPatternFilter() : bFilter & bFilter;
             if (!bFilter) return bFilter;
@@ -221,12 +225,12 @@ namespace RFIDReaderTool.Common.Model
             TagStats best = null;
             // Walks the history from newest to oldest. It starts with the latest read as best and
             // replaces it with any strictly stronger read, so on equal RSSI the newer read wins.
-            // It stops once the current best is more than Simultaneous milliseconds older than the
-            // latest read.
+            // It stops once the read being looked at is more than Simultaneous milliseconds older
+            // than the latest read.
             for (int i = tagReadHistory.Count - 1; i >= 0 ; i--) {
                 if (best != null)
                  {
-                        if (( (tagReadHistory[tagReadHistory.Count-1].LocalSeenTime - best.LocalSeenTime)
+                        if (( (tagReadHistory[tagReadHistory.Count-1].LocalSeenTime - tagReadHistory[i].LocalSeenTime)
                             > new TimeSpan(0,0,0,0,Simultaneous)) )
                         break;   // enough old that we dont care
                     if (tagReadHistory[i].Rssi > best.Rssi)
