@@ -1030,13 +1030,13 @@ namespace RFIDReaderTool.ConfigSettings
                         } //lock
 
                         // A key that already existed belongs to an update that is still running.
-                        // Removing it here also clears that other session's entry, and the events
-                        // and polling loops of that session then find no entry.
+                        // Its entry is left in place; this call only reports that an update is
+                        // running.
                         if (scannerExists)
                         {
                             lock (lockObject)
                             {
-                                if (firmwareUpdateInfoList.ContainsKey(currentScannerId))
+                                if (firmwareUpdateInfoList.ContainsKey(currentScannerId) && firmwareUpdateInfoList[currentScannerId] == firmwareUpdateInfo)
                                 {
                                     firmwareUpdateInfoList.Remove(currentScannerId);
                                 }
@@ -1054,9 +1054,8 @@ namespace RFIDReaderTool.ConfigSettings
                         ScannerConfigManager.RFD40Model scannerModel = ScannerConfigManager.GetRFD40DATFileScannerType(firmwareFile);
 
                         // Only PremiumPlus firmware turns on privileged mode before sending the
-                        // file. If that fails, the method returns the driver status straight away,
-                        // with the status flags already set to in progress and the entry still in
-                        // the list.
+                        // file. If that fails, the entry is removed, the status flags are set to
+                        // failed and the method returns the driver status.
                         if (scannerModel == ScannerConfigManager.RFD40Model.PremiumPlus)
                         {
                             // Set privilege mode to true before download if the scanner is an PremPlus scanner and if firmware is an PremPlus firmware
@@ -1064,6 +1063,17 @@ namespace RFIDReaderTool.ConfigSettings
 
                             if (statusCode != STATUS_SUCCESS)
                             {
+                                lock (lockObject)
+                                {
+                                    if (firmwareUpdateInfoList.ContainsKey(currentScannerId))
+                                    {
+                                        firmwareUpdateInfoList.Remove(currentScannerId);
+                                    }
+                                }
+
+                                updateParamInfo.FirmwareUpdateReader.UpdateStatusMessage = "Update Failed";
+                                updateParamInfo.FirmwareUpdateReader.UpdateCompletedSuccessfully = false;
+                                updateParamInfo.FirmwareUpdateReader.UpdateCompletedWithError = true;
                                 return statusCode;
                             }
 
@@ -1162,6 +1172,9 @@ namespace RFIDReaderTool.ConfigSettings
                                 progInfo1.CurrentValue = 0;
                                 LogProgress(progInfo1);
 
+                                updateParamInfo.FirmwareUpdateReader.UpdateStatusMessage = "Update Failed";
+                                updateParamInfo.FirmwareUpdateReader.UpdateCompletedSuccessfully = false;
+                                updateParamInfo.FirmwareUpdateReader.UpdateCompletedWithError = true;
                                 return (int)errCode;
                             }
 
