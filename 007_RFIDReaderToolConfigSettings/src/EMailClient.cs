@@ -63,7 +63,7 @@ namespace RFIDReaderTool.ConfigSettings
             internal static extern int MAPISendMail(
                 IntPtr lhSession,
                 IntPtr hwnd,
-                MapiMessage message,
+                ref MapiMessage message,
                 int flags,
                 int reserved);
         }
@@ -105,7 +105,7 @@ namespace RFIDReaderTool.ConfigSettings
 
                 // MAPI_DIALOG shows the compose window and MAPI_LOGON_UI allows a logon prompt;
                 // both handles are zero, so no session or parent window is used.
-                int rc = NativeMethods.MAPISendMail(new IntPtr(0), new IntPtr(0), msg, MAPI_DIALOG |
+                int rc = NativeMethods.MAPISendMail(new IntPtr(0), new IntPtr(0), ref msg, MAPI_DIALOG |
                                                                                          MAPI_LOGON_UI, 0);
                 // Return codes 0 and 1 both count as success, so a dialog the user closes without
                 // sending still returns true.
