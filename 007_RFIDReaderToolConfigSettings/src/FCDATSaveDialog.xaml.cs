@@ -19,6 +19,7 @@ namespace RFIDReaderTool.ConfigSettings
         private string caption = "Stage Configuration";
         private string messageBoxContents = "";
         private string firmwareFile = "";
+        private bool isGenerating = false;
 
         Border titleBar = new Border();
         Button titleBarCloseButton = new Button();
@@ -129,6 +130,9 @@ namespace RFIDReaderTool.ConfigSettings
 
                     }, System.Windows.Threading.DispatcherPriority.Background);
 
+                    isGenerating = true;
+                    btnSave.IsEnabled = false;
+
                     // The file is generated on a pool thread; scannerObj is passed by ref, so the
                     // callee may replace the field while the UI thread is still pumping.
                     Task<int> t1 = Task.Run(() =>
@@ -173,11 +177,19 @@ namespace RFIDReaderTool.ConfigSettings
                 txtBox.Text = "DAT saving failed.\r\n" + "Error Code : " + CoreScannerWrapper.GetStatusCodeDetails(10015);
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
             }
+            finally
+            {
+                isGenerating = false;
+                btnSave.IsEnabled = true;
+            }
 
         }
 
         private void BtnSave_OnClick(object sender, RoutedEventArgs e)
         {
+            // Browse enables Save again while DoEvents pumps, so the flag also stops re-entry.
+            if (isGenerating)
+                return;
             GenerateFCDAT(true);
         }
 
