@@ -63,14 +63,14 @@ namespace RFIDReaderTool.ConfigSettings.Models
                     {
                         foreach (DirectoryInfo di3 in di2.GetDirectories())
                         {
-                            // The ModelDesc Substring throws if di2's name has fewer than two '-'
-                            // characters. The outer catch then returns the partly filled list.
+                            // The ModelDesc Substring needs at least two '-' characters in di2's
+                            // name; with fewer, as ImportPlugIn makes, the whole name is used.
                             PlugInFile newPlugInFile = new PlugInFile()
                             {
                                 Model = di1.Name,
                                 FilePath = di1.Name + "\\" + di2.Name + "\\" + di3.Name,
                                 DetailModel = di2.Name + "-" + di3.Name,
-                                ModelDesc = di2.Name.Substring(
+                                ModelDesc = (di2.Name.IndexOf('-') == di2.Name.LastIndexOf('-')) ? di2.Name : di2.Name.Substring(
                                     di2.Name.IndexOf('-')+1, 
                                     di2.Name.LastIndexOf('-') - 1 - di2.Name.IndexOf('-')
                                 )
