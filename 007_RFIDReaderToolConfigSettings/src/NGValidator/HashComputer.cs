@@ -56,6 +56,9 @@ namespace RFIDReaderTool.ConfigSettings.NGValidator
                     md5.TransformBlock(contentBytes, 0, contentBytes.Length, contentBytes, 0);
             }
 
+            if (fileNames.Count == 0)
+                md5.TransformFinalBlock(new byte[0], 0, 0);
+
             // Same lowercase hex form as GetHash.
             return BitConverter.ToString(md5.Hash).Replace("-", "").ToLower();
         }
