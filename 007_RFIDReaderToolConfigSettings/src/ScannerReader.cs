@@ -827,8 +827,13 @@ namespace RFIDReaderTool.ConfigSettings
 
         public void ClearTags()
         {
-            // Needs the row added by BuildReaderMetricsTable. There is no try block here, so
-            // Rows[0] throws when the table has no row.
+            // Needs the row added by BuildReaderMetricsTable. When the table has no row there is
+            // nothing to clear.
+            if (readerMetricsTable.Rows.Count == 0)
+            {
+                return;
+            }
+
             readerMetricsTable.Rows[0]["FriendlyName"] = FriendlyName;
 
             // Same bounds as in BuildReaderMetricsTable: zeroes the counters, the antenna cells
