@@ -453,9 +453,9 @@ namespace RFIDReaderTool.ConfigSettings.ViewModels
 
                             mGrp.SubGroups.Add(sGrp);
                         }
-
-                        MainGroups.Add(mGrp);
                     }
+
+                    MainGroups.Add(mGrp);
 
                 }
             }
@@ -518,6 +518,14 @@ namespace RFIDReaderTool.ConfigSettings.ViewModels
                                     for (int i = 0; i < this.ScannerObj.PlugIn.ParamCat.MainGroup.Subgroups[mainGroup.Key].Subgroups[subGroupA.Key].Subgroups[subGroup.Name].Subgroups[detailGroup.Name].Subgroups[detailGroupLevel2.Name].Parameters.Count; i++)
                                     {
                                         UpdateTriggerParamValue(this.ScannerObj.PlugIn.ParamCat.MainGroup.Subgroups[mainGroup.Key].Subgroups[subGroupA.Key].Subgroups[subGroup.Name].Subgroups[detailGroup.Name].Subgroups[detailGroupLevel2.Name].Parameters[i], triggerParamSet);
+                                    }
+
+                                    foreach (var group in this.ScannerObj.PlugIn.ParamCat.MainGroup.Subgroups[mainGroup.Key].Subgroups[subGroupA.Key].Subgroups[subGroup.Name].Subgroups[detailGroup.Name].Subgroups[detailGroupLevel2.Name].Subgroups.Values)
+                                    {
+                                        foreach (var param in group.Parameters)
+                                        {
+                                            UpdateTriggerParamValue(param, triggerParamSet);
+                                        }
                                     }
                                 }
                             }
