@@ -74,9 +74,12 @@ namespace RFIDReaderTool.Firmware.View
                 {
                     System.Threading.Thread.Sleep(500);
 
-                    // This throws if the host window does not implement IMainUI, and the empty
-                    // catch is outside the queued action, so it does not cover that case.
-                    var mainTabControl = (Window.GetWindow(this) as IMainUI).GetMainTabControl();
+                    // Nothing is done if the control is detached or the host window does not
+                    // implement IMainUI, since the empty catch is outside the queued action.
+                    IMainUI mainUI = Window.GetWindow(this) as IMainUI;
+                    if (mainUI == null)
+                        return;
+                    var mainTabControl = mainUI.GetMainTabControl();
                     int current = mainTabControl.SelectedIndex;
                     mainTabControl.SelectedIndex = 0;
                     mainTabControl.UpdateLayout();
