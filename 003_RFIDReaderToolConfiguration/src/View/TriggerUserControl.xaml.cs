@@ -314,7 +314,7 @@ namespace RFIDReaderTool.Configuration.View
                     TriggerHelp.Visibility = System.Windows.Visibility.Visible;
                 }
                 // For a serial (COM) connection the note is pulled up by 22 units.
-                if (RFIDReaderTool.Common.Globals.SelectedReader.IP.ToUpper().Contains("COM"))
+                if (RFIDReaderTool.Common.Globals.SelectedReader.IP.ToUpper().StartsWith("COM"))
                 {
                     ReportAfterEachTag.Margin = new Thickness(0, -22, 0, 0);
                 }

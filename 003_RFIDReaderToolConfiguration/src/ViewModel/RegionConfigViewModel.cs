@@ -123,8 +123,8 @@ namespace RFIDReaderTool.Configuration.ViewModel
                         if (!Globals.SelectedReader.IsLogin)
                         {
                             // A reader that is not logged in is logged in first, but only if it is an
-                            // FX9600 or its IP text contains "com" in any case.
-                            if (selectedReaderForRegionSetting.readerModelName == READER_MODEL_NAME.FX9600 || (selectedReaderForRegionSetting.IP.ToLower().Contains("com")))
+                            // FX9600 or its IP text starts with "com" in any case.
+                            if (selectedReaderForRegionSetting.readerModelName == READER_MODEL_NAME.FX9600 || (selectedReaderForRegionSetting.IP.ToLower().StartsWith("com")))
                             {
                                 selectedReaderForRegionSetting.Login();
                             }

@@ -1675,7 +1675,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
                                 txtBlk.Text = String.Format("{0}\t\t\t\t\t{1}", "Model: ", Globals.SelectedReader.Model);
                                 break;
                             case "3":
-                                if (Globals.SelectedReader.IP.ToLower().Contains("com") || Globals.SelectedReader.isAARDevice)
+                                if (Globals.SelectedReader.IP.ToLower().StartsWith("com") || Globals.SelectedReader.isAARDevice)
                                     txtBlk.Text = String.Format("{0}\t\t\t\t{1}", "Comport:   ", Globals.SelectedReader.IP);
                                 else
                                     txtBlk.Text = String.Format("{0}\t\t\t\t{1}", "Ip Addres: ", Globals.SelectedReader.IP);

@@ -24,7 +24,7 @@ namespace RFIDReaderTool.ReaderDiscovery.Converters
             bool IsIPvalid = false;
             // Serial port entries such as "COM3" never enable the ping button; a null value throws
             // here.
-            if (value.ToString().ToUpper().Contains("COM"))
+            if (value.ToString().ToUpper().StartsWith("COM"))
             {
                 return false;
             }

@@ -24,7 +24,7 @@ namespace RFIDReaderTool.ReaderDiscovery.Converters
             bool IsIPvalid = false;
             // The same check as in PingStatusButtonIsEnableConverter. Serial port entries give
             // false, and a null value throws.
-            if (value.ToString().ToUpper().Contains("COM"))
+            if (value.ToString().ToUpper().StartsWith("COM"))
             {
                 return false;
             }

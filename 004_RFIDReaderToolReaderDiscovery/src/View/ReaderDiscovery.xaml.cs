@@ -636,7 +636,7 @@ namespace RFIDReaderTool.ReaderDiscovery.View
         {
             var model = ((Button)sender).DataContext as ReaderModel;
             // COM-port entries and network-discovered Bluetooth readers have no web page to open.
-            if (model.IP.ToLower().IndexOf("com") > -1 || ((model.ReaderType == READERTYPE.BT) && model.ReaderDiscoveryType == ReaderDiscoveryType.NETWORK))
+            if (model.IP.ToLower().StartsWith("com") || ((model.ReaderType == READERTYPE.BT) && model.ReaderDiscoveryType == ReaderDiscoveryType.NETWORK))
             {
                 Globals.Log("Link not required");
                 return;

@@ -398,10 +398,10 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 if (manualConnectionDeviceType.Contains("HH"))
                 {
                     isHHReader = true;
-                    // Addresses containing "COM" are treated as serial ports and are resolved
+                    // Addresses starting with "COM" are treated as serial ports and are resolved
                     // through handheld discovery. If no discovered reader matches, the connection
                     // falls back to the non-handheld path.
-                    if (ManuallyEnteredIPAddress.Contains("COM"))
+                    if (ManuallyEnteredIPAddress.StartsWith("COM"))
                     {
                         try
                         {
@@ -473,7 +473,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 isHHReader = true;
                 // Unlike the main manual path, this check upper-cases the input first, so a
                 // lower-case "com3" is also treated as a serial port.
-                if (ManuallyEnteredIPAddress.Trim().ToUpper().Contains("COM"))
+                if (ManuallyEnteredIPAddress.Trim().ToUpper().StartsWith("COM"))
                 {
                     try
                     {
@@ -557,7 +557,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 pingButtonTimer.Tick += pingButtonTimer_Tick;
                 // Serial-port handheld readers cannot be pinged. The status is left unchanged and
                 // no timer is started.
-                if (ManuallyEnteredIPAddress.ToUpper().Contains("COM"))
+                if (ManuallyEnteredIPAddress.ToUpper().StartsWith("COM"))
                 {
                     MessageBoxEx.Show("Ping is not supported for selected reader.", "Message", MessageBoxButtonEx.OK, MessageBoxImageEx.None);
                     return;

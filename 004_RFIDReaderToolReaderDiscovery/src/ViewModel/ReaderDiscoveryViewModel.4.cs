@@ -538,7 +538,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                         {
                             // Handhelds on the PIXIE_COM path are matched against a new DiscoverHH
                             // result by IP or host name. The stored object is not reused.
-                            if (reader.IP.ToUpper().Contains(PIXIE_COM))
+                            if (reader.IP.ToUpper().StartsWith(PIXIE_COM))
                             {
                                 var availableReaders = rfidReaderManager.DiscoverHH();
                                 if (availableReaders != null && availableReaders.Length != 0)
@@ -600,7 +600,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                         {
                             // The flag is set from each reader connected in turn, so the last
                             // successful reader decides its value.
-                            Globals.IsPixiesEnabled = (FxReader.IP.ToString().ToUpper().Contains(PIXIE_COM)) ? false : true;
+                            Globals.IsPixiesEnabled = (FxReader.IP.ToString().ToUpper().StartsWith(PIXIE_COM)) ? false : true;
                             
                             FxReader.TimeConnected = DateTime.Now;
                             ReaderModel ConnectedReader = null;

@@ -41,7 +41,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                     selectedHHReader.ReaderType = READERTYPE.BT;
                     isConnected = dispatcher.Invoke(() => rfidReaderManager.ConnectReader(readerToBeAdded, ref isRFIDDevice));
                 }
-                else if (ManuallyEnteredIPAddress.Trim().ToUpper().Contains(PIXIE_COM))
+                else if (ManuallyEnteredIPAddress.Trim().ToUpper().StartsWith(PIXIE_COM))
                 {
                     // Serial-port readers are built from the raw text, so the port name with its
                     // original spacing is passed on. Model and serial are blanked because they are

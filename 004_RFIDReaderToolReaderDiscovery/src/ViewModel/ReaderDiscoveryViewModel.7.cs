@@ -202,9 +202,9 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
             GetLogicalChildCollection(readerConnectedSuccessfullypopUpWindow, textBlockList);
             TextBlock tbConfirmation = textBlockList.Find(x => x.Name == "textBlockConfirmationTitileLine1");
 
-            // IPs containing PIXIE_COM are not network addresses, so the "IP" wording is dropped
+            // IPs starting with PIXIE_COM are not network addresses, so the "IP" wording is dropped
             // for them.
-            if (readerIP.ToUpper().Contains(PIXIE_COM))
+            if (readerIP.ToUpper().StartsWith(PIXIE_COM))
             {
                 tbConfirmation.Text = "Reader with " + readerIP + " already connected.";
             }
@@ -435,9 +435,9 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                                 {
                                     fxReader.ConfigName = matchReaderConfigNameDetails.ConfigName;
                                 }
-                                // SSI readers are renamed even when their IP contains PIXIE_COM.
+                                // SSI readers are renamed even when their IP starts with PIXIE_COM.
                                 // For other readers, a PIXIE_COM IP keeps the original name.
-                                if (!rdr.IP.ToUpper().Contains(PIXIE_COM) || rdr.ReaderType == READERTYPE.SSI_READER)
+                                if (!rdr.IP.ToUpper().StartsWith(PIXIE_COM) || rdr.ReaderType == READERTYPE.SSI_READER)
                                 {//do not rename reader name for pixie readers
                                     rdr.FriendlyName = matchReaderConfigNameDetails.ConfigName;
                                 }
@@ -458,7 +458,7 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                             // Available readers are never renamed when their IP contains
                             // PIXIE_COM, with no SSI exception here, unlike the connected list
                             // above.
-                            if (matchReaderConfigNameDetails != null && !string.IsNullOrEmpty(matchReaderConfigNameDetails.ConfigName) && !rdr.IP.ToUpper().Contains(PIXIE_COM))
+                            if (matchReaderConfigNameDetails != null && !string.IsNullOrEmpty(matchReaderConfigNameDetails.ConfigName) && !rdr.IP.ToUpper().StartsWith(PIXIE_COM))
                             {
                                 rdr.FriendlyName = matchReaderConfigNameDetails.ConfigName;
                             }

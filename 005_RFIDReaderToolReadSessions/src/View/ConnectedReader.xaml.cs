@@ -462,7 +462,7 @@ namespace RFIDReaderTool.ReadSessions.View
             tgbutton.Cursor = Cursors.Wait;
             // For a reader addressed through a COM port, one login is attempted without a dialog,
             // and polling is enabled only if that login succeeds.
-            if (fxReader.IP.ToUpper().Contains("COM"))
+            if (fxReader.IP.ToUpper().StartsWith("COM"))
             {
                 if (Convert.ToBoolean(tgbutton.IsChecked))
                 {

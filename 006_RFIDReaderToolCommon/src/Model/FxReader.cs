@@ -735,9 +735,9 @@ namespace RFIDReaderTool.Common.Model
                     InitializeGPI();
                     InitializeGPO();
 
-                    // Any IP text containing "com" in any case takes the serial path. This test is
+                    // Any IP text starting with "com" in any case takes the serial path. This test is
                     // used throughout the class.
-                    if (IP.ToLower().Contains("com"))
+                    if (IP.ToLower().StartsWith("com"))
                     {
                         serialNumber = ReaderCapabilities.ReaderID.ID;
                     }
@@ -1881,7 +1881,7 @@ namespace RFIDReaderTool.Common.Model
             try
             {
                 LoginInfo oLoginInfo = null;
-                if (ReaderType == READERTYPE.RE  || IP.ToLower().Contains("com"))
+                if (ReaderType == READERTYPE.RE  || IP.ToLower().StartsWith("com"))
                 {
                     oLoginInfo = new LoginInfo(HostName, baudrate);
                 }
@@ -1898,7 +1898,7 @@ namespace RFIDReaderTool.Common.Model
             catch (Exception)
             {
                 LoginInfo oLoginInfo = null;
-                if (ReaderType == READERTYPE.RE || IP.ToLower().Contains("com"))
+                if (ReaderType == READERTYPE.RE || IP.ToLower().StartsWith("com"))
                 {
                     oLoginInfo = new LoginInfo(HostName, baudrate);
                 }
@@ -2269,7 +2269,7 @@ namespace RFIDReaderTool.Common.Model
                 {
                     return "/Assets/ATR7000.png";
                 }
-                else if (IP.ToLower().Contains("com"))
+                else if (IP.ToLower().StartsWith("com"))
                 {
                     return "/Assets/pixie.png";
                 }

@@ -500,7 +500,7 @@ namespace RFIDReaderTool.Common.Model
                     InitializeGPO();
                     // For a COM-port address, the serial number is taken from the capabilities'
                     // ReaderID.
-                    if (IP.ToLower().Contains("com"))
+                    if (IP.ToLower().StartsWith("com"))
                     {
                         this.serialNumber = this.readerCapabilities.ReaderID.ID;
                     }

@@ -11,7 +11,7 @@ namespace RFIDReaderTool.ReaderDiscovery.Converters
         {
             // This is the exact inverse of IPHyperlinkVisibilityConverter, so exactly one of the
             // button or text block is visible. A null value throws.
-            if (value.ToString().ToUpper().Trim().IndexOf("COM") > -1)
+            if (value.ToString().ToUpper().Trim().StartsWith("COM"))
                 return Visibility.Visible;
 
             return Visibility.Collapsed;

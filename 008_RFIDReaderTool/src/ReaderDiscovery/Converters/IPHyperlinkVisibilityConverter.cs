@@ -9,9 +9,9 @@ namespace RFIDReaderTool.ReaderDiscovery.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Any value containing "COM", in any case, counts as a serial port and hides the IP
+            // Any value starting with "COM", in any case, counts as a serial port and hides the IP
             // button. A null IP throws here.
-            if (value.ToString().ToUpper().Trim().IndexOf("COM") > -1)
+            if (value.ToString().ToUpper().Trim().StartsWith("COM"))
                 return Visibility.Collapsed;
 
             return Visibility.Visible;
