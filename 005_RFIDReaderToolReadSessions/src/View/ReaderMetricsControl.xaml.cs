@@ -97,8 +97,7 @@ namespace RFIDReaderTool.ReadSessions.View
         }
 
         /// <summary>
-        /// Unsubscribes but leaves the timer running; only the null-reader check in the tick
-        /// handler stops it.
+        /// Unsubscribes and stops the timer; Loaded starts it again if an inventory is running.
         /// </summary>
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
@@ -107,6 +106,7 @@ namespace RFIDReaderTool.ReadSessions.View
                 _unsubscriber.Dispose();
             }
             _unsubscriber = null;
+            dispatcherTimer?.Stop();
         }
 
         private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
