@@ -144,7 +144,7 @@ namespace RFIDReaderTool.ReadSessions.View
           // shown again.
           if (vm.IsEPCChanged) // User modified EPC - save changes to workingEPC
           {
-            vm.workingEPC = vm.TagToReadOrWrite;
+            vm.workingEPC = System.Text.RegularExpressions.Regex.Replace(vm.TagToReadOrWrite, @"\s+", "");
             vm.TagToReadOrWrite = RFIDReaderTool.Common.Utilities.HexToAscii(vm.workingEPC);
           }
           else // Restore workingEPC value
@@ -161,7 +161,7 @@ namespace RFIDReaderTool.ReadSessions.View
         {
           if (vm.IsUserDataChanged) // User modified user data - save changes to workingUserData
           {
-            vm.workingUserData = vm.TagUserData;
+            vm.workingUserData = System.Text.RegularExpressions.Regex.Replace(vm.TagUserData, @"\s+", "");
             vm.TagUserData = RFIDReaderTool.Common.Utilities.HexToAscii(vm.workingUserData);
           }
           else  // Restore workingUserData value
