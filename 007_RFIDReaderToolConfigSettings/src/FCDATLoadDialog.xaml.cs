@@ -338,8 +338,13 @@ namespace RFIDReaderTool.ConfigSettings
             fcDatViewModel.AbortFirmwareUpdate();           
         }
 
+        private bool isLoadingFCDat = false;
+
         private void BtnUpdateReadersFirmware_Click(object sender, RoutedEventArgs e)
         {
+            // LoadFCDat pumps messages, and rediscovery enables this button again meanwhile.
+            if (isLoadingFCDat)
+                return;
             bool ifIncludeFirmware = false;
             if (chkIncludeFirmware.IsChecked == true)
             {
@@ -350,7 +355,9 @@ namespace RFIDReaderTool.ConfigSettings
             btnLoad.IsEnabled = false;
             btnAbort.IsEnabled = true; 
             
+            isLoadingFCDat = true;
             fcDatViewModel.LoadFCDat(ifIncludeFirmware, curConfigFile, curFCDATFile, !OnlineScannerFlow);
+            isLoadingFCDat = false;
            
             btnLoad.IsEnabled = true;
             btnAbort.IsEnabled = false;
