@@ -178,10 +178,12 @@ namespace RFIDReaderTool.Configuration.View
 				{
 					// Help is set at ApplicationIdle, after layout, once the control has become
 					// visible. A window that does not implement IMainUI makes the cast null, and
-					// the resulting exception is swallowed.
+					// then nothing is done.
 					Globals.UIDispatcher.BeginInvoke(new Action(() =>
 					{
 						Common.Interface.IMainUI window = Window.GetWindow(this) as Common.Interface.IMainUI;
+						if (window == null)
+							return;
 
 						window.SetHelpWith123RFIDText("Help with Configuration");
 						// The help RTF is loaded from the entry assembly's resources only once,

@@ -671,6 +671,8 @@ namespace RFIDReaderTool.ReaderDiscovery.View
             Globals.UIDispatcher.BeginInvoke(new Action(() =>
             {
                 IMainUI mainpage = Window.GetWindow(this) as IMainUI;
+                if (mainpage == null)
+                    return;
                 if (viewModel != null)
                 {
                     if (viewModel.IsFirstTimeLanuch == false)
