@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using DataFormattingLib;
 using Interop.CoreScanner;
 using RFIDReaderTool.Common.Model;
@@ -104,34 +102,14 @@ namespace RFIDReaderTool.Tests
             }
         }
 
-        // A row of the update list that keeps what is set on it. ScannerReader, the list's own row, holds WPF colours,
-        // which Mono lacks; a proxy class emitted for IReader would load them too, so this one is not emitted.
-        private class UpdateListRow : RealProxy
-        {
-            private readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-            public UpdateListRow() : base(typeof(IReader)) { }
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                object value = null;
-                if (call.MethodName.StartsWith("set_"))
-                    values[call.MethodName.Substring(4)] = call.InArgs[0];
-                else
-                    values.TryGetValue(call.MethodName.Substring(4), out value);
-                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         // Flashing a DAT file from the update window: the scanner runs the file's firmware and its row ends
-        // "Update Complete"; a missing file is refused with its code.
+        // "Update Complete"; a missing file is refused with its code; a scanner unplugged mid-update fails its row.
         [Fact]
         public void ScannerFirmwareUpdateRunsTheFilesFirmware()
         {
             var scanner = new AttachedScanner { ScannerID = 7003, Type = "SNAPI", ModelNumber = "RFD4031-G10B", Firmware = "PAACWS00" };
             CCoreScanner.Attach(scanner);
-            var reader = (IReader)new UpdateListRow().GetTransparentProxy();
+            var reader = new ReaderStand().Reader;
             var update = new FirmwareParamInfo(TempFile("PAAFWS45.DAT", new string('0', 5000)), 7003) { FirmwareUpdateReader = reader };
             var missing = new FirmwareParamInfo(update.FirmwareFile + ".missing", 7003) { FirmwareUpdateReader = reader };
             var manager = new CoreScannerManager();
@@ -145,6 +123,14 @@ namespace RFIDReaderTool.Tests
 
                 manager.DoFirmwareUpdate(new List<FirmwareParamInfo> { missing });
                 Assert.Equal((int)CoreScannerWrapper.FirmwareUpdateErrorCode.FirmwareFileNotFound, missing.StatusResult);
+
+                var unplugged = new FirmwareParamInfo(TempFile("PAAFWS46.DAT", new string('0', 5000)), 7003) { FirmwareUpdateReader = reader };
+                bool pulled = false;
+                manager.OnFirmwareUpdateProgressEvent += (sender, progress) => { if (!pulled && progress.CurrentValue >= 50) { pulled = true; CCoreScanner.Detach(scanner); } };
+                manager.DoFirmwareUpdate(new List<FirmwareParamInfo> { unplugged });
+                Assert.Equal((int)CoreScannerWrapper.FirmwareUpdateErrorCode.ScannerDetached, unplugged.StatusResult);
+                Assert.Equal("Update Failed", reader.UpdateStatusMessage);
+                Assert.True(reader.UpdateCompletedWithError);
             }
             finally
             {
@@ -186,6 +172,19 @@ namespace RFIDReaderTool.Tests
             Assert.True(File.Exists(plugIn.PictureFile));
             Assert.Equal(ScannerConfigManager.RFD40Model.RFD40_Premium_Plus, ScannerConfigManager.GetRFD40ScannerType("RFD4031-G10B"));
             Assert.StartsWith("RFD40-PREMIUM-PLUS-S", plugIn.DetailModel);
+        }
+
+        // A plug-in imported as MODEL-NAME-REV sits in a MODEL-NAME folder, with one dash, and is found too.
+        [Fact]
+        public void ImportedPlugInFolderWithOneDashIsDiscovered()
+        {
+            string folder = Path.GetDirectoryName(TempFile("x", ""));
+            string def = Path.Combine(folder, "ABC", "ABC-XYZ", "12", "ABC-XYZ-12.scndef");
+            Directory.CreateDirectory(Path.GetDirectoryName(def));
+            File.WriteAllText(def, "<scanner-def><parameter-categories><group name=\"RFID\"/></parameter-categories></scanner-def>");
+            Validator.AddSelfHash(def);
+            PlugInFile plugIn = Assert.Single(PlugInFile.DiscoverPlugIns(folder, null));
+            Assert.Equal("ABC-XYZ-12", plugIn.DetailModel);
         }
 
         // Data formatting: the shipped key codes hold the plug-in's default prefix/suffix (Enter) in the Commands group.

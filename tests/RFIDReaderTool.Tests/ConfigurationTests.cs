@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using RFIDReaderTool.Common;
+using RFIDReaderTool.Common.Model;
 using RFIDReaderTool.Configuration.ViewModel;
 using Xunit;
 
@@ -29,6 +31,26 @@ namespace RFIDReaderTool.Tests
             vm.AfterNumOfTags = "";
             Assert.Equal("AfterNumOfTags is mandatory", vm["AfterNumOfTags"]);
             Assert.Equal("", vm["NumOfRounds"]);
+        }
+
+        // Advanced: a new longest tag ID is written with the reader's other tag storage settings kept.
+        [Fact]
+        public void MaxTagIdLengthKeepsTheOtherTagStorageSettings()
+        {
+            var fixedReader = new rfid.api.RFIDReader();
+            fixedReader.Config.SetTagStorageSettings(new rfid.api.TagStorageSettings { MaxTagCount = 8192, MaxTagIDLength = 12 });
+            var config = System.Activator.CreateInstance(typeof(IReader).Assembly.GetType("RFIDReaderTool.Common.Model.FxConfigModel"), fixedReader);
+            Globals.SelectedReader = new ReaderStand(new Dictionary<string, object> { ["Config"] = config, ["IsConnected"] = true }).Reader;
+            try
+            {
+                ConfigurationViewModel.Instance.MaxTagIdLength = 24;
+                Assert.Equal(24, ConfigurationViewModel.Instance.MaxTagIdLength);
+                Assert.Equal(8192u, fixedReader.Config.GetTagStorageSettings().MaxTagCount);
+            }
+            finally
+            {
+                Globals.SelectedReader = null;
+            }
         }
 
         // Wi-Fi: the passkey is required only once an ESSID has been typed.
