@@ -151,27 +151,27 @@ namespace RFIDReaderTool.ReaderDiscovery
             return true;
         }
 
-        public void DisconnectReader(IReader rrr)
+        public void DisconnectReader(IReader reader)
         {
-            if (rrr == null) return;
+            if (reader == null) return;
             try
             {
-                if (!rrr.IsConnected && rrr.IsRMConnected)
-                    rrr.Logout();
+                if (!reader.IsConnected && reader.IsRMConnected)
+                    reader.Logout();
                 else
-                    rrr.Disconnect();
+                    reader.Disconnect();
 
-                if (rrr.IP == Globals.USB_FX_IP || rrr.IP == Globals.USB_MOBILE_IP)
+                if (reader.IP == Globals.USB_FX_IP || reader.IP == Globals.USB_MOBILE_IP)
                 {
-                    rrr.firmwareVersion = string.Empty;
-                    rrr.FriendlyName = string.Empty;
-                    rrr.manufacturer = string.Empty;
-                    rrr.manufacturerUrl = string.Empty;
-                    rrr.modelName = string.Empty;
-                    rrr.modelNumber = string.Empty;
-                    rrr.modelUrl = string.Empty;
-                    rrr.presentationUrl = string.Empty;
-                    rrr.SerialNumber = string.Empty;
+                    reader.firmwareVersion = string.Empty;
+                    reader.FriendlyName = string.Empty;
+                    reader.manufacturer = string.Empty;
+                    reader.manufacturerUrl = string.Empty;
+                    reader.modelName = string.Empty;
+                    reader.modelNumber = string.Empty;
+                    reader.modelUrl = string.Empty;
+                    reader.presentationUrl = string.Empty;
+                    reader.SerialNumber = string.Empty;
                 }
             }
             catch (Exception ex)
@@ -184,9 +184,9 @@ namespace RFIDReaderTool.ReaderDiscovery
 
         #region Reader Discovery
 
-        public bool DoUnicastGetAndAddReader(string ipAddress, out IReader rrr)
+        public bool DoUnicastGetAndAddReader(string ipAddress, out IReader reader)
         {
-            rrr = null;
+            reader = null;
 
             string deviceIpAddress = ipAddress;
             uint portNumber = 0;
@@ -212,21 +212,21 @@ namespace RFIDReaderTool.ReaderDiscovery
             int udpTimeOut = Globals.Settings.udpTimeOut;
             int maxNoOfTimeOuts = Globals.Settings.maxNoOfTimeOuts;
             int udpLocalPort = Globals.Settings.udpLocalPort;
-            rrr = discoverSingleReader(deviceIpAddress, udpTimeOut, maxNoOfTimeOuts, udpLocalPort);
-            if (rrr != null && rrr.IP == deviceIpAddress)
+            reader = discoverSingleReader(deviceIpAddress, udpTimeOut, maxNoOfTimeOuts, udpLocalPort);
+            if (reader != null && reader.IP == deviceIpAddress)
                 return true;
             bool status;
             try
             {
-                rrr = new FxReader(ipAddress, portNumber, timeOutInMilliseconds, true, 0, "", out status);
-                rrr.IP = deviceIpAddress;
+                reader = new FxReader(ipAddress, portNumber, timeOutInMilliseconds, true, 0, "", out status);
+                reader.IP = deviceIpAddress;
 
-                if (rrr != null && ipAddress == USB_FX_IP)
+                if (reader != null && ipAddress == USB_FX_IP)
                     status = true;
             }
             catch (Exception)
             {
-                rrr = null;
+                reader = null;
                 return false;
             }
             return status;

@@ -726,7 +726,7 @@ namespace RFIDReaderTool.ReaderDiscovery.View
         }
 
 
-        private void dd_Click(object sender, RoutedEventArgs e)
+        private void ResetScannerServiceButton_Click(object sender, RoutedEventArgs e)
         {
             // Choosing Yes force-kills CoreScanner.exe, waits 800 ms, starts the service again,
             // then shuts this application down. The "runas" verb asks for elevation for both

@@ -211,11 +211,11 @@ namespace RFIDReaderTool.Firmware.ViewModel
         {
             get
             {
-                List<IReader> dd = Globals.UpdatingFirmwareReaders.Where(p => p.IsSelectedForFirmwareUpdate && p.ReaderType == READERTYPE.HANDHELD_READER).ToList<IReader>();
+                List<IReader> selectedHandhelds = Globals.UpdatingFirmwareReaders.Where(p => p.IsSelectedForFirmwareUpdate && p.ReaderType == READERTYPE.HANDHELD_READER).ToList<IReader>();
                 
                 if (SelectedFirmwareFilePath == null || SelectedFirmwareFilePath.Length == 0)
                 {
-                    if (dd != null && dd.Count > 0)
+                    if (selectedHandhelds != null && selectedHandhelds.Count > 0)
                     {
                         return "Select a firmware file (.DAT)";
                     }
