@@ -1034,14 +1034,6 @@ namespace RFIDReaderTool.ConfigSettings
                         // running.
                         if (scannerExists)
                         {
-                            lock (lockObject)
-                            {
-                                if (firmwareUpdateInfoList.ContainsKey(currentScannerId) && firmwareUpdateInfoList[currentScannerId] == firmwareUpdateInfo)
-                                {
-                                    firmwareUpdateInfoList.Remove(currentScannerId);
-                                }
-                            }
-
                             Log("Firmware update for scanner id :" + currentScannerId.ToString() + " already in progress.");
                             return (int)FirmwareUpdateErrorCode.FirmwareUpdateAlreadyInProgress;
                         }

@@ -631,16 +631,8 @@ namespace RFIDReaderTool.Configuration.View
                             break;
                     }
                 }
-                else
-                {
-                    // R700_IOT_3 has a single fixed entry at position 0 that stands for table
-                    // index 0, so later positions equal the table index.
-                    if (idxselect == 0)
-                        idxselect = 0;
-                    else
-                        idxselect = cb.SelectedIndex;
-
-                }
+                // On R700_IOT_3 the single fixed entry at position 0 stands for table index 0, so
+                // every position already equals the table index.
 
                 // An out-of-range result falls back to mode 0, so RfModeTable[idxselect] below
                 // cannot run past the end of the table.
