@@ -171,12 +171,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
             }
             catch
             {
-                Thread t = new Thread(() =>
-                {
-                    ShowRegionConfigurationSuccessPopupWindow("Failed to region information.", "Try later.");
-                });
-                t.SetApartmentState(ApartmentState.STA);
-                t.Start();
+                ShowRegionReadFailurePopup();
             }
         }
 
@@ -271,15 +266,23 @@ namespace RFIDReaderTool.Configuration.ViewModel
             }
             catch
             {
-                Thread t = new Thread(() =>
-                {
-                    ShowRegionConfigurationSuccessPopupWindow("Failed to region information.", "Try later.");
-                });
-                t.SetApartmentState(ApartmentState.STA);
-                t.Start();
+                ShowRegionReadFailurePopup();
             }
         }
 
+
+        /// <summary>
+        /// Reports a failed region read on its own STA thread, because WPF windows need STA.
+        /// </summary>
+        private void ShowRegionReadFailurePopup()
+        {
+            Thread t = new Thread(() =>
+            {
+                ShowRegionConfigurationSuccessPopupWindow("Failed to region information.", "Try later.");
+            });
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+        }
 
         void ShowRegionConfigurationSuccessPopupWindow(string firstmessageLine, string secondmessageLine)
         {
