@@ -87,6 +87,11 @@ namespace RFIDReaderTool.Tests
                 CCoreScanner.Detach(attached);
                 Assert.Equal(new[] { "43" }, detachedIds);
                 Assert.Equal(before, ScannerDiscovery.NumberOfConnectedScanners());
+
+                // Unplugging a scanner the table no longer holds neither adds nor announces it.
+                CCoreScanner.Detach(attached);
+                Assert.Equal(new[] { "43" }, attachedIds);
+                Assert.Equal(before, ScannerDiscovery.NumberOfConnectedScanners());
             }
             finally
             {
@@ -223,7 +228,10 @@ namespace RFIDReaderTool.Tests
             IRfidReader reader = RFIDLibraryUtility.CreateReader(info);
             reader.Capabilities.NumAntennaSupported = 1;
             HHConfigModel config = new HHConfigModel(reader);
+            config.SetAntennaRfConfig(new rfid.api.Antennas.AntennaRfConfig { TransmitPowerIndex = 30, RfModeTableIndex = 2 }, 1);
+            Assert.Equal(30, config.AntennaRFConfigUserProfile.TransmitPowerIndex);
             config.SetAntennaConfig(new rfid.api.Antennas.Config { TransmitPowerIndex = 150 }, 1);
+            Assert.Equal(150, config.AntennaRFConfigUserProfile.TransmitPowerIndex);
             config.SetAntennaRFMode(new rfid.api.Antennas.RFMode(2, 0), 1);
             config.SetAntennaRFMode(new rfid.api.Antennas.RFMode(3, 0), 1);
             Assert.Equal(150, config.GetAntennaConfig(1).TransmitPowerIndex);

@@ -292,13 +292,12 @@ namespace RFIDReaderTool.Common.Model
 			this.AssetBottomText = string.Empty;
 			if ((reader >= 0) && (reader < Globals.ConnectedReaders.Count))
 			{
-				// Uses the same offset UpdateTagSummary uses, so FirstSeenUTC and LastSeenUTC are
-				// on the same clock. With no offset stored yet, FirstSeenUTC uses a zero offset
-				// and LastSeenUTC then gets the newly set one.
 				this.offset = Globals.ConnectedReaders[reader].DateTimeOffset; //needs to be set to same as UpdateTagSummary
 			}
-			this.FirstSeenUTC = this.tagData.SeenTime.UTCTime.FirstSeenTimeStamp + this.offset;
 			this.UpdateTagSummary(reader, HostName, td);
+			// Taken after UpdateTagSummary has stored the reader's offset (set from this tag when
+			// none was stored yet), so FirstSeenUTC and LastSeenUTC are on the same clock.
+			this.FirstSeenUTC = this.tagData.SeenTime.UTCTime.FirstSeenTimeStamp + this.offset;
 		}
 		#endregion Constructors
 

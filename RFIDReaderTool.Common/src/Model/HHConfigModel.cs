@@ -279,7 +279,7 @@ namespace RFIDReaderTool.Common.Model
             // Adds back the 100 offset removed in GetAntennaConfig, so 30 is written as 130.
             antennaConfiguration.TransmitPowerIndex = (ushort)(antennaConfig.TransmitPowerIndex+100);
             reader.Configurations.Antennas[0].Configuration = antennaConfiguration;
-            AntennaRFConfigUserProfile.TransmitPowerIndex = (ushort)(antennaConfig.TransmitPowerIndex + 100);
+            AntennaRFConfigUserProfile.TransmitPowerIndex = antennaConfig.TransmitPowerIndex;
             // Any manual change clears the max-read profile flag.
             MaxReadProfile = false;
         }
@@ -294,8 +294,7 @@ namespace RFIDReaderTool.Common.Model
             configuration.TransmitPowerIndex = (ushort)(antennaRfConfig.TransmitPowerIndex + 100);
             ushort[] antennaList = new ushort[] { 0 };
             reader.Configurations.Antennas[antennaList[0]].Configuration = configuration;
-            // Stores input minus 100, unlike SetAntennaConfig, which stores input plus 100.
-            AntennaRFConfigUserProfile.TransmitPowerIndex = (ushort)(antennaRfConfig.TransmitPowerIndex - 100);
+            AntennaRFConfigUserProfile.TransmitPowerIndex = antennaRfConfig.TransmitPowerIndex;
             AntennaRFConfigUserProfile.RfModeTableIndex = antennaRfConfig.RfModeTableIndex;
             MaxReadProfile = false;
         }

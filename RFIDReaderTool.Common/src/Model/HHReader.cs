@@ -1195,13 +1195,15 @@ namespace RFIDReaderTool.Common.Model
         {
             Globals.Log("Begin SoftwareUpdate");            
             // Cleared so the wait after the reboot ends only on an attach event raised during this
-            // update.
+            // update, and the progress loop only on a done or error event of this update.
             this.isDeviceAttachedBack = false;
+            this.isUpdateDone = false;
+            this.updateError = "";
             if (!this.IsSelectedForFirmwareUpdate)
             {
               return false;
             }
-            if (!File.Exists(this.UpdateFilePath)) { return false; }
+            if (!File.Exists(this.UpdateFilePath) && !Directory.Exists(this.UpdateFilePath)) { return false; }
            
             // batteryLevel has the form "57% ", built in Reader_BatteryStatusNotification. Once
             // "%" is removed, int.TryParse accepts the trailing space. A level of 20 or less

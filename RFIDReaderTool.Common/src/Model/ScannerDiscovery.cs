@@ -366,10 +366,10 @@ namespace RFIDReaderTool.Common.Model
                                 }
 
                             }
-                            // An ID not in the table is appended at the count and announced.
-                            // SetValue throws when no slot is free, and the outer catch then drops
-                            // the event.
-                            if (STATUS_FALSE == bFind)
+                            // An attached ID not in the table is appended at the count and
+                            // announced; a detach of such an ID changes nothing. SetValue throws
+                            // when no slot is free, and the outer catch then drops the event.
+                            if (STATUS_FALSE == bFind && SCANNER_ATTACHED == eventType)
                             {
                                 Scanners.SetValue(s, m_nTotalScanners);
                                 m_nTotalScanners++;
