@@ -248,6 +248,7 @@ namespace RFIDReaderTool.ConfigSettings
             //Generate Cable connection barcode 
             LoadScannerCableConnections(barNum, scannerObj, scnParams.OnlyChangedParams,
                                         ParamGroup.CommunicationSettings, "CABLE", "CABLE", scannerObj.Model, true);
+            barNum = ConfigParamBarcodes.Count + 1;
 
             // The disable marker is added after the cable parameters, so it lands in the last
             // barcode.

@@ -1517,6 +1517,17 @@ namespace RFIDReaderTool.ConfigSettings
                     System.Array.Copy(CurValLength2, 0, rule, 4, 1);
                     System.Array.Copy(PropValue, 0, rule, 5, PropValue.Length);
                     break;
+                case GlobalEnums.NGParaDataType.I:
+                case GlobalEnums.NGParaDataType.D:
+
+                    rule = new byte[11];
+                    System.Array.Copy(System.Text.Encoding.ASCII.GetBytes("D"), 0, rule, 0, 1);
+
+                    System.Array.Copy(page, 0, rule, 1, 1);
+                    System.Array.Copy(PropName, 0, rule, 2, 1);
+                    System.Array.Copy(PropValue, 0, rule, 3, 8);
+
+                    break;
             }
 
             // The first rule of a barcode starts with "N6"; later rules are appended after

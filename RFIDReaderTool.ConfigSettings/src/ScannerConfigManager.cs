@@ -550,8 +550,9 @@ namespace RFIDReaderTool.ConfigSettings
         }
         public static bool GenerateBarcodeReport(ref Models.Scanner scannerObj, ScannerParams scnParams, out string outputReportFile)
         {
-            // 5016 and 5018 are added to the shared exception list for good, so later saves and
-            // reports also exclude them.
+            // 5016 and 5018 are added to a copy of the shared exception list, so the report
+            // excludes them but the list in the params, which later saves write, stays unchanged.
+            exceptionAttribs = new List<string>(exceptionAttribs);
             if (!exceptionAttribs.Contains("5016"))
             {
                 exceptionAttribs.Add("5016");

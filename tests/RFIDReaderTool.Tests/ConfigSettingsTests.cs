@@ -36,6 +36,27 @@ namespace RFIDReaderTool.Tests
             Assert.Equal("D02A000003E8", ParamBarcodes.GenericN6Rule("2A", "", "1000", GlobalEnums.NGParaDataType.I, false, "", false));
         }
 
+        // The hex form of a rule writes a double word setting as a D record of eight hex digits.
+        [Fact]
+        public void ParameterBarcodeHexRuleOfADoubleWordSetting()
+        {
+            byte[] rule = ParamBarcodes.GenericN6HexRule(new byte[] { (byte)'0' }, new byte[] { 0x2A }, System.Text.Encoding.ASCII.GetBytes("000003E8"), GlobalEnums.NGParaDataType.D, true, null);
+            Assert.Equal("N6D0*000003E8", System.Text.Encoding.ASCII.GetString(rule));
+        }
+
+        // A barcode report leaves out 5016 and 5018 without writing them into the exception list
+        // that later saves of the configuration use.
+        [Fact]
+        public void BarcodeReportKeepsTheSavedExceptionList()
+        {
+            ScannerParams scnParams = new ScannerParams { ExceptionList = new List<string> { "1" } };
+            ScannerConfigManager.exceptionAttribs = scnParams.ExceptionList;
+            RFIDReaderTool.ConfigSettings.Models.Scanner scanner = null;
+            ScannerConfigManager.GenerateBarcodeReport(ref scanner, scnParams, out string reportFile);
+            Assert.Equal(new[] { "1" }, scnParams.ExceptionList);
+            Assert.Contains("5016", ScannerConfigManager.exceptionAttribs);
+        }
+
         // Save and load of config files: a saved file carries a self-hash that a later edit breaks.
         [Fact]
         public void SavedConfigFileHashCheck()

@@ -96,6 +96,9 @@ namespace RFIDReaderTool.ConfigSettings.Models
             //See if param is in the list
             if (TriggerParamList.ContainsKey(parameter.AttribID))
             {
+                //Disable the value set of the previous value
+                foreach (TriggerParamValueSet valueSet in TriggerParamList[parameter.AttribID].TriggerParamValueList.Values)
+                    valueSet.Enable = false;
                 //See if the new value is interchangeable value
                 if (TriggerParamList[parameter.AttribID].TriggerParamValueList.ContainsKey(newValue))
                 {
