@@ -64,5 +64,25 @@ namespace RFIDReaderTool.Tests
             vm.ESSIDCell = "Warehouse";
             Assert.Equal("Invalid Passkey!", vm["Passkey"]);
         }
+
+        // Wi-Fi status: a state the page does not list (a handshake) is waited on like a pending
+        // one, and the poll ends and frees the page.
+        [Fact]
+        public void WifiStatusPollEndsOnAnUnlistedState()
+        {
+            var properties = new rfid.api.WireLessProperties { Connectionstatus = "4WAY_HANDSHAKE" };
+            Globals.SelectedReader = new ReaderStand(new Dictionary<string, object> { ["ireLessProperties"] = properties, ["IsConnected"] = true }).Reader;
+            try
+            {
+                var vm = new WirelessConfigViewModel();
+                vm.LoadInit();
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => vm.ConnectionStatus == "4WAY_HANDSHAKE", 5000));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => vm.DisableUI, 30000));
+            }
+            finally
+            {
+                Globals.SelectedReader = null;
+            }
+        }
     }
 }

@@ -1058,6 +1058,7 @@ namespace RFIDReaderTool.Configuration.View
                             antenna.Enabled = rdrAntenna.Enabled;
                             antenna.TransmitPowerIndex = rdrAntenna.TransmitPowerIndex;
                             antenna.RfModeTableIndex = rdrAntenna.RfModeTableIndex;
+                            antenna.Tari = rdrAntenna.Tari;
                             antenna.StopTriggerActive = rdrAntenna.StopTriggerActive;
                             antenna.StopTriggerType = rdrAntenna.StopTriggerType;
                             antenna.StopConditionValue = rdrAntenna.StopConditionValue;

@@ -532,7 +532,10 @@ namespace RFIDReaderTool.Configuration.ViewModel
                 {
                     // This catch covers only code outside the per-attribute try blocks. Busy is
                     // cleared here and again below, which has no further effect.
-                    showMessage("Error in loading HH GeneralSettings page." + ex.Message, "Error");
+                    Dispatcher.Invoke(() =>
+                    {
+                        showMessage("Error in loading HH GeneralSettings page." + ex.Message, "Error");
+                    });
                     IsBusy(false);
                 }
 
@@ -1385,11 +1388,15 @@ namespace RFIDReaderTool.Configuration.ViewModel
         void SwitchToUSBHIDMode()
         {
             // Rewrites only the two hex characters at positions 14–15 (the same byte read at load)
-            // to 03 and keeps the rest of the value unchanged. The attribute value must be at
-            // least 16 characters.
-            string _attValue = reader.GetAttribute(135).Value;
-            _attValue = _attValue.Substring(0, 14) + "03" + _attValue.Substring(16);
-            bool iRet = reader.SetAttribute(135, "A", _attValue);
+            // to 03 and keeps the rest of the value unchanged. A missing attribute or a value
+            // shorter than 16 characters is reported as a failed switch.
+            string _attValue = reader.GetAttribute(135)?.Value;
+            bool iRet = false;
+            if (_attValue != null && _attValue.Length >= 16)
+            {
+                _attValue = _attValue.Substring(0, 14) + "03" + _attValue.Substring(16);
+                iRet = reader.SetAttribute(135, "A", _attValue);
+            }
             if (reader.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.BLUETOOTH)
             {
                 // On a Bluetooth link this waits 5 seconds after the write before reporting the
@@ -1427,10 +1434,14 @@ namespace RFIDReaderTool.Configuration.ViewModel
         /// </summary>
         void SwitchToUSBSSICDCMode()
         {
-            string _attValue = reader.GetAttribute(135).Value;
-            // Same splice as the HID switch, but writes 0E at positions 14–15.
-            _attValue = _attValue.Substring(0, 14) + "0E" + _attValue.Substring(16);
-            bool iRet = reader.SetAttribute(135, "A", _attValue);
+            string _attValue = reader.GetAttribute(135)?.Value;
+            bool iRet = false;
+            if (_attValue != null && _attValue.Length >= 16)
+            {
+                // Same splice as the HID switch, but writes 0E at positions 14–15.
+                _attValue = _attValue.Substring(0, 14) + "0E" + _attValue.Substring(16);
+                iRet = reader.SetAttribute(135, "A", _attValue);
+            }
             if (reader.CommunicationMode == Symbol.RFID.SDK.Domain.Reader.ReaderCommunicationMode.BLUETOOTH)
             {
                 System.Threading.Thread.Sleep(5000);

@@ -745,7 +745,7 @@ namespace RFIDReaderTool.Configuration.ViewModel
             try
             {
                 BinaryFormatter formatter = new BinaryFormatter();
-                formatter.Binder = new CustomBinder();
+                formatter.Binder = new ReaderSettingsBinder();
                 ReaderSettings rs = (ReaderSettings)formatter.Deserialize(fs);
                 IsLoadSuccess = true;
                 LoadConfigStatusMessage = "Successfully loaded configuration from " + filePath;
@@ -1176,9 +1176,9 @@ namespace RFIDReaderTool.Configuration.ViewModel
                             {
                                 rfid.api.Antennas.AntennaRfConfig rFchannelIndex = Globals.SelectedReader.AntennaRfConfigs[antennaID];
 
-                                reader.AntennaColorID[antennaID] = Globals.SelectedReader.AntennaColorID[antennaID];
-                                reader.AntennaEnableForReads[antennaID] = Globals.SelectedReader.AntennaEnableForReads[antennaID];
-                                reader.AntennaStopTriggerActive[antennaID] = Globals.SelectedReader.AntennaStopTriggerActive[antennaID];
+                                reader.AntennaColorID[antennaID % 9] = Globals.SelectedReader.AntennaColorID[antennaID % 9];
+                                reader.AntennaEnableForReads[antennaID % 9] = Globals.SelectedReader.AntennaEnableForReads[antennaID % 9];
+                                reader.AntennaStopTriggerActive[antennaID % 9] = Globals.SelectedReader.AntennaStopTriggerActive[antennaID % 9];
                                 Dictionary<ushort, rfid.api.Antennas.AntennaRfConfig> d = new Dictionary<ushort, rfid.api.Antennas.AntennaRfConfig>();
                                 rfid.api.Antennas.AntennaRfConfig rFAntennaConfig = new rfid.api.Antennas.AntennaRfConfig();
                                 rFAntennaConfig.TransmitPowerIndex = rFchannelIndex.TransmitPowerIndex;
@@ -2114,6 +2114,34 @@ namespace RFIDReaderTool.Configuration.ViewModel
 
         #endregion
 
+    }
+
+    /// <summary>
+    /// Binds only the types SaveToFile and PrintToFile write into a configuration file (a
+    /// ReaderSettings and its members); any other type in the file stops the load.
+    /// </summary>
+    sealed class ReaderSettingsBinder : SerializationBinder
+    {
+        private static readonly Type[] AllowedTypes =
+        {
+            typeof(ReaderSettings), typeof(AntennaAdvancedSetting), typeof(AntennaGeneralSetting), typeof(GPOTrigger),
+            typeof(FxReader.FxTriggerInfo), typeof(SerializableFxConnect), typeof(SerializableSerialPortConfig),
+            typeof(SerializableBluetoothInfo), typeof(SerializableWirelessConfiguredParams), typeof(LicenseInformation),
+            typeof(rfid.api.SESSION), typeof(rfid.api.INVENTORY_STATE), typeof(rfid.api.SL_FLAG), typeof(rfid.api.ANTENNA_STOP_TRIGGER_TYPE),
+            typeof(Dictionary<int, AntennaAdvancedSetting>), typeof(KeyValuePair<int, AntennaAdvancedSetting>),
+            typeof(Dictionary<int, AntennaGeneralSetting>), typeof(KeyValuePair<int, AntennaGeneralSetting>),
+            typeof(List<GPOTrigger>), typeof(List<ushort>), typeof(List<int>), EqualityComparer<int>.Default.GetType()
+        };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            string simpleName = new System.Reflection.AssemblyName(assemblyName).Name;
+            System.Reflection.Assembly assembly = AllowedTypes.Select(t => t.Assembly).FirstOrDefault(a => a.GetName().Name == simpleName);
+            Type type = assembly == null ? null : assembly.GetType(typeName);
+            if (type == null || !AllowedTypes.Contains(type))
+                throw new SerializationException("Type " + typeName + " is not allowed in a configuration file");
+            return type;
+        }
     }
 
 }

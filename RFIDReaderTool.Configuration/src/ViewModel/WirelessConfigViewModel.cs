@@ -435,9 +435,10 @@ namespace RFIDReaderTool.Configuration.ViewModel
                     }
                     SignalStrength = wireLessProperties.SignalStrength;
                     ConnectionStatus = wireLessProperties.Connectionstatus;
-                    // These are transitional or failed states. The poll retries once a second, up
-                    // to 18 times, and then stops waiting.
-                    if (wireLessProperties.Connectionstatus == "Scanning" || wireLessProperties.Connectionstatus == "Associating" || wireLessProperties.Connectionstatus == "Associated" || wireLessProperties.Connectionstatus == "Failed" || wireLessProperties.Connectionstatus == "Inactive")
+                    // Any state other than "Completed" (such as Scanning, Associating, Associated,
+                    // a handshake, Failed or Inactive) is transitional or failed. The poll retries
+                    // once a second, up to 18 times, and then stops waiting.
+                    if (wireLessProperties.Connectionstatus != "Completed")
                     {
 
                         if (_counter < 18)
