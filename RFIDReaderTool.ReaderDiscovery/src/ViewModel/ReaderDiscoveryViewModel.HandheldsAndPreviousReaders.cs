@@ -489,9 +489,9 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
 
         /// <summary>
         /// Connects every selected reader from the history. It rebuilds SelectedReadersToConnect
-        /// and the connected list, then shows one popup listing the readers that failed. Every
-        /// exception is swallowed, so a failure partway leaves only the readers before it
-        /// connected.
+        /// and the connected list, then shows one popup listing the readers that failed. An
+        /// exception stops the method and is shown in the connect-failed popup, so a failure
+        /// partway leaves only the readers before it connected.
         /// </summary>
         public void ConnectSelectedReadersAction(object commandParameter)
         {
@@ -726,7 +726,8 @@ namespace RFIDReaderTool.ReaderDiscovery.ViewModel
                 RaisePropertyChanged("IsFirstTimeLanuch");
                 mainWindow.SetHelpWith123RFIDText("Help with Discovery");
             }
-            catch (Exception) {
+            catch (Exception ex) {
+                ShowConnectFailPopUp(ex.Message);
             }
         }
     }

@@ -841,6 +841,7 @@ namespace RFIDReaderTool.Firmware.ViewModel
                         if (!WaitForShutdown(reader))
                         {
                             RaisePropertyChanged("UpdateFirmwareStatusText");
+                            _allReaderUpdateSuccess = false;
                             reader.UpdateInProgress = false;
                             reader.IsSelectedForFirmwareUpdate = false;
                             return;
@@ -850,6 +851,7 @@ namespace RFIDReaderTool.Firmware.ViewModel
                         {
                             reader.UpdateStatusMessage = "Update Completed but Reconnect Failed.  Please reboot the reader";
                             RaisePropertyChanged("UpdateFirmwareStatusText");
+                            _allReaderUpdateSuccess = false;
                             reader.UpdateInProgress = false;
                             reader.IsSelectedForFirmwareUpdate = false;
                             return;
@@ -859,6 +861,7 @@ namespace RFIDReaderTool.Firmware.ViewModel
                         {
                             reader.UpdateStatusMessage = "Update Completed but Reconnect Failed.  Please reboot the reader";
                             RaisePropertyChanged("UpdateFirmwareStatusText");
+                            _allReaderUpdateSuccess = false;
                             reader.UpdateInProgress = false;
                             reader.IsSelectedForFirmwareUpdate = false;
                             return;
@@ -978,6 +981,7 @@ namespace RFIDReaderTool.Firmware.ViewModel
                     if (!WaitForShutdown(reader))
                     {
                         RaisePropertyChanged("UpdateFirmwareStatusText");
+                        _allReaderUpdateSuccess = false;
                         reader.UpdateInProgress = false;
                         reader.IsSelectedForFirmwareUpdate = false;
                         return;
@@ -987,6 +991,7 @@ namespace RFIDReaderTool.Firmware.ViewModel
                     {
                         reader.UpdateStatusMessage = "Update Completed but Reconnect Failed.  Please reboot the reader";
                         RaisePropertyChanged("UpdateFirmwareStatusText");
+                        _allReaderUpdateSuccess = false;
                         reader.UpdateInProgress = false;
                         reader.IsSelectedForFirmwareUpdate = false;
                         return;
@@ -996,6 +1001,7 @@ namespace RFIDReaderTool.Firmware.ViewModel
                     {
                         reader.UpdateStatusMessage = "Update Completed but Reconnect Failed.  Please reboot the reader";
                         RaisePropertyChanged("UpdateFirmwareStatusText");
+                        _allReaderUpdateSuccess = false;
                         reader.UpdateInProgress = false;
                         reader.IsSelectedForFirmwareUpdate = false;
                         return;
