@@ -1040,8 +1040,7 @@ namespace RFIDReaderTool.ConfigSettings
         public static bool GetPlugInName(string configFilePath, out string plugInName, out string plugInBuild)
         {
             plugInName = "";
-            // "1" is the build used when the plug-in tag has no build attribute. A missing
-            // attribute throws after plugInName is set, and this returns false with that name.
+            // "1" is the build used when the plug-in tag has no build attribute.
             plugInBuild = "1"; //NFRSUP-3133 - Config file with no build # attribute in plugin
             try
             {
@@ -1049,7 +1048,7 @@ namespace RFIDReaderTool.ConfigSettings
                 doc = XDocument.Load(configFilePath);
                 XElement pluginTag = doc.Element("scannerconfig").Element("metadata").Element("plug-in");
                 plugInName = pluginTag.Value;
-                plugInBuild = pluginTag.Attribute("build").Value;
+                plugInBuild = pluginTag.Attribute("build")?.Value ?? plugInBuild;
                 return true;
             }
             catch (Exception ex)

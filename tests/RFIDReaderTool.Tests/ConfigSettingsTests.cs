@@ -69,13 +69,17 @@ namespace RFIDReaderTool.Tests
             Assert.False(Validator.CheckValidity(file));
         }
 
-        // Loading a config onto readers: the file's models must fit the reader's.
+        // Loading a config onto readers: the file's models must fit the reader's; its plug-in
+        // without a build attribute is taken as build 1.
         [Fact]
         public void ConfigFileModelMustMatchTheReader()
         {
-            string file = TempFile("b.rfdcfg", "<scannerconfig><metadata><models><model>RFD4031-G10B</model></models></metadata></scannerconfig>");
+            string file = TempFile("b.rfdcfg", "<scannerconfig><metadata><plug-in>RFD40-PREMIUM-PLUS-S</plug-in><models><model>RFD4031-G10B</model></models></metadata></scannerconfig>");
             Assert.True(ScannerConfigManager.ValidateReaderConfigFileModel(file, "rfd4030-g00b"));
             Assert.False(ScannerConfigManager.ValidateReaderConfigFileModel(file, "RFD8500"));
+            Assert.True(ScannerConfigManager.GetPlugInName(file, out string plugInName, out string plugInBuild));
+            Assert.Equal("RFD40-PREMIUM-PLUS-S", plugInName);
+            Assert.Equal("1", plugInBuild);
         }
 
         // Combined config DAT: its header names the model category and the region it was made for.

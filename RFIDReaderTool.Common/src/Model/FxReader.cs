@@ -3138,7 +3138,7 @@ namespace RFIDReaderTool.Common.Model
 
 
                         if (this.modelName.Contains(FX9500_MODEL_NAME_PREFIX))
-                            return;
+                            continue;
 
                         AntennaRfConfig antennaRfConfig = Config.Antennas[config.Key].GetRfConfig();
                         //Update Stop Condition fields
